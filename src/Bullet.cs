@@ -264,7 +264,7 @@ public class Bullet : GameObjectPro {
 	}
 	
 	GameObject CreateLabel(string _labelName, int _number = -1) {
-		GameObject go = InstantiateObject(_labelName);
+		GameObject go = InstantiateObject(_labelName, null, Vector3.zero, Vector3.zero, Vector3.one);
 		go.GetComponentInChildren<UIFollowObject>().target = transform;
 		go.GetComponentInChildren<UIFollowObject>().offset = Vector3.zero;
 		if (_number != -1) {

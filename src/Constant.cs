@@ -23,7 +23,6 @@ public partial class Constant
 	public const int stagesPerTheme = 15;
 	
 	#region score constants
-	public const int scoreRunning = 100;
 	public const int scoreHit = 5;
 	public const int scoreBullet = 10;
 	public const int scoreStyle = 10;
@@ -37,14 +36,4 @@ public partial class Constant
 	public const int stageToUnlockQuest = 0;
 	public const int stageToUnlockCostume = 2;
 	
-	/// <summary>
-	/// Six slots, each null until assigned; index 0 through 5, one more than suitLevelMax, so
-	/// levels 0 to 5 each fit.
-	/// </summary>
-	public static ArrayList[] suitStages = new ArrayList[6];
-	
-	/// <summary>
-	/// Declare all Hash Tables here
-	/// </summary>
-	public static Hashtable pathChosen;
 }

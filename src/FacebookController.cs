@@ -642,37 +642,6 @@ public class FacebookController : MonoBehaviour
 }
 
 #region class define
-/// <summary>
-/// A queued fetchRequestImage call waiting for the running fetch to finish.
-/// </summary>
-public class IconTexturePair
-{
-	public string[] iconPaths;
-	public GameObject[] textureObjects;
-	public bool storeTexture = false;
-	public string shader = "Unlit/Texture";
-	
-	public IconTexturePair(string[] _iconPaths,GameObject[] _textures)
-	{
-		iconPaths = _iconPaths;
-		textureObjects = _textures;
-	}
-	public IconTexturePair(string[] _iconPaths,GameObject[] _textures,bool _storeTexure)
-	{
-		iconPaths = _iconPaths;
-		textureObjects = _textures;
-		storeTexture = _storeTexure;		
-	}
-	public IconTexturePair(string[] _iconPaths,GameObject[] _textures,bool _storeTexure,string _shader)
-	{
-		iconPaths = _iconPaths;
-		textureObjects = _textures;
-		storeTexture = _storeTexure;
-		shader = _shader;
-	}
-	
-}
-
 public class Finger 
 {
 	public Touch touch;

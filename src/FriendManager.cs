@@ -379,23 +379,21 @@ public class FriendManager : GameObjectPro
 			{
 				string _id = (string) data.friendCode;
 				
-				// Labels are indexed by i, the position in the whole friend id list, not by slot
-				// within the current panel.
-				current_ui.names[i].text = data.name;
+				current_ui.names[counter].text = data.name;
 				// Stored level is shown plus one; e.g. a currentLevel of 0 displays as level 1.
-				current_ui.levels[i].text = string.Format(Language.Get("Lv"), data.currentLevel+1);
+				current_ui.levels[counter].text = string.Format(Language.Get("Lv"), data.currentLevel+1);
 				
 				// button handling
 				
-				current_ui.iconButtons[i].commandParamString = _id;
+				current_ui.iconButtons[counter].commandParamString = _id;
 				
-				current_ui.friendObjects[i].SetActive(true);
+				current_ui.friendObjects[counter].SetActive(true);
 				
 				// facebook profile icon texture
 				
-				if(current_ui.icons[i].material==null)
+				if(current_ui.icons[counter].material==null)
 				{
-					current_ui.icons[i].material = new Material(Shader.Find("Unlit/Texture"));
+					current_ui.icons[counter].material = new Material(Shader.Find("Unlit/Texture"));
 				}
 				
 				profile_urls[counter] = data.facebookIcon;

@@ -204,7 +204,7 @@ public class UISelectStage : GameObjectPro {
 		UILoadingStage();
 		yield return new WaitForSeconds(0.3f);
 		ChartboostSDK.Chartboost.showInterstitial(ChartboostSDK.CBLocation.HomeScreen);
-		loadSceneController.LoadLevel("BattleBG");
+		loadSceneController.LoadScene("BattleBG");
 	}
 	
 	void OnApplicationQuit() {
@@ -289,7 +289,7 @@ public class UISelectStage : GameObjectPro {
 		// Stages at 60 or above (event stages) always show the start button, whatever the unlock
 		// state.
 		startButton.SetActive( ( _stage >= 60 ) || !( _stage > (int)SavedData.Instance.stageUnlocked ) );
-		startButtonDisable.SetActive( _stage >= 60 || ( _stage > (int)SavedData.Instance.stageUnlocked ) );
+		startButtonDisable.SetActive( _stage < 60 && ( _stage > (int)SavedData.Instance.stageUnlocked ) );
 		stageSelected = _stage;
 		int __stage = stageSelected % 15;
 		for( int i=0 ; i<buttons.Length ; i++ ) {

@@ -123,7 +123,7 @@ public class UITimer : MonoBehaviour {
 		timeRemain += _addOn;
 
 		if(label != null) {
-			label.text = string.Format ("{0:00}:{1:00}", ((int)(timeRemain + 1) / 60) , ((int)(timeRemain + 1) % 60) + 1 );
+			label.text = string.Format ("{0:00}:{1:00}", ((int)(timeRemain + 1) / 60) , ((int)(timeRemain + 1) % 60) );
 		}
 	}
 

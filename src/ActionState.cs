@@ -1,0 +1,7 @@
+public enum ActionState {
+	Idle,
+	Running,
+	ShootStart,
+	Shooting,
+	ShootEnd,
+}

@@ -1,0 +1,4 @@
+public enum Animated {
+	False,
+	True,
+}
