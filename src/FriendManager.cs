@@ -397,7 +397,7 @@ public class FriendManager : GameObjectPro
 				}
 				
 				profile_urls[counter] = data.facebookIcon;
-				profile_targets[counter] = current_ui.icons[i].gameObject;
+				profile_targets[counter] = current_ui.icons[counter].gameObject;
 				
 				counter++;
 			}
