@@ -8,21 +8,22 @@ namespace UnityEngine {
 		public Material sharedMaterial;
 		// The mesh's own box (a unit cube unless the host sets it); bounds is its world box.
 		public Bounds localBounds = new Bounds(Vector3.zero, Vector3.one);
-		bool instanced;
+		// The instance id of the renderer whose own material sharedMaterial is (a copy made by Instantiate makes its own).
+		int instancedFor;
 
 		// Reading gives this renderer its own copy of the shared material, made once.
 		public Material material {
 			get {
-				if (!instanced && sharedMaterial != null) {
+				if (instancedFor != GetInstanceID() && sharedMaterial != null) {
 					sharedMaterial = new Material(sharedMaterial);
 					sharedMaterial.name += " (Instance)";
 				}
-				instanced = true;
+				instancedFor = GetInstanceID();
 				return sharedMaterial;
 			}
 			set {
 				sharedMaterial = value;
-				instanced = true;
+				instancedFor = GetInstanceID();
 			}
 		}
 		public Bounds bounds {
@@ -38,6 +39,7 @@ namespace UnityEngine {
 	public partial class SkinnedMeshRenderer : Renderer { }
 
 	public partial class Shader : Object {
+		internal Shader() { }
 		public static Shader Find(string _name) { return new Shader { name = _name }; }
 	}
 
@@ -49,10 +51,7 @@ namespace UnityEngine {
 		Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 		Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>(), scales = new Dictionary<string, Vector2>();
 
-		public Material(Shader _shader) {
-			shader = _shader;
-			name = "";
-		}
+		public Material(Shader _shader) { shader = _shader; }
 		public Material(Material _source) {
 			name = _source.name;
 			shader = _source.shader;
@@ -103,6 +102,7 @@ namespace UnityEngine {
 	public partial class Texture : Object {
 		public int width;
 		public int height;
+		internal Texture() { }
 	}
 
 	public enum TextureFormat { ARGB32 = 5, RGB24 = 3 }
@@ -113,20 +113,25 @@ namespace UnityEngine {
 			height = _height;
 		}
 		public Texture2D(int _width, int _height, TextureFormat _format, bool _mipmap) : this(_width, _height) { }
+		internal Texture2D() { }
 		public void Apply(bool _updateMipmaps) { }
 
-		// Takes the size from a PNG or JPEG header; other data gives Unity's 8x8 "?" texture and false.
-		public bool LoadImage(byte[] _data) {
-			width = height = 8;
+		// A texture of the size in a PNG or JPEG header; other data gives Unity's 8x8 "?" texture.
+		internal static Texture2D FromImage(byte[] _data) {
+			Texture2D t = new Texture2D(8, 8);
+			t.ReadSize(_data);
+			return t;
+		}
+		void ReadSize(byte[] _data) {
 			if (_data == null || _data.Length < 24)
-				return false;
+				return;
 			if (_data[0] == 0x89 && _data[1] == 'P' && _data[2] == 'N' && _data[3] == 'G') {
 				width = BigEndian(_data, 16, 4);
 				height = BigEndian(_data, 20, 4);
-				return true;
+				return;
 			}
 			if (_data[0] != 0xFF || _data[1] != 0xD8)
-				return false;
+				return;
 			// JPEG: walk the segments to a start-of-frame marker (C0..CF but C4, C8, CC).
 			for (int i = 2; i + 9 < _data.Length; ) {
 				if (_data[i] != 0xFF) {
@@ -137,15 +142,13 @@ namespace UnityEngine {
 				if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC) {
 					height = BigEndian(_data, i + 5, 2);
 					width = BigEndian(_data, i + 7, 2);
-					return true;
+					return;
 				}
 				if (marker == 0xD8 || marker == 0x01 || (marker >= 0xD0 && marker <= 0xD7) || marker == 0xFF)
 					i += marker == 0xFF ? 1 : 2;
 				else
 					i += 2 + BigEndian(_data, i + 2, 2);
 			}
-			width = height = 8;
-			return false;
 		}
 		static int BigEndian(byte[] _data, int _at, int _count) {
 			int v = 0;
@@ -180,10 +183,6 @@ namespace UnityEngine {
 		public void Play() {
 			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true))
 				p.isPlaying = true;
-		}
-		public void Stop() {
-			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true))
-				p.isPlaying = false;
 		}
 		public void Clear() {
 			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true))

@@ -85,6 +85,7 @@ namespace UnityEngine {
 					Message(b, "Update");
 			RunInvokes();
 			Resume(c => Ready(c));
+			Animator.UpdateAll();
 			foreach (MonoBehaviour b in behaviours.ToArray())
 				if (b.live)
 					Message(b, "LateUpdate");

@@ -82,8 +82,8 @@ namespace UnityEngine {
 	}
 
 	public static class QualitySettings {
-		public static int currentLevel = 2;
-		public static int GetQualityLevel() { return currentLevel; }
+		public static QualityLevel currentLevel = QualityLevel.Good;
+		public static int GetQualityLevel() { return (int)currentLevel; }
 	}
 
 	/// <summary>Kept in PlayerPrefs.json under Application.persistentDataPath.</summary>

@@ -1,0 +1,21 @@
+// Stand-in for NGUI: UIInput, a text field whose value is shown by its label.
+using UnityEngine;
+
+public class UIInput : MonoBehaviour {
+	public UILabel label;
+	string mValue = "";
+
+	// The label holds what was typed, so value and label.text stay the same.
+	public string value {
+		get { return label != null ? label.text : mValue; }
+		set {
+			mValue = value;
+			if (label != null)
+				label.text = value;
+		}
+	}
+	public string text {
+		get { return value; }
+		set { this.value = value; }
+	}
+}
