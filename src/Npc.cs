@@ -1866,7 +1866,7 @@ public class Npc : GameObjectPro
 		
 		yield return new WaitForSeconds(1f);
 		SendMessage("Blink",true,SendMessageOptions.DontRequireReceiver);
-		SendMessage("RemoveAsync",1,SendMessageOptions.DontRequireReceiver);
+		SendMessage("RemoveAsync",1f,SendMessageOptions.DontRequireReceiver);
 		
 		yield return new WaitForFixedUpdate();
 		CancelInvoke();
