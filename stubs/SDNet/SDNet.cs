@@ -53,7 +53,6 @@ public class SDNet : MonoBehaviour {
 	public IEnumerator Login(OnNetResult _cb, string _name, string _pw) {
 		return Send(Game.Instance.MainUrl + "login/", (code, res) => {
 			if (code == ReturnCode.OK) {
-				Game.Instance.loggedIn = true;
 				double notify = res.GetNumber("opt_email_notify");
 				if (!double.IsNaN(notify))
 					Game.Instance.opt_email_notify = (int)notify;
