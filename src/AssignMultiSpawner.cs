@@ -101,8 +101,7 @@ public class AssignMultiSpawner : GameObjectPro
 
             for (int i = 0; i < multiSpawner.prespawnNpcs.Length; i++)
             {
-                // The editor form of the path is also what gets compared with Constant.enemyPaths
-                // below. In play mode it is replaced by the Resources-relative form.
+                // The editor loads by asset path; Constant.enemyPaths holds the Resources-relative form.
                 string path = "Assets/Resources/02_NPCs/" + multiSpawner.prespawnNpcs[i].name + ".prefab";
                 if (Application.isPlaying)
                 {
@@ -118,7 +117,7 @@ public class AssignMultiSpawner : GameObjectPro
                 // created.
                 for (int j = 0; j < Constant.enemyPaths.Length; j++)
                 {
-                    if (Constant.enemyPaths[j] == path)
+                    if (Constant.enemyPaths[j] == "02_NPCs/" + multiSpawner.prespawnNpcs[i].name)
                     {
                         multiSpawner.prespawnNpcIds[i] = j;
                         break;

@@ -325,8 +325,7 @@ public class Bullet : GameObjectPro {
 	}
 	
 	public void OnHitByBullet(float _deduct, Collider _other) {
-		// The body subtracts this bullet's own deduct field, not the _deduct argument.
-		hpCurrent -= deduct;
+		hpCurrent -= _deduct;
 		holdTimeRemain = holdTimeOnHit;
 		// The fill fraction divides by hpMax, so hpMax should be above zero for bullets that can
 		// be shot.

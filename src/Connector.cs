@@ -150,6 +150,10 @@ public class Connector : MonoBehaviour {
 			List<JSONObject> _requests = Objects(_res, "requests");
 			foreach (JSONObject _r in _requests) {
 				Friend.Add(_r.GetString("fid"), Int(_r, "id").ToString(), _r.GetString("name"), Int(_r, "level"), 0, 0, 0, false, null, 0);
+				// the sender's record, which the friend detail screen shows
+				SavedData _d = SavedData.GetInstance(Int(_r, "id"));
+				_d.name = _r.GetString("name");
+				_d.currentLevel = Int(_r, "level");
 			}
 			PlayerPrefs.SetInt("friend_request_count", _requests.Count);
 			onFriendRequestOK();
@@ -174,6 +178,7 @@ public class Connector : MonoBehaviour {
 				if (_friend == null) continue;
 				_friend.level = Int(_f, "level");
 				_friend.facebookIcon = _f.GetString("icon");
+				SavedData.GetInstance(Int(_f, "id")).facebookIcon = _friend.facebookIcon;
 			}
 			onFriendsDetailOK();
 		}, _error => onFriendsDetailFail(_error));

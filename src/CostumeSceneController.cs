@@ -199,6 +199,7 @@ public class CostumeSceneController : GameObjectPro {
 		if (PlayerPrefs.GetInt("unlock1stGearTutorial",0)==1)
 		{
 			PlayerPrefs.SetInt("unlock1stGearTutorial",0);
+			unlockTutorialFor1stGear = true;
 			backButton.isEnabled = false;
 			backButtonBg.spriteName = "v5_general_btn_01d";
 			

@@ -377,7 +377,7 @@ public class FriendManager : GameObjectPro
 			#region fetching facebook icon
 			if(sid >= friendStartAt)
 			{
-				string _id = (string) data.friendCode;
+				string _id = SavedData.Instance.friendId[i].ToString();
 				
 				current_ui.names[counter].text = data.name;
 				// Stored level is shown plus one; e.g. a currentLevel of 0 displays as level 1.

@@ -214,5 +214,8 @@ public class MultiSpawner : MonoBehaviour {
 	void OnRestart() {
 		StopAllCoroutines();
 		stage = 0;
+		foreach (Npc npc in new ArrayList(Npc.activeNpcs.Values)) {
+			if (npc.spawnerId == id) npc.SendMessage("Remove", SendMessageOptions.DontRequireReceiver);
+		}
 	}
 }

@@ -70,6 +70,10 @@ public class PlayerController : MonoBehaviour {
 		return canFire;
 	}
 
+	void Awake() {
+		player[controlByAI ? 1 : 0] = this;
+	}
+
 	void OnEnable() {
 		GameController.onRestart += OnGameRestart;
 	}
@@ -79,7 +83,6 @@ public class PlayerController : MonoBehaviour {
 	}
 
 	void Start() {
-		player[controlByAI ? 1 : 0] = this;
 		savedData = controlByAI && SavedData.tankIndex >= 0 ? SavedData.GetInstance(SavedData.tankIndex) : SavedData.Instance;
 		currentSuit = savedData.currentSuit;
 		life = Constant.suitHp[currentSuit][savedData.suitHpLevels[currentSuit]];
@@ -189,12 +192,21 @@ public class PlayerController : MonoBehaviour {
 		if (onBreakCombo != null) onBreakCombo(controlByAI);
 	}
 
+	// SuperEffectController on this object: its shield and stun
 	void OnShield() {
 		shielded = true;
 	}
 
 	void OnShieldOff() {
 		shielded = false;
+	}
+
+	void StunOn() {
+		EndFire();
+	}
+
+	// OnFire already waits while stunned
+	void StunOff() {
 	}
 
 	// A Bullet, or the GameObject of an npc exploding by the runner.
@@ -243,7 +255,7 @@ public class PlayerController : MonoBehaviour {
 	/// event's items); what the current mission asks for counts toward it.
 	/// </summary>
 	public void UpdateData(PlayerData _type, int _value) {
-		PlayerData mission = GameController.currentMission;
+		GameController gc = GameController.instance;
 		bool coin = _type == PlayerData.Coin || _type == PlayerData.CoinIn30Sec;
 		if (_type == PlayerData.Score) {
 			score += _value;
@@ -254,10 +266,10 @@ public class PlayerController : MonoBehaviour {
 			SavedData.coinsObtained += _value;
 			if (onCoinUpdated != null) onCoinUpdated();
 		}
-		if (_type == mission || (coin && (mission == PlayerData.Coin || mission == PlayerData.CoinIn30Sec))) {
+		if (gc != null && (_type == gc.missionType || (coin && (gc.missionType == PlayerData.Coin || gc.missionType == PlayerData.CoinIn30Sec)))) {
 			missionItems += _value;
 			missionObtained += _value;
-			if (onItemObtained != null) onItemObtained(controlByAI ? 1 : 0, missionItems, GameController.instance.missionCount);
+			if (onItemObtained != null) onItemObtained(controlByAI ? 1 : 0, missionItems, gc.missionCount);
 		}
 	}
 
@@ -278,6 +290,7 @@ public class PlayerController : MonoBehaviour {
 		missionItems = 0;
 		score = 0;
 		EndFire();
+		avatarAnimation.SetRun(false);
 		avatarAnimation.Dead(false);
 		animator.SetBool("Win", false);
 		animator.SetBool("Lose", false);

@@ -206,11 +206,12 @@ public class SavedData {
 	}
 	
 	/// <summary>
-	/// A friend's user id makes that friend the opponent and the AI player; any other number
-	/// picks a sample player from UserBase, at the player's own level, and the AI uses Instance.
+	/// A friend's user id, or the revenge opponent's, makes that record the opponent and the AI
+	/// player; any other number picks a sample player from UserBase, at the player's own level, and
+	/// the AI uses Instance.
 	/// </summary>
 	public static void AssignOpponent(int _opponent) {
-		if (Array.IndexOf(Instance.friendId, _opponent) >= 0) {
+		if (Array.IndexOf(Instance.friendId, _opponent) >= 0 || (Instance.isRevengeStage && _opponent == Instance.currentRevengeOpponent)) {
 			tankIndex = _opponent;
 			Opponent = GetInstance(_opponent);
 		}

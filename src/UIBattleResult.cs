@@ -40,14 +40,17 @@ public class UIBattleResult : GameObjectPro
     {
 	}
 	
+	// Time ran out or the player gave up: shown as a lost level.
 	public void GameOver()
 	{
-
+		LevelFail();
 	}
 
+    // A lost level: no stars and no bonus; the experience earned still shows.
     public void LevelFail()
     {
-
+        SetArrayActive(stars, false);
+        ShowExp();
     }
 	
 	public void LevelFinish()

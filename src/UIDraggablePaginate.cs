@@ -4,6 +4,7 @@ using UnityEngine;
 /// Pages of a draggable panel, one pageWidth apart along x. Sits on the panel that the scroll view moves:
 /// on release the panel springs to the nearest page, the side indicators show whether more pages lie
 /// each way, and reaching the last loaded page (objects) sends functionName(page) to target so it can load more.
+/// The target defaults to the GameController object, since panels in prefabs cannot point into the scene.
 /// </summary>
 public class UIDraggablePaginate : MonoBehaviour {
 
@@ -31,8 +32,11 @@ public class UIDraggablePaginate : MonoBehaviour {
 		if (p != page) {
 			page = p;
 			UpdateSideIndicators();
-			if (page == objects.Length - 1 && target != null)
+			if (page == objects.Length - 1 && !string.IsNullOrEmpty(functionName)) {
+				if (target == null)
+					target = GameObject.FindWithTag("GameController");
 				target.SendMessage(functionName, page, SendMessageOptions.DontRequireReceiver);
+			}
 		}
 		if (Input.touchCount == 0 && !Input.GetMouseButton(0) && transform.localPosition != PagePosition())
 			SpringPanel.Begin(gameObject, PagePosition(), 8f);

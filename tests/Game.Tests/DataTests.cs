@@ -139,7 +139,7 @@ public class DataTests : EngineTest {
 	}
 
 	[Fact]
-	public void TopBarShowsNameAndCurrenciesAndCountsUpToTheNewValuesAfterAClaim() {
+	public void TopBarShowsNameAndCurrenciesAndCountsUpToTheNewValuesAfterAPurchase() {
 		SavedData.Instance.name = "Ann";
 		SavedData.Instance.coins = 120;
 		SavedData.Instance.iapCoins = 7;
@@ -151,7 +151,7 @@ public class DataTests : EngineTest {
 		bar.coin = Counter(ui, "Coin");
 		UICoin coin = Widget<UICoin>(ui, "Coins");
 		coin.coin = Counter(coin.gameObject, "Coin");
-		GameObject reward = Widget<UIDailyReward>(ui, "DailyReward").gameObject;
+		StoreManager store = Widget<StoreManager>(ui, "Store");
 		ui.SetActive(true);
 		EngineHost.Step();
 		Assert.Equal("Ann", bar.userName.text);
@@ -160,11 +160,11 @@ public class DataTests : EngineTest {
 		Assert.Equal("120", coin.coin.label.text);
 
 		SavedData.Instance.coins = 300;
-		reward.SendMessage("OnClaim");
+		store.PurchaseProductByCredit(21);
 		EngineHost.Run(0.2f);
 		Assert.NotEqual("300", bar.coin.label.text);
 		EngineHost.Run(0.4f);
-		Assert.Equal("8", bar.crystal.label.text);
+		Assert.Equal("2", bar.crystal.label.text);
 		Assert.Equal("300", bar.coin.label.text);
 		Assert.Equal("300", coin.coin.label.text);
 	}
