@@ -290,10 +290,6 @@ public class MessageController : MonoBehaviour {
 	
 	void OnPostReadMessageOK(int _messageId)
 	{
-		// Lowers both counts again after the local delete already did, so counts are clamped at
-		// zero.
-		serverMessageCount = Mathf.Max(0, serverMessageCount - 1);
-		DecreaseMessageCount();
 		messageCount.UpdateLabel();
 		SavedData.RemoveMessageToDelete(_messageId);
 		SavedData.AddProcessedMessage(_messageId.ToString());

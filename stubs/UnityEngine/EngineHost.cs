@@ -185,6 +185,12 @@ namespace UnityEngine {
 				return;
 			GameObject go = obj as GameObject;
 			if (go != null) {
+				// OnDisable runs on the whole tree while everything still exists, then OnDestroy.
+				foreach (MonoBehaviour b in go.GetComponentsInChildren<MonoBehaviour>(true))
+					if (b.live) {
+						b.live = false;
+						Message(b, "OnDisable");
+					}
 				foreach (Transform child in go.transform.children.ToArray())
 					DestroyNow(child.gameObject);
 				foreach (Component c in go.components.ToArray())

@@ -269,9 +269,12 @@ public class SocialTests : EngineTest, IDisposable {
 	public void DeletingAMessageTellsTheServerAndLeavingSavesTheProcessedIds() {
 		Inbox((int)MsgType.Win, (int)MsgType.Lose);
 		int win = server.messages[0].id;
+		bool read = false;
+		Connector.onPostReadMessageOK += _ => read = true;
 		Click(mc.messageButtons[0].deleteMessage[0]);
 		Assert.Equal(("1", "OnRevenge", false), (mc.messageCount.label.text, mc.messageButtons[0].buttonMessage[0].functionName, mc.messageButtons[1].gameObject.activeSelf));
-		Wait(() => server.messages.Count == 1);
+		Wait(() => read);
+		Assert.Equal((1, "1"), (server.messages.Count, mc.messageCount.label.text));
 		Assert.False(PlayerPrefs.HasKey("ProcessedMessages"));
 		gc.SendMessage("OnMessageBack");
 		Assert.Contains(win.ToString(), PlayerPrefs.GetString("ProcessedMessages").Split(','));
