@@ -481,7 +481,7 @@ public class Bullet : GameObjectPro {
 							HandleBulletHelper(tranformTostore, other);
 						} else if (targetHitted) {
 							if ((!ignoreObstacleTag && other.tag == "Obstacle")
-								|| (!ignoreCoverTag && other.tag == "Cover") || other.tag == "Transparent" || other.tag == "Rock" || target.tag == "Breakable") {
+								|| (!ignoreCoverTag && other.tag == "Cover") || other.tag == "Transparent" || other.tag == "Rock" || other.tag == "Breakable") {
 								SpawnObstacleEffect(other);
 								RemoveObject();
 							}
@@ -506,7 +506,7 @@ public class Bullet : GameObjectPro {
 					} else if (targetHitted) {
 						SpawnObstacleEffect(other);
 						RemoveObject();
-					} else if (other.tag == "Rock" || (!ignoreCoverTag && other.tag == "Cover") || target.tag == "Breakable") {
+					} else if (other.tag == "Rock" || (!ignoreCoverTag && other.tag == "Cover") || other.tag == "Breakable") {
 						SpawnObstacleEffect(other);
 						RemoveObject();
 					}

@@ -3169,7 +3169,7 @@ public class Npc : GameObjectPro
 		
 	private void OnHostageIdle()
 	{
-		Debug.Log("OnTreasureHide");
+		Debug.Log("OnHostageIdle");
 	}
 	
 	private void OnHostageHit(Object _bObject)

@@ -255,14 +255,12 @@ public class RankingController : GameObjectPro
                         // Displayed rank in reverse mode is ranks.Count - i, e.g. with 10 ranks
                         // the last entry (i = 9) shows as 1.
                         AssignValueHelper((GameObject) items[index], ranks.Count - i, ranks[i].name, ranks[i].level, ranks[i].value, Constant.tabAdvs[_type]);
-                        // Icon is written at i, not at the row index used for the row, so row and
-                        // icon can differ in this branch.
-                        iconOfItems[i] = ranks[i].icon;
+                        iconOfItems[index] = ranks[i].icon;
                     }
                     else
                     {
                         AssignValueHelper((GameObject) items[index], ranks.Count - i, ranks[i].name, ranks[i].level, ranks[i].value, string.Empty);
-                        iconOfItems[i] = ranks[i].icon;
+                        iconOfItems[index] = ranks[i].icon;
                     }
                 }
                 index++;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [ExecuteInEditMode]
-public class TextmeshWrap : MonoBehaviour
+public class TextMeshWrap : MonoBehaviour
 {
 	public bool checkNow = false;
 

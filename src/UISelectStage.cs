@@ -245,7 +245,7 @@ public class UISelectStage : GameObjectPro {
 			UIPanel __p = dragPanel.GetComponent<UIPanel>();
 			// The panel scrolls one clip width per 3 stages. For example, stage 7 on its page
 			// gives -width * 7 / 3.
-			float __pos = -__p.clipRange.z * (SavedData.Instance.currentStage % 15) / 3.0f;
+			float __pos = -__p.clipRange.z * (__stage % 15) / 3.0f;
 			StartCoroutine( MoveDragPanel( __pos ) );
 			
 			// The unlock flag is one-shot. It is cleared here so the effect plays only once per
