@@ -90,7 +90,6 @@ public class BattleTests : EngineTest {
 	}
 
 	void Stage() {
-		SavedData.Instance = new SavedData();
 		AIData.Instance = new AIData();
 		Npc.allCanFireNow = false;
 		fx = Prefab("fx", typeof(SpawnAI));

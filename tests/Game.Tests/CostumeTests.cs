@@ -46,8 +46,7 @@ public class CostumeTests : EngineTest, IDisposable {
 	}
 
 	public CostumeTests() {
-		data = SavedData.Instance = new SavedData();
-		Language.SwitchLanguage(LanguageCode.EN);
+		data = SavedData.Instance;
 		coinEvents = tutorialEnds = 0;
 		CostumeSceneController.onUpdateCoin += onCoin = () => coinEvents++;
 		CostumeSceneController.onUnlockTutorialFiniah += onTutorialEnd = () => tutorialEnds++;

@@ -9,9 +9,14 @@ using Xunit;
 public abstract class EngineTest : IDisposable {
 	protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 
+	// A new player record, in English, logged out, on a fresh engine.
 	protected EngineTest() {
 		EngineHost.Reset();
 		Application.persistentDataPath = dataPath;
+		SavedData.Instance = new SavedData();
+		Language.SwitchLanguage(LanguageCode.EN);
+		Game.Instance.loggedIn = false;
+		Billing.paid = false;
 	}
 
 	public void Dispose() {

@@ -210,8 +210,6 @@ public class HelperTests : EngineTest {
 
 	[Fact]
 	public void EditorToolsAssignOutsidePlayAndBodyPartsRelayHitsInPlay() {
-		SavedData.Instance = new SavedData();
-		Game.Instance.loggedIn = false;
 		// in play: AssignTag points body parts at the character; the IK test rig holds its gun and aims
 		PlayerController runner = Runner();
 		GameObject bone = Go("Bip001 Head", runner.gameObject), gun = Go("Gun"), hand = Go("Hand", null, 1, 2, 3);

@@ -51,7 +51,7 @@ public class HudTests : EngineTest {
 	}
 
 	public HudTests() {
-		data = SavedData.Instance = new SavedData();
+		data = SavedData.Instance;
 		SavedData.Opponent = new SavedData();
 		SavedData.cups.Clear();
 		SavedData.coinsObtained = 0;

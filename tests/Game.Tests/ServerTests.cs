@@ -11,7 +11,6 @@ public class ServerTests : EngineTest, IDisposable {
 	public ServerTests() {
 		server.Start();
 		Game.Instance.MainUrl = server.url;
-		Game.Instance.loggedIn = false;
 		Friend.hash.Clear();
 		Chat.Instance.friends.Clear();
 		Chat.Instance.requests.Clear();

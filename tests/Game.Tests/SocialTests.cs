@@ -21,13 +21,11 @@ public class SocialTests : EngineTest, IDisposable {
 	public SocialTests() {
 		server.Start();
 		Game.Instance.MainUrl = server.url;
-		Game.Instance.loggedIn = false;
-		SavedData.Instance = new SavedData() { name = "me" };
+		SavedData.Instance.name = "me";
 		me = server.AddUser("me", SystemInfo.deviceUniqueIdentifier);
 		Friend.hash.Clear();
 		Array.Clear(Rank.types);
 		FacebookController.appRequests.Clear();
-		Language.SwitchLanguage(LanguageCode.EN);
 	}
 
 	void IDisposable.Dispose() {

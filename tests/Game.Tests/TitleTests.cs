@@ -6,7 +6,7 @@ using Xunit;
 
 // J10, J11: the title scene (the GameController object with TitleSceneManager, UISelectStage,
 // FacebookController and Connector; the store; the loading overlay) against a game server stand-in.
-// The player logs in at start; each test begins in English with a new player record.
+// The player logs in at start.
 public class TitleTests : EngineTest, IDisposable {
 	readonly GameServer server = new GameServer(0);
 	GameObject gc, mainMenu, opponentMenu, messageMenu, refillHeart, refillCP, wait, overlay;
@@ -18,14 +18,9 @@ public class TitleTests : EngineTest, IDisposable {
 	public TitleTests() {
 		server.Start();
 		Game.Instance.MainUrl = server.url;
-		Game.Instance.loggedIn = false;
-		SavedData.Instance = new SavedData();
 		Chartboost.shown.Clear();
-		Language.SwitchLanguage(LanguageCode.EN);
 	}
 	void IDisposable.Dispose() {
-		Billing.paid = false;
-		Game.Instance.loggedIn = false;
 		base.Dispose();
 		server.Dispose();
 	}
