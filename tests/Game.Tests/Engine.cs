@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +18,22 @@ public abstract class EngineTest : IDisposable {
 		Language.SwitchLanguage(LanguageCode.EN);
 		Game.Instance.loggedIn = false;
 		Billing.paid = false;
+	}
+
+	// Steps frames until a server reply has been applied.
+	protected static void Wait(Func<bool> _done) {
+		int tries = 0;
+		while (!_done() && tries++ < 2500) { Thread.Sleep(2); EngineHost.Step(); }
+		Assert.True(_done());
+	}
+
+	protected static GameObject Node(string _name, Transform _parent) {
+		GameObject g = new GameObject(_name);
+		g.transform.parent = _parent;
+		return g;
+	}
+	protected static T Part<T>(string _name, Transform _parent) where T : Component {
+		return Node(_name, _parent).AddComponent<T>();
 	}
 
 	public void Dispose() {

@@ -21,22 +21,6 @@ public class ServerTests : EngineTest, IDisposable {
 		Dispose();
 	}
 
-	// Steps frames until the reply has been applied.
-	static void Wait(Func<bool> _done) {
-		int tries = 0;
-		while (!_done() && tries++ < 2500) { Thread.Sleep(2); EngineHost.Step(); }
-		Assert.True(_done());
-	}
-
-	static GameObject Node(string _name, Transform _parent) {
-		GameObject g = new GameObject(_name);
-		g.transform.parent = _parent;
-		return g;
-	}
-
-	static T Part<T>(string _name, Transform _parent) where T : Component {
-		return Node(_name, _parent).AddComponent<T>();
-	}
 
 	static UIInput Field(string _name, Transform _parent) {
 		UIInput i = Part<UIInput>(_name, _parent);

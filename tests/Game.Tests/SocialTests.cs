@@ -33,21 +33,6 @@ public class SocialTests : EngineTest, IDisposable {
 		Dispose();
 	}
 
-	// Steps frames until the reply has been applied.
-	static void Wait(Func<bool> _done) {
-		int tries = 0;
-		while (!_done() && tries++ < 2500) { Thread.Sleep(2); EngineHost.Step(); }
-		Assert.True(_done());
-	}
-
-	static GameObject Node(string _name, Transform _parent) {
-		GameObject g = new GameObject(_name);
-		g.transform.parent = _parent;
-		return g;
-	}
-	static T Part<T>(string _name, Transform _parent) where T : Component {
-		return Node(_name, _parent).AddComponent<T>();
-	}
 	// Gives each empty UI field of _c new child objects (_n for an array), as its prefab's designer wired it;
 	// a text or number gets the UILabel that shows it beside it.
 	static T Wire<T>(T _c, int _n = 1) where T : Component {

@@ -55,15 +55,6 @@ public class TitleTests : EngineTest, IDisposable {
 	static void Click(GameObject _button) { _button.SendMessage("OnClick"); }
 	static string Text(GameObject _go) { return _go.GetComponent<UILabel>().text; }
 
-	// Steps frames while the server answers.
-	static void WaitFor(Func<bool> _done) {
-		DateTime end = DateTime.Now.AddSeconds(10);
-		while (!_done() && DateTime.Now < end) {
-			Thread.Sleep(1);
-			EngineHost.Step();
-		}
-		Assert.True(_done());
-	}
 
 	static void SetPoints(int _ap, int _cp) {
 		PlayerPrefs.SetInt("AP", _ap);
@@ -151,7 +142,7 @@ public class TitleTests : EngineTest, IDisposable {
 			loading.tip = Text("Tip", loading.ui);
 		});
 		EngineHost.LoadFirstScene("TitleScene");
-		WaitFor(() => Text(select.globalTitle.gameObject).StartsWith("Global"));
+		Wait(() => Text(select.globalTitle.gameObject).StartsWith("Global"));
 	}
 
 	GameObject LoadingUI() { return overlay.GetComponent<UILoadingStage>().ui; }
@@ -179,7 +170,7 @@ public class TitleTests : EngineTest, IDisposable {
 		Assert.True(select.startButton.activeSelf);
 		Assert.False(select.startButtonDisable.activeSelf);
 		Assert.True(open.sprites[0].gameObject.activeSelf);
-		WaitFor(() => select.labelGlobalNames[2].text != "");
+		Wait(() => select.labelGlobalNames[2].text != "");
 		Assert.Equal(new[] { "[ffffff]Best[-]", "[00ffff]" + SavedData.Instance.name + "[-]", "[ffffff]Last[-]" },
 			new[] { select.labelGlobalNames[0].text, select.labelGlobalNames[1].text, select.labelGlobalNames[2].text });
 		Assert.Equal("[00ffff]1500[-]", select.labelGlobalScores[1].text);
@@ -271,14 +262,14 @@ public class TitleTests : EngineTest, IDisposable {
 		LoadTitle();
 		select.OnLoadRevenge(4, 999, 9);
 		Assert.True(wait.activeSelf);
-		WaitFor(() => ui.dialog.gameObject.activeSelf);
+		Wait(() => ui.dialog.gameObject.activeSelf);
 		Assert.Equal(Language.Get("network_fail"), Text(ui.dialog.guiTextMulti[0].gameObject));
 		Click(ui.dialog.buttons[0].gameObject);
 		Assert.True(messageMenu.activeSelf);
 		Assert.False(mainMenu.activeSelf);
 
 		select.OnLoadRevenge(4, rival.id, 9);
-		WaitFor(() => opponentMenu.activeSelf);
+		Wait(() => opponentMenu.activeSelf);
 		Assert.False(wait.activeSelf);
 		Assert.Equal(2222, SavedData.GetInstance(rival.id).stageScores[4]);
 		Assert.Equal(new[] { "Rival", "Lv 8" }, new[] { opponents.names[0].text, opponents.levels[0].text });
