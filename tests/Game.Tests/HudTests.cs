@@ -149,6 +149,13 @@ public class HudTests : EngineTest {
 		Assert.False(r.uiBloodDamage.gameObject.activeSelf || r.uiDamage.gameObject.activeSelf);
 		Assert.Equal((float)Constant.suitHp[1][1], r.currentLife);
 
+		// a tutorial shows its own page only, once
+		UITutorial tutorial = game.uiTutorial = Obj("Tutorial", root.transform).AddComponent<UITutorial>();
+		tutorial.pages = new[] { Obj("Page0", tutorial.transform), Obj("Page1", tutorial.transform) };
+		Assert.True(game.CheckTutorialHelper(1));
+		Assert.True(!tutorial.pages[0].activeSelf && tutorial.pages[1].activeSelf);
+		game.OnTutorialFinish();
+		Assert.False(tutorial.pages[1].activeSelf || game.CheckTutorialHelper(1));
 		Assert.True(game.CheckTutorialHelper(7));
 		Assert.False(r.uiStars.gameObject.activeSelf);
 	}
