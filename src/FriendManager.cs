@@ -360,6 +360,7 @@ public class FriendManager : GameObjectPro
 	private void UpdateFriendList()
 	{
 		int sid = 0;
+		int index = 0;
 		int counter = 0;
 		string[] profile_urls = new string[friendPerPage * pagesPerLoad];
 		GameObject[] profile_targets = new GameObject[friendPerPage * pagesPerLoad];
@@ -379,26 +380,27 @@ public class FriendManager : GameObjectPro
 			{
 				string _id = SavedData.Instance.friendId[i].ToString();
 				
-				current_ui.names[counter].text = data.name;
+				current_ui.names[index].text = data.name;
 				// Stored level is shown plus one; e.g. a currentLevel of 0 displays as level 1.
-				current_ui.levels[counter].text = string.Format(Language.Get("Lv"), data.currentLevel+1);
+				current_ui.levels[index].text = string.Format(Language.Get("Lv"), data.currentLevel+1);
 				
 				// button handling
 				
-				current_ui.iconButtons[counter].commandParamString = _id;
+				current_ui.iconButtons[index].commandParamString = _id;
 				
-				current_ui.friendObjects[counter].SetActive(true);
+				current_ui.friendObjects[index].SetActive(true);
 				
 				// facebook profile icon texture
 				
-				if(current_ui.icons[counter].material==null)
+				if(current_ui.icons[index].material==null)
 				{
-					current_ui.icons[counter].material = new Material(Shader.Find("Unlit/Texture"));
+					current_ui.icons[index].material = new Material(Shader.Find("Unlit/Texture"));
 				}
 				
 				profile_urls[counter] = data.facebookIcon;
-				profile_targets[counter] = current_ui.icons[counter].gameObject;
+				profile_targets[counter] = current_ui.icons[index].gameObject;
 				
+				index++;
 				counter++;
 			}
 			#endregion
@@ -408,20 +410,18 @@ public class FriendManager : GameObjectPro
 			if(counter>=profile_targets.Length)
 				break;			
 			
-			// counter is reset to 0 on each panel change, so it counts slots within the current
-			// panel as well as icons collected.
-			if(counter>=current_ui.iconButtons.Length)
+			if(index>=current_ui.iconButtons.Length)
 			{
 				pageIndex++;
 				
 				if(pageIndex>=friendPanels.Length) break;
 				
 				current_ui = friendPanels[pageIndex].GetComponent<UIFriend>();
-				counter = 0;
+				index = 0;
 			}
 		}	
 		
-		for(int j=counter; j<current_ui.friendObjects.Length; j++)
+		for(int j=index; j<current_ui.friendObjects.Length; j++)
 		{
 			current_ui.friendObjects[j].SetActive(false);
 		}

@@ -142,6 +142,8 @@ public class SocialTests : EngineTest, IDisposable {
 		UIFriend[] panels = Shown<UIFriend>(list);
 		Assert.Equal(Enumerable.Range(1, 12).Select(i => "friend" + i), panels.SelectMany(p => p.names).Take(12).Select(l => l.text));
 		Assert.False(panels[1].friendObjects[3].activeSelf || Child(list, "friend_message").activeSelf);
+		EngineHost.Step(3);
+		Assert.All(panels.SelectMany(p => p.icons).Take(12), t => Assert.NotNull(t.material.mainTexture));
 		UIDraggablePaginate pages = GameObject.Find(list + "drag_panel").GetComponent<UIDraggablePaginate>();
 		Assert.True(pages.countOverride == 2 && pages.nextIndicator.activeSelf && !pages.prevIndicator.activeSelf);
 		Click(panels[1].iconButtons[2]);
