@@ -286,6 +286,8 @@ namespace UnityEngine {
 		// SendMessage: every enabled-or-not script on an active object that has the method.
 		internal static bool Send(GameObject go, string name, object value) {
 			bool received = false;
+			if (!go.activeInHierarchy)
+				return false;
 			foreach (Component c in go.components.ToArray()) {
 				MonoBehaviour b = c as MonoBehaviour;
 				if (b == null || b.destroyed)
