@@ -370,12 +370,22 @@ public class BattleTests : EngineTest {
 	public void ABulletHitsEachColliderOnce() {
 		Stage();
 		Battle();
-		Npc axe = Enemies()[1];
+		Npc pirate = Enemies()[0], axe = Enemies()[1];
 		human.OnFire(axe.avatarCenter.position, axe.transform, Vector2.zero, false, true);
 		Transform shot = Spawned("bullet").Last();
 		Frames(1f);
 		Assert.Equal((2 - 1.1f, false), (axe.hp, shot.gameObject.activeSelf));
 		Assert.Equal(1, Spawned("fx").Count(t => t.position.z > 9 && t.position.z < 11));
 		Assert.Equal(1, Spawned("fx").Count(t => t.position.z > 13));
+		// a breakable stops it too: behind a power shot through the head, and before the target
+		cover.tag = "Breakable";
+		cover.transform.position += Vector3.up;
+		human.OnFire(axe.avatarAnimation.head.position, axe.transform, Vector2.zero, false, true);
+		Frames(1f);
+		Assert.Equal(2, Spawned("fx").Count(t => t.position.z > 13));
+		cover.transform.position = new Vector3(2, 1, 6);
+		human.OnFire(pirate.avatarCenter.position, pirate.transform, Vector2.zero, false, false);
+		Frames(1f);
+		Assert.Equal(2f, pirate.hp);
 	}
 }

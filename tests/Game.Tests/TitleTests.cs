@@ -280,6 +280,7 @@ public class TitleTests : EngineTest, IDisposable {
 	[Fact]
 	public void ATabSwitchShowsOnlyItsTabAndSendsItsIndex() {
 		SavedData.Instance.stageUnlocked = 20;
+		SavedData.Instance.currentStage = 7;
 		LoadTitle();
 		GameObject bar = Obj("Themes", null);
 		UITabControl tabs = bar.AddComponent<UITabControl>();
@@ -295,5 +296,7 @@ public class TitleTests : EngineTest, IDisposable {
 		Assert.Equal(new[] { false, true, true, false }, new[] { tabs.widgetOn[0].activeSelf, tabs.widgetOn[1].activeSelf, tabs.widgetOff[0].activeSelf, tabs.widgetOff[1].activeSelf });
 		Assert.Equal(15, select.buttons[0].GetComponent<UIButtonMessageProp>().commandParam);
 		Assert.Equal("16", select.buttons[0].labels[0].text);
+		EngineHost.Run(0.2f);
+		Assert.Equal(0f, select.dragPanel.GetComponent<SpringPanel>().target.x);
 	}
 }
