@@ -99,7 +99,9 @@ public class GameController : MonoBehaviour {
 	}
 
 	void OnDead(bool _controlByAI) {
-		if (!_controlByAI && continueDialog != null) continueDialog.SetActive(true);
+		if (_controlByAI) return;
+		if (continueDialog != null) continueDialog.SetActive(true);
+		else GameOver();
 	}
 
 	// The continue button: the continue time after a time up, the human revived after a death.
@@ -129,11 +131,19 @@ public class GameController : MonoBehaviour {
 		EndLevel(0, true);
 	}
 
-	// The coins picked up are banked and the stage's experience earned, then the board and the
-	// result window show them.
+	// The coins picked up are banked and the stage's experience earned; a won stage keeps its best
+	// score and unlocks the next one. Then the board and the result window show them.
 	void EndLevel(GameState _state, bool _over) {
 		state = _state;
 		PlayerController.LevelFinish(state == GameState.LevelWin);
+		SavedData me = SavedData.Instance;
+		if (state == GameState.LevelWin) {
+			me.stageScores[me.currentStage] = Mathf.Max(me.stageScores[me.currentStage], me.score);
+			if (me.currentStage == me.stageUnlocked && me.stageUnlocked + 1 < me.stageScores.Length) {
+				me.stageUnlocked++;
+				SavedData.isStageUnlocked = true;
+			}
+		}
 		SavedData.Instance.coins += SavedData.coinsObtained;
 		SavedData.Instance.currentExp += Constant.stageExp[SavedData.Instance.currentStage];
 		SavedData.Instance.Save();

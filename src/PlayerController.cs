@@ -98,7 +98,7 @@ public class PlayerController : MonoBehaviour {
 
 	// The human shoots what a tap hits.
 	void Update() {
-		if (controlByAI) return;
+		if (controlByAI || !canFire) return;
 		bool down = Input.GetMouseButton(0);
 		RaycastHit hit;
 		if (down && !pressed && Camera.main != null && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit)) {

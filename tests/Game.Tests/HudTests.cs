@@ -197,6 +197,7 @@ public class HudTests : EngineTest {
 		data.extraTime = true;
 		UITimer timer = game.timer = Add<UITimer>(root.transform);
 		timer.duration = 30;
+		game.continueDialog = Obj("Continue", root.transform, false);
 		UIHeadShot hs = Add<UIHeadShot>(root.transform);
 		hs.timeAddOnEffect = TimeEffect();
 		Show();
@@ -341,6 +342,7 @@ public class HudTests : EngineTest {
 		Assert.Equal(new[] { 107, 205 }, new[] { data.coins, data.currentExp });
 		Assert.True(r.uiStars.gameObject.activeSelf && r.winningEffects[0].isPlaying);
 		Assert.Equal("1200", r.scoreOneBoard.text);
+		Assert.True(data.stageScores[0] == 1200 && data.stageUnlocked == 1 && SavedData.isStageUnlocked);
 
 		EngineHost.Run(3.2f);
 		Assert.Equal(new[] { "7", "10" }, w.coin.Take(2).Select(c => c.label.text));
@@ -367,6 +369,7 @@ public class HudTests : EngineTest {
 
 		game.SendMessage("GameOver");
 		Assert.Equal((GameState)0, game.state);
+		Assert.True(data.stageScores[0] == 0 && data.stageUnlocked == 0);
 		EngineHost.Run(3.2f);
 		Assert.All(w.stars, s => Assert.False(s.activeSelf));
 		Assert.True(w.coin[1].label.text == "0" && data.coins == 0);
