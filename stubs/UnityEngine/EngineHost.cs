@@ -173,7 +173,7 @@ namespace UnityEngine {
 				Message(b, "OnDisable");
 			}
 			if (!active)
-				coroutines.RemoveAll(co => co.owner == b);
+				StopCoroutines(b, null, null);
 		}
 
 		internal static void DestroyLater(Object obj, float delay) {
@@ -218,7 +218,7 @@ namespace UnityEngine {
 				if (b.awoken)
 					Message(b, "OnDestroy");
 				behaviours.Remove(b);
-				coroutines.RemoveAll(co => co.owner == b);
+				StopCoroutines(b, null, null);
 				invocations.RemoveAll(i => i.owner == b);
 			}
 			c.destroyed = true;
@@ -438,12 +438,26 @@ namespace UnityEngine {
 				CopyTree(child.gameObject, t, map);
 			return go;
 		}
+		// Scripts get the copy of their serialized fields only; the rest keep their initial values.
 		static void CopyFields(Component from, Component to, Dictionary<object, object> map) {
 			for (Type type = from.GetType(); type != typeof(Component) && type != null; type = type.BaseType)
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					f.SetValue(to, Remap(f.GetValue(from), map));
+					if (type.Assembly == typeof(Component).Assembly || Serialized(f))
+						f.SetValue(to, Remap(f.GetValue(from), map));
 			if (to is MonoBehaviour)
 				behaviours.Add((MonoBehaviour)to);
+		}
+		static bool Serialized(FieldInfo f) {
+			return !f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Serializable(f.FieldType);
+		}
+		static bool Serializable(Type t) {
+			if (t.IsArray)
+				return Serializable(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+				return Serializable(t.GetGenericArguments()[0]);
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.Namespace == "UnityEngine")
+				return true;
+			return t.IsSerializable && !typeof(IEnumerable).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t);
 		}
 		static object Remap(object value, Dictionary<object, object> map) {
 			if (value == null)
@@ -451,9 +465,9 @@ namespace UnityEngine {
 			object mapped;
 			if (map.TryGetValue(value, out mapped))
 				return mapped;
-			if (value is Array && !value.GetType().GetElementType().IsPrimitive) {
+			if (value is Array) {
 				Array a = (Array)((Array)value).Clone();
-				for (int i = 0; i < a.Length; i++)
+				for (int i = 0; i < a.Length && !a.GetType().GetElementType().IsPrimitive; i++)
 					a.SetValue(Remap(a.GetValue(i), map), i);
 				return a;
 			}

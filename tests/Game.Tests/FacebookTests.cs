@@ -15,7 +15,7 @@ public class FacebookTests : EngineTest, IDisposable {
 
 	public FacebookTests() {
 		SignedOut();
-		Facebook.me = new Dictionary<string, object> { { "id", "7" }, { "name", "Ann" }, { "picture", Pic("http://pic/7") } };
+		Facebook.me = new Dictionary<string, object> { { "id", "7" }, { "name", "Ann" }, { "picture", Pic("file:///pic/7") } };
 		Facebook.friends = new List<object> { Friend("8", "Bob"), Friend("9", "Cat") };
 		fb = new GameObject("GameController").AddComponent<FacebookController>();
 		EngineHost.Step(1);
@@ -41,7 +41,7 @@ public class FacebookTests : EngineTest, IDisposable {
 		return new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", _url } } } };
 	}
 	static Dictionary<string, object> Friend(string _id, string _name) {
-		return new Dictionary<string, object> { { "id", _id }, { "name", _name }, { "picture", Pic("http://pic/" + _id) } };
+		return new Dictionary<string, object> { { "id", _id }, { "name", _name }, { "picture", Pic("file:///pic/" + _id) } };
 	}
 	static Dictionary<string, object> Request(string _id, string _from, string _type) {
 		return new Dictionary<string, object> { { "id", _id }, { "data", _type }, { "from", new Dictionary<string, object> { { "id", _from } } }, { "to", new Dictionary<string, object> { { "id", "7" } } } };
@@ -69,7 +69,7 @@ public class FacebookTests : EngineTest, IDisposable {
 		fb.gameObject.SendMessage("OnSendHeartRequest");
 		Assert.Equal(new[] { "user_friends" }, FacebookAndroid.permissions);
 		Assert.Empty(FacebookAndroid.dialogs);
-		Assert.Equal(new[] { "7 Ann http://pic/7" }, ok);
+		Assert.Equal(new[] { "7 Ann file:///pic/7" }, ok);
 		Assert.True(FacebookController.loginDone);
 		Assert.Equal(1, PlayerPrefs.GetInt("FacebookLogin"));
 
@@ -109,7 +109,7 @@ public class FacebookTests : EngineTest, IDisposable {
 		fb.QueryFriends();
 		Assert.Equal((1, 1), (done, failed));
 		FBFriend bob = (FBFriend)FacebookController.fbFriends["8"];
-		Assert.Equal(("Bob", "http://pic/8"), (bob.name, bob.pic));
+		Assert.Equal(("Bob", "file:///pic/8"), (bob.name, bob.pic));
 		Assert.Equal(2, FacebookController.fbFriends.Count);
 	}
 
