@@ -19,19 +19,11 @@ public class UIButton : MonoBehaviour {
 }
 
 public class UIButtonMessage : MonoBehaviour {
-	public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
-
 	public GameObject target;
 	public string functionName;
-	public Trigger trigger = Trigger.OnClick;
 
 	void OnClick() {
-		if (enabled && trigger == Trigger.OnClick)
-			Send();
-	}
-
-	void Send() {
-		if (string.IsNullOrEmpty(functionName))
+		if (!enabled || string.IsNullOrEmpty(functionName))
 			return;
 		if (target == null)
 			target = gameObject;

@@ -3,30 +3,17 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour {
-	public enum Arrangement { Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	// Cells in a line before the next one starts; 0 puts all of them on one line.
 	public int maxPerLine;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	public bool sorted;
-	public bool repositionNow;
 
 	void Start() { Reposition(); }
 
-	void Update() {
-		if (repositionNow)
-			Reposition();
-	}
-
 	public void Reposition() {
-		repositionNow = false;
 		int x = 0, y = 0;
-		foreach (Transform t in UITable.ActiveChildren(transform, sorted)) {
-			float z = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal ?
-				new Vector3(cellWidth * x, -cellHeight * y, z) : new Vector3(cellWidth * y, -cellHeight * x, z);
+		foreach (Transform t in UITable.ActiveChildren(transform)) {
+			t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, t.localPosition.z);
 			if (++x >= maxPerLine && maxPerLine > 0) {
 				x = 0;
 				++y;
@@ -39,20 +26,12 @@ public class UITable : MonoBehaviour {
 	// Items in a row before the next row; 0 puts all of them on one row.
 	public int columns;
 	public Vector2 padding = Vector2.zero;
-	public bool sorted;
-	public bool repositionNow;
 
 	void Start() { Reposition(); }
 
-	void Update() {
-		if (repositionNow)
-			Reposition();
-	}
-
 	// Each item takes the room of the widgets under it; a column is as wide as its widest item, a row as tall as its tallest.
 	public void Reposition() {
-		repositionNow = false;
-		List<Transform> items = ActiveChildren(transform, sorted);
+		List<Transform> items = ActiveChildren(transform);
 		Bounds[] b = new Bounds[items.Count];
 		int cols = columns > 0 ? columns : Mathf.Max(items.Count, 1);
 		float[] colWidth = new float[cols];
@@ -94,15 +73,13 @@ public class UITable : MonoBehaviour {
 		return b;
 	}
 
-	internal static List<Transform> ActiveChildren(Transform _parent, bool _sorted) {
+	internal static List<Transform> ActiveChildren(Transform _parent) {
 		List<Transform> list = new List<Transform>();
 		for (int i = 0; i < _parent.childCount; i++) {
 			Transform t = _parent.GetChild(i);
 			if (t.gameObject.activeSelf)
 				list.Add(t);
 		}
-		if (_sorted)
-			list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
 		return list;
 	}
 }

@@ -5,17 +5,13 @@ public class UIInput : MonoBehaviour {
 	public UILabel label;
 	string mValue = "";
 
-	// The label holds what was typed, so value and label.text stay the same.
-	public string value {
+	// The label holds what was typed, so text and label.text stay the same.
+	public string text {
 		get { return label != null ? label.text : mValue; }
 		set {
 			mValue = value;
 			if (label != null)
 				label.text = value;
 		}
-	}
-	public string text {
-		get { return value; }
-		set { this.value = value; }
 	}
 }

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class UIToggle : MonoBehaviour {
-	// The toggle whose onChange is running.
-	public static UIToggle current;
-
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	bool mValue;
 
@@ -15,10 +12,7 @@ public class UIToggle : MonoBehaviour {
 			if (mValue == value)
 				return;
 			mValue = value;
-			UIToggle prev = current;
-			current = this;
 			EventDelegate.Execute(onChange);
-			current = prev;
 		}
 	}
 

@@ -66,8 +66,6 @@ namespace UnityEngine {
 	}
 
 	public partial class MonoBehaviour : Behaviour {
-		public bool useGUILayout = true;
-
 		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine, null); }
