@@ -15,8 +15,9 @@
 //   add_friend/            AddFriendRequest         code                     id, name
 //   list_message/          GetMessages              -                        messages[] {id, type, from_uid, from_name, from_icon, from_level, stage, broken_suit}
 //   read_message/          PostReadMessage          id                       -
-//   pay_repair/            PayRepair                id (message)             coins
-//   repair_suit_free/      RepairSuitFree           suit, id (message)       coins, not_broken (0 or 1)
+//   pay_repair/            PayRepair                id (message), coins      coins
+//   repair_suit_free/      RepairSuitFree           suit, id (message),      coins, not_broken (0 or 1)
+//                                                   coins
 //   rank/                  GetRank                  stage                    global_rank, friend_rank, globals[] and friends[] {name, level, value, icon}, best first
 //   revenge/               GetRevengeStageResult    stage, opponent, id      name, level, icon, score (the opponent's)
 //   free_reward/           GetFreeReward            reward, quantity         -
@@ -239,11 +240,11 @@ public class Connector : MonoBehaviour {
 	}
 
 	public void PayRepair(Message _m) {
-		Send("pay_repair/", Fields("id", _m.messageId), _res => onPayRepairOK(_m.messageId, Int(_res, "coins")), _error => onPayRepairFail(_error));
+		Send("pay_repair/", Fields("id", _m.messageId, "coins", SavedData.Instance.coins), _res => onPayRepairOK(_m.messageId, Int(_res, "coins")), _error => onPayRepairFail(_error));
 	}
 
 	public void RepairSuitFree(int _suitId, int _messageId) {
-		Send("repair_suit_free/", Fields("suit", _suitId, "id", _messageId), _res => {
+		Send("repair_suit_free/", Fields("suit", _suitId, "id", _messageId, "coins", SavedData.Instance.coins), _res => {
 			onRepairSuitFreeOK(_suitId, Int(_res, "coins"), _messageId, Int(_res, "not_broken") == 1);
 		}, _error => onRepairSuitFreeFail(_error, _messageId));
 	}

@@ -198,12 +198,13 @@ public class GameServer : IDisposable {
 		case "read_message": messages.RemoveAll(m => m.to == me.id && m.id.ToString() == _f["id"]); return new { };
 		case "pay_repair": {
 			Mail m = Mine(me, _f["id"]);
+			me.coins = int.Parse(_f["coins"]);
 			if (me.coins < repairCost) throw new Refusal(400, "Not enough coins");
 			me.coins -= repairCost;
 			messages.Remove(m);
 			return new { coins = me.coins };
 		}
-		case "repair_suit_free": messages.Remove(Mine(me, _f["id"])); return new { coins = me.coins, not_broken = 0 };
+		case "repair_suit_free": messages.Remove(Mine(me, _f["id"])); return new { coins = int.Parse(_f["coins"]), not_broken = 0 };
 		case "rank": {
 			Dictionary<int, int> s;
 			scores.TryGetValue(int.Parse(_f["stage"]), out s);

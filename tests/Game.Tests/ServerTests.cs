@@ -204,9 +204,9 @@ public class ServerTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
-	public void ConnectorFetchesTheInboxWithTheLoginThenPaysRepairsWithTheServersCoins() {
+	public void ConnectorFetchesTheInboxWithTheLoginThenPaysRepairsWithThePlayersCoins() {
 		GameServer.User me = server.AddUser("alice", device), zed = server.AddUser("zed", "x");
-		me.coins = 150;
+		SavedData.Instance.coins = 150;
 		GameServer.Mail first = server.AddMessage(me, zed, (int)MsgType.RepairRequest, 3, 2);
 		GameServer.Mail second = server.AddMessage(me, zed, (int)MsgType.Lose, 4, 0);
 		Message.messages.Clear();
@@ -225,6 +225,7 @@ public class ServerTests : EngineTest, IDisposable {
 		Connector.onPostReadMessageOK += readOK;
 		Connector.Instance().PayRepair(m);
 		Wait(() => paid != null);
+		SavedData.Instance.coins = 50; // as the inbox applies the answer
 		Connector.Instance().PayRepair(Message.messages[1]);
 		Wait(() => error != null);
 		Connector.Instance().PostReadMessage(second.id);

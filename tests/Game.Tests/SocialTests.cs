@@ -228,8 +228,8 @@ public class SocialTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
-	public void PaidAndFreeRepairsTakeTheServersCoinsAndAPaymentRefusalShowsTheDialog() {
-		me.coins = 50;
+	public void PaidAndFreeRepairsTakeTheCoinsTheServerAnswersAndAPaymentRefusalShowsTheDialog() {
+		SavedData.Instance.coins = 50;
 		SavedData.Instance.suitBroken[3] = true;
 		SavedData.Instance.suitBrokenByName[3] = "bob";
 		Inbox((int)MsgType.RepairRequest, (int)MsgType.RepairFromFriend);
@@ -237,11 +237,11 @@ public class SocialTests : EngineTest, IDisposable {
 		Click(row.buttonMessage[0]);
 		Wait(() => ui.dialog.gameObject.activeSelf);
 		Assert.Equal(("Not enough coins", true), (ui.dialog.guiTextMulti[0].label.text, row.gameObject.activeSelf));
-		me.coins = 250;
+		SavedData.Instance.coins = 250;
 		Click(row.buttonMessage[0]);
 		Wait(() => SavedData.Instance.coins == 150);
 		Assert.Equal(("OnRepairFree", false), (row.buttonMessage[0].functionName, mc.messageButtons[1].gameObject.activeSelf));
-		me.coins = 80;
+		SavedData.Instance.coins = 80;
 		Click(row.buttonMessage[0]);
 		Assert.True(ui.wait.activeSelf);
 		Wait(() => !SavedData.Instance.suitBroken[3]);
