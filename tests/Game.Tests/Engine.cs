@@ -10,11 +10,19 @@ using Xunit;
 public abstract class EngineTest : IDisposable {
 	protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 
-	// A new player record, in English, logged out, on a fresh engine.
+	// A new player record, no battle, in English, logged out, on a fresh engine.
 	protected EngineTest() {
 		EngineHost.Reset();
 		Application.persistentDataPath = dataPath;
 		SavedData.Instance = new SavedData();
+		SavedData.Opponent = new SavedData();
+		SavedData.cups.Clear();
+		SavedData.coinsObtained = 0;
+		SavedData.tankIndex = -1;
+		SavedData.stageIsEvent = SavedData.eventIsRun = SavedData.isStageUnlocked = false;
+		Friend.hash.Clear();
+		Message.messages.Clear();
+		FacebookController.appRequests.Clear();
 		Language.SwitchLanguage(LanguageCode.EN);
 		Game.Instance.loggedIn = false;
 		Billing.paid = false;

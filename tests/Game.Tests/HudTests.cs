@@ -52,11 +52,6 @@ public class HudTests : EngineTest {
 
 	public HudTests() {
 		data = SavedData.Instance;
-		SavedData.Opponent = new SavedData();
-		SavedData.cups.Clear();
-		SavedData.coinsObtained = 0;
-		SavedData.tankIndex = -1;
-		SavedData.stageIsEvent = SavedData.eventIsRun = false;
 		root = new GameObject("Battle");
 		root.SetActive(false);
 		GameObject g = Obj("GameController", root.transform);

@@ -11,7 +11,6 @@ public class ServerTests : EngineTest, IDisposable {
 	public ServerTests() {
 		server.Start();
 		Game.Instance.MainUrl = server.url;
-		Friend.hash.Clear();
 		Chat.Instance.friends.Clear();
 		Chat.Instance.requests.Clear();
 	}
@@ -209,7 +208,6 @@ public class ServerTests : EngineTest, IDisposable {
 		SavedData.Instance.coins = 150;
 		GameServer.Mail first = server.AddMessage(me, zed, (int)MsgType.RepairRequest, 3, 2);
 		GameServer.Mail second = server.AddMessage(me, zed, (int)MsgType.Lose, 4, 0);
-		Message.messages.Clear();
 		ConnectorLogin(me);
 		Wait(() => Message.messages.Count == 2);
 		Message m = Message.messages[0];

@@ -23,9 +23,7 @@ public class SocialTests : EngineTest, IDisposable {
 		Game.Instance.MainUrl = server.url;
 		SavedData.Instance.name = "me";
 		me = server.AddUser("me", SystemInfo.deviceUniqueIdentifier);
-		Friend.hash.Clear();
 		Array.Clear(Rank.types);
-		FacebookController.appRequests.Clear();
 	}
 
 	void IDisposable.Dispose() {
