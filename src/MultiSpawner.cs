@@ -87,17 +87,21 @@ public class MultiSpawner : MonoBehaviour {
 	public float timeToRunOn = 2f;
 	// 0 waiting, 1 mission shown, 2 battle, 3 finished
 	int stage;
+	// npcs of this spawner killed in this battle
+	int killed;
 
 	void OnEnable() {
 		spawners.Add(this);
 		PlayerController.onItemObtained += OnItemObtained;
 		GameController.onRestart += OnRestart;
+		Npc.onKill += OnKill;
 	}
 
 	void OnDisable() {
 		spawners.Remove(this);
 		PlayerController.onItemObtained -= OnItemObtained;
 		GameController.onRestart -= OnRestart;
+		Npc.onKill -= OnKill;
 	}
 
 	void ShowMissionUI() {
@@ -109,6 +113,15 @@ public class MultiSpawner : MonoBehaviour {
 			GameController.instance.missionCount = missionCount;
 		}
 		if (onPreSpawn != null) onPreSpawn(id, missionType, missionCount);
+		// the zone's placed npcs listed in prespawnNpcI come out of the pool as this tier's
+		// prefabs in their place, and wait there for the battle
+		for (int i = 0; prespawnNpcI != null && i < prespawnNpcI.Length; i++) {
+			Transform at = prespawnNpcs[prespawnNpcI[i]];
+			Npc n = Place(prespawnPrefabs[prespawnNpcI[i]], at.position, at.rotation, prespawnNpcI[i]);
+			at.gameObject.SetActive(false);
+			n.Reset();
+			n.AIInit();
+		}
 	}
 
 	void StopRunNStartSpawn(int _player) {
@@ -126,6 +139,11 @@ public class MultiSpawner : MonoBehaviour {
 			FollowCamera fc = (FollowCamera)FindObjectOfType(typeof(FollowCamera));
 			if (fc != null) fc.FineTuneCamera(angleAdjustmentHori, angleAdjustmentVert, xAdjustment, yAdjustment, zAdjustment);
 			if (trapSwitch != null) trapSwitch.Invoke("OnPress", turnOnSwitchafterTime);
+			killed = 0;
+			// the prespawned npcs open fire at once
+			foreach (Npc npc in Npc.activeNpcs.Values) {
+				if (npc.spawnerId == id) npc.SendMessage("PreSpawnNpcAttackNow");
+			}
 			StartCoroutine(Spawn());
 		}
 		if (_player == 1 && onAIPlayerReached != null) onAIPlayerReached(id, missionType, missionCount);
@@ -152,7 +170,8 @@ public class MultiSpawner : MonoBehaviour {
 	int Alive() {
 		int n = 0;
 		foreach (Npc npc in Npc.activeNpcs.Values) {
-			if (npc.spawnerId == id) n++;
+			// a hostage waits for the kills that free it
+			if (npc.spawnerId == id && !npc.isHostage) n++;
 		}
 		return n;
 	}
@@ -160,11 +179,8 @@ public class MultiSpawner : MonoBehaviour {
 	void SpawnNpc(Transform _prefab, int _path, int _index) {
 		Transform path = spawnLocations[_path];
 		Transform start = spawnStartPoints != null && spawnStartPoints[_path] != null ? spawnStartPoints[_path] : path;
-		Transform t = InstanceManager.Spawn(_prefab, start.position, path.rotation, "SpawnedEnemy");
-		Npc n = t.GetComponent<Npc>();
-		n.spawnerId = id;
+		Npc n = Place(_prefab, start.position, path.rotation, _index);
 		n.locationIndex = _path;
-		n.npcIndex = _index;
 		n.attackDirection = attackDirections[_path];
 		if (showUpTime != null && showUpTime.Length > 0) n.showUpTime = showUpTime[_path % showUpTime.Length];
 		if (hidingTime != null && hidingTime.Length > 0) n.hidingTime = hidingTime[_path % hidingTime.Length];
@@ -173,13 +189,6 @@ public class MultiSpawner : MonoBehaviour {
 			hitRandomSequence8, hitRandomSequence9, hitRandomSequence10, hitRandomSequence11,
 			hitRandomSequence12, hitRandomSequence13, hitRandomSequence14, hitRandomSequence15 };
 		if (hits[_path % 16] != null && hits[_path % 16].Length > 0) n.hitRandomSequence = hits[_path % 16];
-		n.dummy = new Transform[][] { dummyForNpc, dummyP2ForNpc };
-		n.hpFactor = hpFactorForNpc;
-		n.attackFactor = attackFactorForNpc;
-		n.coinDropRate = coinDropRate;
-		n.bulletPath = bulletPath;
-		n.bulletPathPlayer2 = bulletPathPlayer2;
-		if (GameController.instance != null) n.uiComboHit = GameController.instance.uiComboHits;
 		if (pathSetting != null && pathSetting[_path] != null) {
 			n.escapePath = pathSetting[_path].escapePath;
 			n.willBeAffectedBy = pathSetting[_path].willBeAffectedBy;
@@ -190,11 +199,52 @@ public class MultiSpawner : MonoBehaviour {
 		Cutscene cutscene = path.GetComponentInChildren<Cutscene>();
 		NpcEvent npcEvent = path.GetComponentInChildren<NpcEvent>();
 		if (cutscene != null && npcEvent != null) {
-			npcEvent.npc = t;
+			npcEvent.npc = n.transform;
 			n.npcEvent = npcEvent;
 			cutscene.Stop();
 			cutscene.Play();
 		}
+	}
+
+	// an npc of this spawner from the pool, with the spawner's factors, misses and bullet paths
+	Npc Place(Transform _prefab, Vector3 _pos, Quaternion _rot, int _index) {
+		Npc n = InstanceManager.Spawn(_prefab, _pos, _rot, "SpawnedEnemy").GetComponent<Npc>();
+		n.spawnerId = id;
+		n.npcIndex = _index;
+		n.dummy = new Transform[][] { dummyForNpc, dummyP2ForNpc };
+		n.hpFactor = hpFactorForNpc;
+		n.attackFactor = attackFactorForNpc;
+		n.coinDropRate = coinDropRate;
+		n.bulletPath = bulletPath;
+		n.bulletPathPlayer2 = bulletPathPlayer2;
+		if (GameController.instance != null) n.uiComboHit = GameController.instance.uiComboHits;
+		return n;
+	}
+
+	// After treasureBoxAppearAfterNKilled kills a treasure box may come out at one of the
+	// treasure points, running to that point's side; after enemyKilledToTriggerHostage kills a
+	// hostage comes out at a hostage point.
+	void OnKill(int _spawnerId, int _location, int _hitIndex) {
+		if (stage != 2 || _spawnerId != id) return;
+		killed++;
+		if (killed == treasureBoxAppearAfterNKilled && treasureBoxPrefab != null && treasurePosition.Length > 0 && Random.value <= treasureCreateChance) {
+			int i = Random.Range(0, treasurePosition.Length);
+			Npc box = Place(treasureBoxPrefab, treasurePosition[i].position, treasurePosition[i].rotation, i);
+			box.moveDirection = treasureDirection[i % treasureDirection.Length];
+			box.Reset();
+		}
+		if (killed == enemyKilledToTriggerHostage && hostageTreasureBoxPrefab != null && hostagePoints.Length > 0) StartCoroutine(Hostage());
+	}
+
+	// A frame later, once the kill that brings it is counted on the combo, so that the hostage
+	// is freed after enemyKilledToFreeHostage kills more.
+	IEnumerator Hostage() {
+		yield return null;
+		int i = Random.Range(0, hostagePoints.Length);
+		Npc n = Place(hostageTreasureBoxPrefab, hostagePoints[i].position, hostagePoints[i].rotation, i);
+		n.killCountWhenSpawn = n.uiComboHit[0].killedCount;
+		n.npcKilledToFreeHostage = enemyKilledToFreeHostage;
+		n.Reset();
 	}
 
 	void OnItemObtained(int _player, int _obtained, int _missionCount) {

@@ -331,6 +331,42 @@ public class BattleTests : EngineTest {
 		Assert.False(device.GetComponent<TrapSpearDevice>().started);
 	}
 
+	// A placed enemy comes out at its marker for the battle; the first kill brings a treasure box
+	// running to its point's side and a hostage, to be freed by the kills the spawner sets.
+	[Fact]
+	public void APlacedEnemyIsThereAndAKillBringsATreasureBoxAndAHostage() {
+		Stage();
+		Npc box = Enemy("Treasure", 9).GetComponent<Npc>(), hostage = Enemy("Enemy_a08_p", 8).GetComponent<Npc>();
+		box.gun = hostage.gun = null;
+		hostage.isHostage = true;
+		hostage.armors = new Transform[0];
+		hostage.functionOnDeSpawn = "OnHostageDeSpawn";
+		hostage.emoji = new[] { Go("sad", hostage.gameObject, Vector3.zero), Go("glad", hostage.gameObject, Vector3.zero) };
+		GameObject s = spawner.gameObject, marker = Go("Enemy_a01_p", s, new Vector3(-4, 0, 0), "Enemy");
+		spawner.missionCount = 9;
+		spawner.prespawnNpcs = new[] { marker.transform };
+		spawner.prespawnPrefabs = new[] { spawner.enemyPrefabs[0][0] };
+		spawner.prespawnNpcI = new[] { 0 };
+		spawner.treasureBoxPrefab = box.transform;
+		spawner.treasurePosition = new[] { Go("Treasure0", s, new Vector3(3, 0, 0)).transform };
+		spawner.treasureDirection = new[] { MoveDirection.right };
+		spawner.treasureBoxAppearAfterNKilled = spawner.enemyKilledToTriggerHostage = 1;
+		spawner.enemyKilledToFreeHostage = 2;
+		spawner.treasureCreateChance = 1;
+		spawner.hostageTreasureBoxPrefab = hostage.transform;
+		spawner.hostagePoints = new[] { Go("Hostage0", s, new Vector3(1, 0, 0)).transform };
+
+		Until(() => Npc.activeNpcs.Count == 3 && human.transform.position.x == 5);
+		Npc placed = Enemies()[0];
+		Assert.Equal((marker.transform.position, 1, false), (placed.transform.position, placed.spawnerId, marker.activeSelf));
+		Hit(Enemies()[1].avatarAnimation.head, human);
+		Frames(1.1f);
+		box = Spawned("Treasure")[0].GetComponent<Npc>();
+		hostage = Spawned("Enemy_a08_p")[0].GetComponent<Npc>();
+		Assert.Equal((new Vector3(3, 0, 10), Vector3.right), (box.transform.position, box.avatarAnimation.moveDirection));
+		Assert.Equal((new Vector3(1, 0, 10), 2, game.uiComboHits[0].killedCount), (hostage.transform.position, hostage.npcKilledToFreeHostage, hostage.killCountWhenSpawn));
+	}
+
 	// The bullet's deduct, twice on the head, times the suit's rate against the npc's group at the
 	// suit's skill level; a headshot is a kill in one from full hp.
 	[Fact]
