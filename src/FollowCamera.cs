@@ -149,6 +149,9 @@ public class FollowCamera : MonoBehaviour
     public void ChangeCamera(int i)
     {
         Debug.Log(Time.time + " ChangeCamera " + i);
+        last = current;
+        current = i;
+        changeCameraTimeRemain = changeCameraTime;
     }
 
     /// <summary>

@@ -182,7 +182,18 @@ public class BattleTests : EngineTest {
 		Stage();
 		Frames(1.5f);
 		Assert.InRange(human.transform.position.x, 15f, 17f);
-		Assert.Equal(human.transform.position.x, Camera.main.transform.parent.position.x, 3);
+		Transform rig = Camera.main.transform.parent;
+		Assert.Equal(human.transform.position.x, rig.position.x, 3);
+		// a preset change blends into the new offset over changeCameraTime
+		FollowCamera follow = rig.GetComponent<FollowCamera>();
+		follow.offset = new[] { follow.offset[0], follow.offset[0] + Vector3.up * 4 };
+		follow.lookAtOffset = new[] { follow.lookAtOffset[0], follow.lookAtOffset[0] };
+		float y = rig.position.y;
+		follow.ChangeCamera(1);
+		Frames(0.5f);
+		Assert.InRange(rig.position.y, y + 1, y + 3);
+		Frames(0.6f);
+		Assert.Equal(y + 4, rig.position.y, 3);
 		Assert.Equal("Bip001 R Hand", human.GetComponentInChildren<Gun>().transform.parent.name);
 		Battle();
 		Npc npc = Enemies()[0];
