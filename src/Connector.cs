@@ -18,7 +18,7 @@
 //   pay_repair/            PayRepair                id (message), coins      coins
 //   repair_suit_free/      RepairSuitFree           suit, id (message),      coins, not_broken (0 or 1)
 //                                                   coins
-//   rank/                  GetRank                  stage                    global_rank, friend_rank, globals[] and friends[] {name, level, value, icon}, best first
+//   rank/                  GetRank                  stage                    global_rank, friend_rank, globals[] and friends[] {name, level, value, icon}, best first, the asker left out
 //   revenge/               GetRevengeStageResult    stage, opponent, id      name, level, icon, score (the opponent's)
 //   free_reward/           GetFreeReward            reward, quantity         -
 using System;

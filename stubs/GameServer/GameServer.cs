@@ -210,7 +210,8 @@ public class GameServer : IDisposable {
 			scores.TryGetValue(int.Parse(_f["stage"]), out s);
 			List<KeyValuePair<int, int>> all = (s ?? new Dictionary<int, int>()).OrderByDescending(p => p.Value).ToList();
 			List<KeyValuePair<int, int>> mine = all.Where(p => p.Key == me.id || me.friends.Contains(p.Key)).ToList();
-			return new { global_rank = all.FindIndex(p => p.Key == me.id) + 1, friend_rank = mine.FindIndex(p => p.Key == me.id) + 1, globals = all.Select(Entry), friends = mine.Select(Entry) };
+			// the game adds the asker's own row itself
+			return new { global_rank = all.FindIndex(p => p.Key == me.id) + 1, friend_rank = mine.FindIndex(p => p.Key == me.id) + 1, globals = all.Where(p => p.Key != me.id).Select(Entry), friends = mine.Where(p => p.Key != me.id).Select(Entry) };
 		}
 		case "revenge": {
 			User u = users.Find(x => x.id.ToString() == _f["opponent"]) ?? throw new Refusal(400, "No such player");

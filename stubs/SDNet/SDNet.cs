@@ -76,11 +76,12 @@ public class SDNet : MonoBehaviour {
 		StartCoroutine(Send(_url, _cb, _fields));
 	}
 
-	// The post runs on a task; the callback runs on the frame where the coroutine sees it done.
+	// The post runs on a task; the callback runs on the frame where the coroutine sees it done, never in the sending call.
 	IEnumerator Send(string _url, OnNetResult _cb, Dictionary<string, string> _fields) {
 		Task<KeyValuePair<ReturnCode, JSONObject>> task = Post(_url, _fields);
-		while (!task.IsCompleted)
+		do
 			yield return null;
+		while (!task.IsCompleted);
 		_cb(task.Result.Key, task.Result.Value);
 	}
 

@@ -255,8 +255,8 @@ public class ServerTests : EngineTest, IDisposable {
 		Wait(() => ranks != null);
 		Connector.onGetRankOK -= rankOK;
 		Assert.Equal("3 2", ranks);
-		Assert.Equal(new[] { "carl", "zed", "alice" }, Rank.globals[2].ConvertAll(r => r.name).ToArray());
-		Assert.Equal(new[] { "zed", "alice" }, Rank.friends[2].ConvertAll(r => r.name).ToArray());
+		Assert.Equal(new[] { "carl", "zed" }, Rank.globals[2].ConvertAll(r => r.name).ToArray());
+		Assert.Equal(new[] { "zed" }, Rank.friends[2].ConvertAll(r => r.name).ToArray());
 
 		SavedData.Instance.currentStage = 2;
 		SavedData.Instance.currentRevengeOpponent = carl.id;

@@ -312,5 +312,10 @@ public class SocialTests : EngineTest, IDisposable {
 		Assert.Equal(30, me.coins);
 		EngineHost.Run(0.6f);
 		Assert.Equal(("50", "50", false), (Label(cam + "main_menu/coins/coin"), Label(cam + "main_menu/topbar/coin"), ui.wait.activeSelf));
+		// a reply never lands inside the call that sent it, so a refused one still hides "Connecting"
+		Game.Instance.MainUrl = "";
+		PlayHaven.PlayHavenContentRequester.nextReward = new PlayHaven.Reward { name = "coin", quantity = 30 };
+		managers[0].SendMessage("RequestContent");
+		Wait(() => !ui.wait.activeSelf);
 	}
 }

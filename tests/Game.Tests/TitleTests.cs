@@ -152,6 +152,8 @@ public class TitleTests : EngineTest, IDisposable {
 		GameServer.User best = server.AddUser("Best", ""), last = server.AddUser("Last", "");
 		server.AddScore(best, 16, 2500);
 		server.AddScore(last, 16, 1500);
+		server.AddScore(server.AddUser("Hero", SystemInfo.deviceUniqueIdentifier), 16, 1500);
+		SavedData.Instance.name = "Hero";
 		SavedData.Instance.stageUnlocked = 16;
 		SavedData.Instance.currentStage = 15;
 		SavedData.Instance.stageScores[14] = 3000;
@@ -171,8 +173,8 @@ public class TitleTests : EngineTest, IDisposable {
 		Assert.False(select.startButtonDisable.activeSelf);
 		Assert.True(open.sprites[0].gameObject.activeSelf);
 		Wait(() => select.labelGlobalNames[2].text != "");
-		Assert.Equal(new[] { "[ffffff]Best[-]", "[00ffff]" + SavedData.Instance.name + "[-]", "[ffffff]Last[-]" },
-			new[] { select.labelGlobalNames[0].text, select.labelGlobalNames[1].text, select.labelGlobalNames[2].text });
+		Assert.Equal(new[] { "[ffffff]Best[-]", "[00ffff]Hero[-]", "[ffffff]Last[-]", "" },
+			new[] { select.labelGlobalNames[0].text, select.labelGlobalNames[1].text, select.labelGlobalNames[2].text, select.labelGlobalNames[3].text });
 		Assert.Equal("[00ffff]1500[-]", select.labelGlobalScores[1].text);
 
 		Click(locked.gameObject);
