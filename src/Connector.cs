@@ -21,6 +21,9 @@
 //   rank/                  GetRank                  stage                    global_rank, friend_rank, globals[] and friends[] {name, level, value, icon}, best first, the asker left out
 //   revenge/               GetRevengeStageResult    stage, opponent, id      name, level, icon, score (the opponent's)
 //   free_reward/           GetFreeReward            reward, quantity         -
+//   stage_result/          PostStageResult          stage, score, opponent   - (the opponent, when a player, gets a Win or Lose message)
+//                                                   (id or -1), win (1 or 0)
+//   read_list/             PostReadList             ids (comma-joined)       count (the messages left)
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -74,9 +77,11 @@ public class Connector : MonoBehaviour {
 	public static event Action<string, int> onRepairSuitFreeFail = delegate {};
 
 	static Connector instance;
+	PendingDataController pending;
 
 	void Awake() {
 		instance = this;
+		pending = gameObject.AddComponent<PendingDataController>();
 	}
 
 	// The scene's Connector, or a new one when the scene has none.
@@ -89,7 +94,8 @@ public class Connector : MonoBehaviour {
 
 	/// <summary>
 	/// The device id is the password; the server answers an unknown device with a new player.
-	/// Then the inbox is fetched, which MessageController opens if it is not empty.
+	/// Then a level's result and the message reads not confirmed before are posted, and the inbox
+	/// is fetched, which MessageController opens if it is not empty.
 	/// </summary>
 	public void Login() {
 		SDNet.Instance.StartCoroutine(SDNet.Instance.Login((_code, _res) => {
@@ -105,7 +111,9 @@ public class Connector : MonoBehaviour {
 				if (_res.GetArray("rank" + i) != null) Rank.types[i] = Ranks(_res, "rank" + i);
 			}
 			onLoginOK(_res.GetString("id"), SavedData.Instance.name, _res.GetString("fb_id"), _res.GetString("fb_name"));
-			GetMessages();
+			Dictionary<string, string> _result = pending.GetPendingResult();
+			if (_result != null) PostStageResult(_result);
+			if (SavedData.messagesToDelete.Count > 0) PostReadList(); else GetMessages();
 		}, SavedData.Instance.name, SystemInfo.deviceUniqueIdentifier));
 	}
 
@@ -235,6 +243,17 @@ public class Connector : MonoBehaviour {
 		}, _error => onGetMessageFail());
 	}
 
+	// The reads kept in SavedData, in one request; then the inbox is fetched.
+	void PostReadList() {
+		string[] _ids = SavedData.messagesToDelete.ToArray();
+		Send("read_list/", Fields("ids", string.Join(",", _ids)), _res => {
+			foreach (string _id in _ids) SavedData.RemoveMessageToDelete(int.Parse(_id));
+			SavedData.SaveProcessedMessages();
+			onPostReadListOK(Int(_res, "count"));
+			GetMessages();
+		}, _error => GetMessages());
+	}
+
 	public void PostReadMessage(int _messageId) {
 		Send("read_message/", Fields("id", _messageId), _res => onPostReadMessageOK(_messageId), Debug.Log);
 	}
@@ -280,6 +299,12 @@ public class Connector : MonoBehaviour {
 			SavedData.Instance.Save();
 			onGetFreeRewardOK(_reward, _quantity);
 		}, _error => onGetFreeRewardFail(_error));
+	}
+
+	// A level's result, kept by PendingDataController until the server confirms it.
+	public void PostStageResult(Dictionary<string, string> _result) {
+		pending.SavePendingResult(_result);
+		Send("stage_result/", _result, _res => pending.RemovePendingResult(), Debug.Log);
 	}
 
 	static void Send(string _path, Dictionary<string, string> _fields, Action<JSONObject> _ok, Action<string> _fail) {

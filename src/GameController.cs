@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// On the object tagged "GameController" (with BgmController). Raises the level's load events a
@@ -132,7 +133,8 @@ public class GameController : MonoBehaviour {
 	}
 
 	// The coins picked up are banked and the stage's experience earned; a won stage keeps its best
-	// score and unlocks the next one. Then the board and the result window show them.
+	// score and unlocks the next one. The result goes to the server. Then the board and the result
+	// window show them.
 	void EndLevel(GameState _state, bool _over) {
 		state = _state;
 		PlayerController.LevelFinish(state == GameState.LevelWin);
@@ -147,6 +149,9 @@ public class GameController : MonoBehaviour {
 		SavedData.Instance.coins += SavedData.coinsObtained;
 		SavedData.Instance.currentExp += Constant.stageExp[SavedData.Instance.currentStage];
 		SavedData.Instance.Save();
+		Connector.Instance().PostStageResult(new Dictionary<string, string>() {
+			{ "stage", me.currentStage.ToString() }, { "score", me.score.ToString() }, { "opponent", SavedData.tankIndex.ToString() }, { "win", state == GameState.LevelWin ? "1" : "0" }
+		});
 		UpdateCoins();
 		if (onCupShown != null) onCupShown();
 		if (onBattleUI != null) onBattleUI(true);

@@ -50,7 +50,7 @@ public class SavedData {
 	static Hashtable instances = new Hashtable();
 	static List<string> processedMessages = ReadList("ProcessedMessages");
 	static List<string> processedFriendRequests = ReadList("ProcessedFriendRequests");
-	static List<string> messagesToDelete = ReadList("MessagesToDelete");
+	public static List<string> messagesToDelete = ReadList("MessagesToDelete");
 #endregion
 
 #region record

@@ -220,6 +220,21 @@ public class GameServer : IDisposable {
 			if (scores.TryGetValue(int.Parse(_f["stage"]), out s)) s.TryGetValue(u.id, out score);
 			return new { name = u.name, level = u.level, icon = u.icon, score = score };
 		}
+		case "stage_result": {
+			// a won stage keeps its best score, as the game does; the opponent learns the outcome
+			int stage = int.Parse(_f["stage"]), score = int.Parse(_f["score"]), best = 0;
+			Dictionary<int, int> s;
+			if (scores.TryGetValue(stage, out s)) s.TryGetValue(me.id, out best);
+			if (_f["win"] == "1") AddScore(me, stage, Math.Max(best, score));
+			User o = users.Find(x => x.id.ToString() == _f["opponent"]);
+			if (o != null) AddMessage(o, me, _f["win"] == "1" ? 1 : 0, stage, 0); // Lose (1) when the poster won
+			return new { };
+		}
+		case "read_list": {
+			string[] ids = (_f["ids"] ?? "").Split(',');
+			messages.RemoveAll(m => m.to == me.id && ids.Contains(m.id.ToString()));
+			return new { count = messages.Count(m => m.to == me.id) };
+		}
 		case "free_reward": {
 			int q = int.Parse(_f["quantity"]);
 			if (_f["reward"] == "coin") me.coins += q;

@@ -22,6 +22,7 @@ public abstract class EngineTest : IDisposable {
 		SavedData.stageIsEvent = SavedData.eventIsRun = SavedData.isStageUnlocked = false;
 		Friend.hash.Clear();
 		Message.messages.Clear();
+		SavedData.messagesToDelete.Clear();
 		FacebookController.appRequests.Clear();
 		Language.SwitchLanguage(LanguageCode.EN);
 		Game.Instance.loggedIn = false;

@@ -290,4 +290,43 @@ public class ServerTests : EngineTest, IDisposable {
 		Assert.Equal(50, me.coins);
 		Assert.Equal("No such reward", error);
 	}
+
+	// The battle's GameController ends the level on _stage with _score, won (its one cup the player's), against _opponent.
+	static void EndLevel(int _stage, int _score, int _opponent) {
+		GameController game = new GameObject("GameController").AddComponent<GameController>();
+		EngineHost.Step();
+		(SavedData.Instance.currentStage, SavedData.Instance.score, SavedData.Instance.friendId) = (_stage, _score, new[] { _opponent });
+		SavedData.AssignOpponent(_opponent);
+		SavedData.cups.Add(0);
+		game.LevelFinish();
+	}
+
+	[Fact]
+	public void AStageWonAgainstAFriendReachesTheStageRankingAndTheFriendsInbox() {
+		GameServer.User me = server.AddUser("alice", device), zed = server.AddUser("zed", "x");
+		server.AddFriends(me, zed);
+		server.AddScore(zed, 3, 900);
+		ConnectorLogin(me);
+		EndLevel(3, 1200, zed.id);
+		Wait(() => server.messages.Count == 1);
+		GameServer.Mail m = server.messages[0];
+		Assert.Equal((zed.id, me.id, (int)MsgType.Lose, 3), (m.to, m.from, m.type, m.stage));
+		string ranks = null;
+		Connector.onGetRankOK += (_global, _friend) => ranks = _global + " " + _friend;
+		Connector.Instance().GetRank(3);
+		Wait(() => ranks != null);
+		Assert.Equal("1 1", ranks);
+		Assert.Null(DataSerializer.Deserialize("stage_result"));
+	}
+
+	[Fact]
+	public void AResultTheServerRefusedIsKeptAndPostedAfterTheNextLogin() {
+		GameServer.User me = server.AddUser("alice", device);
+		EndLevel(2, 500, -1);
+		Assert.NotNull(DataSerializer.Deserialize("stage_result"));
+		ConnectorLogin(me);
+		Wait(() => DataSerializer.Deserialize("stage_result") == null);
+		Assert.Equal(500, server.scores[2][me.id]);
+		Assert.Empty(server.messages);
+	}
 }

@@ -226,6 +226,18 @@ public class SocialTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
+	public void AReadKeptFromAnEarlierRunIsPostedAfterTheLoginAndTheBadgeFollowsTheReply() {
+		GameServer.User bob = server.AddUser("bob", "x");
+		GameServer.Mail read = server.AddMessage(me, bob, 0, 2, 0), left = server.AddMessage(me, bob, 1, 2, 0);
+		SavedData.StoreMessageToDelete(read.id);
+		int count = -1;
+		Connector.onPostReadListOK += _count => count = _count;
+		Title();
+		Assert.Equal((1, left.id, "1"), (count, server.messages.Single().id, mc.messageCount.label.text));
+		Assert.Empty(SavedData.messagesToDelete);
+	}
+
+	[Fact]
 	public void PaidAndFreeRepairsTakeTheCoinsTheServerAnswersAndAPaymentRefusalShowsTheDialog() {
 		SavedData.Instance.coins = 50;
 		SavedData.Instance.suitBroken[3] = true;
