@@ -66,10 +66,14 @@ public class GameController : MonoBehaviour {
 
 	IEnumerator Go() {
 		yield return new WaitForSeconds(timeToRun);
-		if (onAction != null) onAction();
 		foreach (PlayerController p in PlayerController.player) {
 			if (p != null) p.Run();
 		}
+	}
+
+	// A spawner's npcs are out: they may fire and anchor their hp bars.
+	public void StartAction() {
+		if (onAction != null) onAction();
 	}
 
 	/// <summary>
@@ -146,6 +150,7 @@ public class GameController : MonoBehaviour {
 		}
 		SavedData.Instance.coins += SavedData.coinsObtained;
 		SavedData.Instance.currentExp += Constant.stageExp[SavedData.Instance.currentStage];
+		SavedData.Instance.currentLevel = Constant.LevelFromExp(SavedData.Instance.currentExp);
 		SavedData.Instance.Save();
 		UpdateCoins();
 		if (onCupShown != null) onCupShown();

@@ -159,6 +159,8 @@ public class MultiSpawner : MonoBehaviour {
 					yield return new WaitForSeconds(delaySequences[s][j]);
 					while (maxSpawnAllowed > 0 && Alive() >= maxSpawnAllowed) yield return null;
 					SpawnNpc(enemyPrefabs[s][j], pathSequences[s][j], j);
+					// the first npc of the waves is out: the npcs may fire
+					if (!spawned && GameController.instance != null) GameController.instance.StartAction();
 					spawned = true;
 				}
 			}

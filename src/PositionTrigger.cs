@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// On a trap of the run: the human runner touching it is a hit (and gets "OnHurt"); passing its x
-/// untouched scores the pass.
+/// On a trap of the run: the human runner touching it is a hit ("OnHurt" to the runner and the
+/// trap); passing its x untouched scores the pass.
 /// </summary>
 public class PositionTrigger : MonoBehaviour {
 	public static event System.Action<Transform> onTriggerPassed;
@@ -17,7 +17,7 @@ public class PositionTrigger : MonoBehaviour {
 			onTriggerPassed(transform);
 		}
 		// re-armed once the runner is back behind it
-		if (!now) hitted = false;
+		if (passed && !now) hitted = false;
 		passed = now;
 	}
 
@@ -26,6 +26,7 @@ public class PositionTrigger : MonoBehaviour {
 		if (hitted || p == null || _other.tag != p.tag) return;
 		hitted = true;
 		p.SendMessage("OnHurt", SendMessageOptions.DontRequireReceiver);
+		SendMessage("OnHurt", SendMessageOptions.DontRequireReceiver);
 		if (onTriggerHitted != null) onTriggerHitted();
 	}
 }

@@ -2,13 +2,13 @@ using UnityEngine;
 
 /// <summary>
 /// The player's level and the experience bar toward the next level, from an experience total;
-/// a level takes expPerLevel experience. SetExp animates from one total to another over duration.
+/// a level takes Constant.expPerLevel experience. SetExp animates from one total to another over
+/// duration.
 /// </summary>
 public class UILevel : MonoBehaviour {
 
 	public UILabel label;
 	public UISprite bar;
-	public int expPerLevel = 100;
 	public float duration = 1f;
 
 	int from, to;
@@ -30,7 +30,7 @@ public class UILevel : MonoBehaviour {
 
 	// Levels count from 0 and show one higher, as elsewhere.
 	void Show(int _exp) {
-		label.text = string.Format(Language.Get("Lv"), _exp / expPerLevel + 1);
-		bar.fillAmount = (float)(_exp % expPerLevel) / expPerLevel;
+		label.text = string.Format(Language.Get("Lv"), Constant.LevelFromExp(_exp) + 1);
+		bar.fillAmount = (float)(_exp % Constant.expPerLevel) / Constant.expPerLevel;
 	}
 }

@@ -241,6 +241,9 @@ public class BattleTests : EngineTest {
 	public void J22_AnEnemyAimsWithACircleShootsThePlayerAndDiesForScoreAndTheMission() {
 		Stage();
 		spawner.missionCount = 1;
+		// no runner shoots, and both are there before the enemies: they fire once they are out
+		ai.stunned = true;
+		spawner.delaySequences[0][0] = 1;
 		Battle();
 		Npc npc = Enemies()[0], other = Enemies()[1];
 		Until(() => npc.targetCircles[0] != null);
@@ -252,7 +255,7 @@ public class BattleTests : EngineTest {
 		Assert.Equal((true, human.transform, circle), (npc.showing, shot.target, shot.targetCircle));
 		float life = human.currentLife;
 		Until(() => human.currentLife < life);
-		Assert.Equal((false, null), (circle.activeSelf, follow.target));
+		Assert.Equal((false, null, 0), (circle.activeSelf, follow.target, Spawned("bullet").Length));
 
 		int score = 0, headshots = 0;
 		Npc.onHit += (s, k, a) => { if (k) score += s; };
@@ -306,10 +309,11 @@ public class BattleTests : EngineTest {
 		int active = 0, inactive = 0;
 		PlayerAI.onActive += () => active++;
 		PlayerAI.onInActive += () => inactive++;
+		Npc[] npcs = Enemies();
 		ai.SendMessage("ActiveNow");
 		Frames(1f);
 		Assert.True(ai.ammoRemain < ai.ammo);
-		Assert.Contains(Spawned("bullet").Last().GetComponent<Bullet>().target.GetComponent<Npc>(), Enemies());
+		Assert.Contains(Spawned("bullet").Last().GetComponent<Bullet>().target.GetComponent<Npc>(), npcs);
 		Frames(3f);
 		Assert.Equal((1, 1), (active, inactive));
 	}
@@ -328,8 +332,11 @@ public class BattleTests : EngineTest {
 		Add<TrapSpearDevice>(device, d => d.spearPrefab = spear);
 		Add<DistanceTrigger>(Go("Distance", null, new Vector3(5.5f, 0, 0)), t => { t.messageReceiver = device; t.message = "OnPlayAnimation"; t.param = 1; });
 		Animator animator = human.GetComponentInChildren<Animator>();
+		int passes = 0;
+		PositionTrigger.onTriggerPassed += t => passes++;
 		Frames(1.8f);
-		Assert.True(animator.GetBool("Hurt") && trap.GetComponent<TrapCube>().playerPassed);
+		TrapCube cube = trap.GetComponent<TrapCube>();
+		Assert.True(animator.GetBool("Hurt") && cube.hittedPlayer && !cube.playerPassed && passes == 0);
 		animator.SetBool("Hurt", false);
 		Assert.Equal((5, true), (SavedData.coinsObtained, game.audio.isPlaying));
 		Assert.Single(Spawned("fx"));

@@ -334,7 +334,7 @@ public class HudTests : EngineTest {
 		PlayerController.SpawnerFinish(0);
 		game.LevelFinish();
 		Assert.True(game.state == GameState.LevelWin && human.animator.GetBool("Win"));
-		Assert.Equal(new[] { 107, 205 }, new[] { data.coins, data.currentExp });
+		Assert.Equal(new[] { 107, 205, 2 }, new[] { data.coins, data.currentExp, data.currentLevel });
 		Assert.True(r.uiStars.gameObject.activeSelf && r.winningEffects[0].isPlaying);
 		Assert.Equal("1200", r.scoreOneBoard.text);
 		Assert.True(data.stageScores[0] == 1200 && data.stageUnlocked == 1 && SavedData.isStageUnlocked);
