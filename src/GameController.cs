@@ -67,10 +67,14 @@ public class GameController : MonoBehaviour {
 
 	IEnumerator Go() {
 		yield return new WaitForSeconds(timeToRun);
-		if (onAction != null) onAction();
 		foreach (PlayerController p in PlayerController.player) {
 			if (p != null) p.Run();
 		}
+	}
+
+	// A spawner's npcs are out: they may fire and anchor their hp bars.
+	public void StartAction() {
+		if (onAction != null) onAction();
 	}
 
 	/// <summary>
@@ -148,6 +152,7 @@ public class GameController : MonoBehaviour {
 		}
 		SavedData.Instance.coins += SavedData.coinsObtained;
 		SavedData.Instance.currentExp += Constant.stageExp[SavedData.Instance.currentStage];
+		SavedData.Instance.currentLevel = Constant.LevelFromExp(SavedData.Instance.currentExp);
 		SavedData.Instance.Save();
 		Connector.Instance().PostStageResult(new Dictionary<string, string>() {
 			{ "stage", me.currentStage.ToString() }, { "score", me.score.ToString() }, { "opponent", SavedData.tankIndex.ToString() }, { "win", state == GameState.LevelWin ? "1" : "0" }
