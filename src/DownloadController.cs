@@ -142,7 +142,7 @@ public class DownloadController : SceneLoader
         int retry = retryCount;
         downloadingFile = _resource;
         string key = _resource + "_" + 2;
-        if (!AssetBundleTracker.Instance.IsLoaded(_resource) && PlayerPrefs.GetInt(key, 0) == 0)
+        if (!AssetBundleTracker.Instance.IsLoaded(_resource))
         {
             errorEncountered = false;
             while (!Caching.ready)

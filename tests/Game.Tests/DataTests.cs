@@ -97,10 +97,11 @@ public class DataTests : EngineTest {
 	}
 
 	[Fact]
-	public void DownloadFetchesTheThreeBundlesLoadsTitleAndAssetsThenComeFromTheResourcesBundle() {
+	public void DownloadFetchesTheThreeBundlesLoadsTitleAndInTheNextRunAssetsComeFromTheCachedResourcesBundle() {
 		GameObject tree = EngineHost.CreatePrefab("Tree");
 		EngineHost.RegisterPrefab("Bundled/Tree", tree);
-		DownloadController download = DownloadScene(Bundles("Resources:Props/Tree.prefab=Bundled/Tree", "GameScenes:TitleScene.unity", "Levels:B01_01.unity"));
+		string path = Bundles("Resources:Props/Tree.prefab=Bundled/Tree", "GameScenes:TitleScene.unity", "Levels:B01_01.unity");
+		DownloadController download = DownloadScene(path);
 		Assert.True(download.buttonDownload.activeSelf);
 		download.SendMessage("OnDownload");
 		EngineHost.Step(5);
@@ -112,6 +113,11 @@ public class DataTests : EngineTest {
 		}
 		Assert.Equal("TitleScene", Application.loadedLevelName);
 
+		// the next run: nothing loaded yet, the bundle files gone from the server
+		AssetBundleTracker.Instance = new AssetBundleTracker();
+		Directory.Delete(Path.Combine(dataPath, "bundles"), true);
+		DownloadScene(path).SendMessage("OnDownload");
+		EngineHost.Step(5);
 		Constant.useAssetBundle = true;
 		try {
 			Assert.Same(tree, GameObjectPro.Load("06_Props/Tree"));
