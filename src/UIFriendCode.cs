@@ -32,7 +32,8 @@ public class UIFriendCode : MonoBehaviour {
 
 	public void OnFriendFound(string _id, string _name, string _level, JSONObject _friend) {
 		foundName.text = _name;
-		foundLevel.text = string.Format(Language.Get("Lv"), _level);
+		// shown plus one, as the friend list shows it
+		foundLevel.text = string.Format(Language.Get("Lv"), int.Parse(_level) + 1);
 		found.SetActive(true);
 		requestSent.SetActive(false);
 	}

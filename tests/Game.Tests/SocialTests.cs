@@ -195,7 +195,7 @@ public class SocialTests : EngineTest, IDisposable {
 		code.SendMessage("OnFind");
 		Assert.True(ui.wait.activeSelf);
 		Wait(() => code.found.activeSelf);
-		Assert.Equal(("carl", "Lv 6", false), (code.foundName.text, code.foundLevel.text, ui.wait.activeSelf));
+		Assert.Equal(("carl", "Lv 7", false), (code.foundName.text, code.foundLevel.text, ui.wait.activeSelf));
 		code.SendMessage("OnAdd");
 		Wait(() => code.requestSent.activeSelf);
 		Assert.Contains(server.requests, r => r.from == me.id && r.to == carl.id);
