@@ -164,23 +164,31 @@ public class HelperTests : EngineTest {
 		Assert.True(press.used && down.activeSelf && !up.activeSelf && pointsLabel.color.a == 0);
 	}
 
-	[Fact]
-	public void MusicOutlivesLoadsAndFadesEffectsPlayAndTheMicrophoneRecords() {
-		EngineHost.RegisterScene("Next", () => { });
+	// A scene's music and the GameController that plays the scene's sounds.
+	Bgm Music() {
 		GameObject music = Go("Bgm", null, 0, 0, 0, "Bgm");
-		AudioSource source = music.AddComponent<AudioSource>();
+		music.AddComponent<AudioSource>();
 		Bgm bgm = music.AddComponent<Bgm>();
-		Application.LoadLevel("Next");
-		EngineHost.Step();
-		bgm.FadeNow(1, Fade.In);
+		Add<BgmController>(Go("GameController", null, 0, 0, 0, "GameController"), c => c.music = bgm);
+		return bgm;
+	}
+
+	[Fact]
+	public void MusicFadesInAndOutForTheNextSceneEffectsPlayAndTheMicrophoneRecords() {
+		Bgm next = null;
+		EngineHost.RegisterScene("Next", () => next = Music());
+		Bgm bgm = Music();
+		AudioSource source = bgm.audio;
 		EngineHost.Run(0.5f);
 		Assert.InRange(source.volume, 0.4f, 0.6f);
 		EngineHost.Run(0.6f);
 		Assert.Equal(1f, source.volume, 3);
-		bgm.FadeNow(0.5f, Fade.Out, true);
-		Assert.Equal("Untagged", music.tag);
-		EngineHost.Run(0.6f);
-		Assert.True(music == null);
+		Application.LoadLevel("Next");
+		EngineHost.Step(2);
+		Assert.Equal("Untagged", bgm.tag);
+		EngineHost.Run(1.1f);
+		Assert.True(bgm == null);
+		Assert.Equal(1f, next.audio.volume, 3);
 
 		AudioClip hit = (AudioClip)Resources.Load("Sfx/hit", typeof(AudioClip));
 		hit.samples = 44100;

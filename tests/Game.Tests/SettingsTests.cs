@@ -21,7 +21,7 @@ public class SettingsTests : EngineTest {
 	}
 
 	[Fact]
-	public void SfxToggleSavesMutesAndTellsListeners() {
+	public void TogglesSaveMuteTheMusicAndEffectsAndTellListeners() {
 		PlayerPrefs.SetInt("BGM", 0);
 		GameObject options = new GameObject("Options");
 		OptionController controller = options.AddComponent<OptionController>();
@@ -30,16 +30,23 @@ public class SettingsTests : EngineTest {
 		GameObject enemy = new GameObject("Enemy");
 		AudioSource source = enemy.AddComponent<AudioSource>();
 		enemy.AddComponent<ControlAudioSource>();
+		GameObject music = new GameObject("Bgm") { tag = "Bgm" };
+		AudioSource song = music.AddComponent<AudioSource>();
+		new GameObject("GameController") { tag = "GameController" }.AddComponent<BgmController>().music = music.AddComponent<Bgm>();
 		int changes = 0;
 		OptionController.onSFXChanged += () => changes++;
 		EngineHost.Step();
 		Assert.False(controller.toggleBgm.value);
 		Assert.True(controller.toggleSfx.value);
 		Assert.False(source.mute);
+		Assert.True(song.mute);
 
 		controller.toggleSfx.value = false;
 		Assert.Equal(0, PlayerPrefs.GetInt("SFX"));
 		Assert.Equal(1, changes);
 		Assert.True(source.mute);
+		controller.toggleBgm.value = true;
+		Assert.Equal(1, PlayerPrefs.GetInt("BGM"));
+		Assert.False(song.mute);
 	}
 }
