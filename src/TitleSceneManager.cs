@@ -5,7 +5,8 @@ using UnityEngine;
 /// <summary>
 /// The title scene's menus, waiting overlay and dialogs. It sits on the object tagged
 /// GameController with UISelectStage, FacebookController, FriendManager, MessageController and
-/// Connector, and logs in at start. The main menu holds the stage select.
+/// Connector, and logs in at start, to Facebook too when its last login there succeeded. The main menu
+/// holds the stage select.
 /// </summary>
 public class TitleSceneManager : GameObjectPro {
 	public static event Action onUpdateCoin = delegate {};
@@ -32,6 +33,7 @@ public class TitleSceneManager : GameObjectPro {
 	GameObject friendList;
 	GameObject friendRequest;
 	GameObject model;
+	FacebookController fb;
 	string dialogCallback;
 	Message repairMessage;
 
@@ -42,6 +44,9 @@ public class TitleSceneManager : GameObjectPro {
 		Connector.onSearchFriendOK += HideWait;
 		Connector.onGetFreeRewardOK += HideWait;
 		Connector.onGetFreeRewardFail += OnFail;
+		FacebookController.onLoginOK += OnFacebookLoginOK;
+		FacebookController.onQueryFriendsFinished += OnQueryFriendsFinished;
+		FacebookController.onQueryFriendsFailed += OnQueryFriendsFailed;
 	}
 
 	void OnDisable() {
@@ -50,6 +55,9 @@ public class TitleSceneManager : GameObjectPro {
 		Connector.onSearchFriendOK -= HideWait;
 		Connector.onGetFreeRewardOK -= HideWait;
 		Connector.onGetFreeRewardFail -= OnFail;
+		FacebookController.onLoginOK -= OnFacebookLoginOK;
+		FacebookController.onQueryFriendsFinished -= OnQueryFriendsFinished;
+		FacebookController.onQueryFriendsFailed -= OnQueryFriendsFailed;
 	}
 
 	void Start() {
@@ -57,6 +65,24 @@ public class TitleSceneManager : GameObjectPro {
 		if (!Game.Instance.loggedIn) {
 			Connector.Instance().Login();
 		}
+		fb = GetComponent<FacebookController>();
+		if (PlayerPrefs.GetInt("FacebookLogin", 0) == 1) {
+			fb.FBLogin();
+		}
+	}
+
+	// After a Facebook login its friends are queried, then the heart requests, which need them.
+	void OnFacebookLoginOK(string _id, string _name, string _icon) {
+		fb.QueryFriends();
+	}
+
+	void OnQueryFriendsFinished() {
+		fb.QueryHeartRequest();
+	}
+
+	// MessageController stops waiting for the heart requests.
+	void OnQueryFriendsFailed() {
+		SendMessage("OnQueryHeartRequestFail");
 	}
 
 	public void SetMenu(MenuType _menu) {

@@ -23,6 +23,7 @@ public abstract class EngineTest : IDisposable {
 		Friend.hash.Clear();
 		Message.messages.Clear();
 		FacebookController.appRequests.Clear();
+		FacebookController.loginDone = FacebookController.loggingIn = false;
 		Language.SwitchLanguage(LanguageCode.EN);
 		Game.Instance.loggedIn = false;
 		Billing.paid = false;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -199,6 +200,17 @@ public class SocialTests : EngineTest, IDisposable {
 		code.SendMessage("OnAdd");
 		Wait(() => code.requestSent.activeSelf);
 		Assert.Contains(server.requests, r => r.from == me.id && r.to == carl.id);
+	}
+
+	[Fact]
+	public void ALastFacebookLoginIsRenewedAtTheTitleAndTheInboxOpensWithItsHeartRequests() {
+		PlayerPrefs.SetInt("FacebookLogin", 1);
+		Prime31.Facebook.friends = new List<object> { new Dictionary<string, object> { { "id", "8" }, { "name", "Bob" }, { "picture", new Dictionary<string, object>() } } };
+		Dictionary<string, object> from = new Dictionary<string, object> { { "id", "8" } };
+		Prime31.Facebook.appRequests = new List<object> { new Dictionary<string, object> { { "id", "r1" }, { "data", "2" }, { "from", from }, { "to", from } } };
+		Title();
+		Assert.True(ui.messageMenu.activeSelf);
+		Assert.Equal(("OnSendLife", "Bob", "1"), (mc.messageButtons[0].buttonMessage[0].functionName, mc.messageButtons[0].names[0].text, mc.messageCount.label.text));
 	}
 
 	// The inbox opened from the main menu, once the messages are in.
