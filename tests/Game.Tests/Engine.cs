@@ -24,6 +24,7 @@ public abstract class EngineTest : IDisposable {
 		Message.messages.Clear();
 		SavedData.messagesToDelete.Clear();
 		FacebookController.appRequests.Clear();
+		FacebookController.loginDone = FacebookController.loggingIn = false;
 		Language.SwitchLanguage(LanguageCode.EN);
 		Game.Instance.loggedIn = false;
 		Billing.paid = false;
