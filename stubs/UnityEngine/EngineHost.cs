@@ -270,13 +270,19 @@ namespace UnityEngine {
 			return true;
 		}
 
+		// Outside play only [ExecuteInEditMode] scripts get the engine's messages, as in the editor.
+		static bool Runs(MonoBehaviour b) { return Application.isPlaying || b.GetType().IsDefined(typeof(ExecuteInEditMode), false); }
 		internal static void Message(MonoBehaviour b, string name) {
+			if (!Runs(b))
+				return;
 			object result;
 			TryCall(b, name, null, false, out result);
 			if (result is IEnumerator)
 				StartCoroutine(b, (IEnumerator)result, null);
 		}
 		internal static void Message(MonoBehaviour b, string name, object value) {
+			if (!Runs(b))
+				return;
 			object result;
 			TryCall(b, name, value, true, out result);
 			if (result is IEnumerator)

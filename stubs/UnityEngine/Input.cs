@@ -26,8 +26,8 @@ namespace UnityEngine {
 			return axes.TryGetValue(axisName, out v) ? v : 0f;
 		}
 
-		/// <summary>Host: a touch for the next frame only.</summary>
-		public static void SetTouch(Vector2 position, TouchPhase phase) { touches.Add(new Touch { position = position, phase = phase }); }
+		/// <summary>Host: a touch for the next frame only, moved by deltaPosition since the last frame.</summary>
+		public static void SetTouch(Vector2 position, TouchPhase phase, Vector2 deltaPosition = default(Vector2)) { touches.Add(new Touch { position = position, phase = phase, deltaPosition = deltaPosition }); }
 		/// <summary>Host: holds a mouse button down (or lets it go) at a screen point.</summary>
 		public static void SetMouse(int button, bool down, Vector3 position) {
 			mouse[button] = down;

@@ -217,9 +217,10 @@ public class HelperTests : EngineTest {
 		runner.gameObject.AddComponent<AssignTag>();
 		Animator rig = Go("Gunner").AddComponent<Animator>();
 		Add<TestIK>(rig.gameObject, t => { t.weapon = gun; t.gunParentFire = hand.transform; t.targetA = hand; });
+		rig.gameObject.AddComponent<NavMesh_UI>();
 		EngineHost.Step(2);
 		bone.SendMessage("OnHit", gun);
-		Assert.Equal(("Player1", runner.life - 1, hand.transform, 1f), (bone.tag, runner.currentLife, gun.transform.parent, rig.lookAtWeight));
+		Assert.Equal(("Player1", runner.life - 1, hand.transform, 1f, true), (bone.tag, runner.currentLife, gun.transform.parent, rig.lookAtWeight, GUILayout.labels.Contains("Basic Animator Controller, with NavMesh")));
 
 		Application.isPlaying = false;
 		// a zone's paths and placed enemy, its spawner under the stage settings; coin and camera marks
@@ -278,9 +279,9 @@ public class HelperTests : EngineTest {
 		GameObject paths = Go("Paths"), hud = Go("HUD"), seed = Go("Seed");
 		foreach (string n in new[] { "Path_2_SL__", "Path_1_S__U" }) {
 			GameObject path = Go(n, paths);
-			path.AddComponent<Curve>();
+			path.AddComponent<Curve>().points = new[] { Go("Point0", path, 3).transform };
 			Part<Cutscene>(path);
-			Part<NpcEvent>(path);
+			Part<NpcEvent>(path).gameObject.AddComponent<CurveTarget>();
 		}
 		paths.AddComponent<CheckPath>().checkNow = true;
 		paths.AddComponent<AssignCurve>().assignNow = true;
@@ -290,7 +291,7 @@ public class HelperTests : EngineTest {
 		seed.AddComponent<RemoveSeedColliders>();
 		Part<AudioListener>(hud);
 		Part<FacebookController>(hud);
-		foreach (Type t in new[] { typeof(FindListener), typeof(TestGetFBController), typeof(NavMesh_UI) }) hud.AddComponent(t);
+		foreach (Type t in new[] { typeof(FindListener), typeof(TestGetFBController) }) hud.AddComponent(t);
 		EngineHost.Step();
 		setting.stageNo = 100;
 		setting.assignNow = true;
@@ -304,19 +305,16 @@ public class HelperTests : EngineTest {
 		Assert.Equal((4500, 1.5f), (StageSetting.currentStarScores[2], spawner.hpFactorForNpc));
 		Assert.Equal(new[] { 0f, 100f, 200f }, messages.messageButtons.Select(b => b.transform.position.x));
 		Assert.Equal(new[] { 0f, 100f }, select.buttons.Select(b => b.transform.position.x));
-		// SetCurve has no receiver in NpcEvent
-		Assert.Superset(new HashSet<string> { "\nPath_1_S__U\t1\t1\t0\t0\t1\nPath_2_SL__\t2\t1\t1\t0\t0", "Error: SendMessage SetCurve has no receiver!",
+		Assert.Superset(new HashSet<string> { "\nPath_1_S__U\t1\t1\t0\t0\t1\nPath_2_SL__\t2\t1\t1\t0\t0",
 			"font:, name:HUD>Panel>UILabel", "AudioListener", "FacebookController" }, Debug.logs.ToHashSet());
-		Assert.True(seed.transform.Find("Colliders") == null && GUILayout.labels.Contains("Basic Animator Controller, with NavMesh"));
+		Assert.All(paths.GetComponentsInChildren<Curve>(), c => Assert.Equal(("NpcEvent", new Vector3(3, 0, 0)), (c.target.name, c.target.position)));
+		Assert.Null(seed.transform.Find("Colliders"));
 
 		// model rigs (an enemy under its npc, a player's); material, prefab and static passes
 		GameObject npcGo = Go("Enemy"), avatar = Go("avatar", npcGo), player = Go("Player"), scene = Go("Scene");
-		npcGo.SetActive(false);
 		Npc npc = npcGo.AddComponent<Npc>();
 		AnimateMeshColor npcColor = npcGo.AddComponent<AnimateMeshColor>();
 		npcColor.renderers = new Renderer[1];
-		npc.enabled = npcColor.enabled = false;	// not edit-mode scripts
-		npcGo.SetActive(true);
 		foreach (GameObject a in new[] { avatar, player }) {
 			a.AddComponent<Animator>();
 			foreach (string n in new[] { "Bip001 Head", "Bip001 Spine1", "Bip001 Pelvis" }) Go(n, a);
@@ -330,7 +328,6 @@ public class HelperTests : EngineTest {
 		Prefab("05_Effects/_Effects_Shared/Effect fire 01");
 		Add<AssignMaterial>(scene, m => m.assignMaterial = m.assignPrefab = m.assignStatic = true);
 		EngineHost.Step();
-		Application.isPlaying = true;
 		AvatarAnimation enemyAnim = avatar.GetComponent<AvatarAnimation>(), playerAnim = player.GetComponent<AvatarAnimation>();
 		Assert.Equal(("Bip001 Pelvis", skin, npcGo, "OnHitHead"), (npc.avatarCenter.name, npcColor.renderers[0], enemyAnim.controller, enemyAnim.head.GetComponent<PassMessage>().message));
 		Assert.Equal((player.transform.Find("Bip001 Head/Gun Shooting Position"), "OnHitBody"), (playerAnim.gunShootingPosition, playerAnim.body.GetComponent<PassMessage>().message));
