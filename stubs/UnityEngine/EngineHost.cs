@@ -272,19 +272,13 @@ namespace UnityEngine {
 
 		// Outside play only [ExecuteInEditMode] scripts get the engine's messages, as in the editor.
 		static bool Runs(MonoBehaviour b) { return Application.isPlaying || b.GetType().IsDefined(typeof(ExecuteInEditMode), false); }
-		internal static void Message(MonoBehaviour b, string name) {
+		internal static void Message(MonoBehaviour b, string name) { Message(b, name, null, false); }
+		internal static void Message(MonoBehaviour b, string name, object value) { Message(b, name, value, true); }
+		static void Message(MonoBehaviour b, string name, object value, bool withValue) {
 			if (!Runs(b))
 				return;
 			object result;
-			TryCall(b, name, null, false, out result);
-			if (result is IEnumerator)
-				StartCoroutine(b, (IEnumerator)result, null);
-		}
-		internal static void Message(MonoBehaviour b, string name, object value) {
-			if (!Runs(b))
-				return;
-			object result;
-			TryCall(b, name, value, true, out result);
+			TryCall(b, name, value, withValue, out result);
 			if (result is IEnumerator)
 				StartCoroutine(b, (IEnumerator)result, null);
 		}
