@@ -784,10 +784,9 @@ public class CostumeSceneController : GameObjectPro {
 		}
 		if (SavedData.Instance.coins >= cost)
 		{
-			// Level 5 still passes this test, so a call at max would write level 6. The UI hides
-			// the upgrade buttons at level 5 and above, which keeps this path unreachable from the
-			// screen.
-			if (level <= 5)
+			// Level 5 is the maximum, so a tap at max (before the refresh hides its button) does
+			// nothing.
+			if (level < 5)
 			{
 				// Coins and pieces are computed here and applied directly. No server round trip
 				// happens for stat upgrades, and the piece value is passed but not stored by

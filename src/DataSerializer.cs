@@ -16,16 +16,21 @@ public class DataSerializer {
 	public static void Serialize(string dataId, Dictionary<string, string> dictionary) {
 		// OpenOrCreate does not cut the file short, so stale bytes past the new data stay behind.
 		FileStream _stream = CreateStream(dataId);
-		Serialize(dictionary, _stream);		
-		_stream.Close();
+		try {
+			Serialize(dictionary, _stream);
+		} finally {
+			_stream.Close();
+		}
 	}
 	
 	public static Dictionary<string, string> Deserialize(string dataId) {
 		FileStream _stream = OpenStream(dataId);
 		if (_stream != null) {
-			Dictionary<string, string> _dic = Deserialize(_stream);
-			_stream.Close();
-			return _dic;
+			try {
+				return Deserialize(_stream);
+			} finally {
+				_stream.Close();
+			}
 		}
 		// Null means no file was saved under this id.
 		return null;

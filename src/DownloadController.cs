@@ -181,6 +181,7 @@ public class DownloadController : SceneLoader
                 {
                     AssetBundle resource = bundle.assetBundle;
                     AssetBundleTracker.Instance.Loaded(_resource, resource);
+                    bundle.Dispose();
                     IncreaseProgress(_inc);
 
                     retry = 0;

@@ -22,7 +22,7 @@ public class LanguageSetting : MonoBehaviour {
 		}
 		else
 		{
-			PlayerPrefs.SetInt("Language",25);
+			PlayerPrefs.SetInt("Language",(int)currentLanguage);
 		}
 		
 		Language.SwitchLanguage(currentLanguage);

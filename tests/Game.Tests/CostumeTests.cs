@@ -182,12 +182,12 @@ public class CostumeTests : EngineTest, IDisposable {
 
 	[Fact]
 	public void UpgradeWithEnoughCoinsRaisesTheLevelThenShowsSuccessAndMaxAtLevelFive() {
-		data.coins = 1000;
+		data.coins = 1500;
 		data.suitHpLevels[1] = 4;
 		Open();
 		menu.SendMessage("OnUpgradeCostume", 1);
 		Assert.Equal(1, data.suitPwLevels[1]);
-		Assert.Equal(900, data.coins);
+		Assert.Equal(1400, data.coins);
 		Assert.Equal(1, data.powerQuestCount);
 		Assert.Equal(1, coinEvents);
 		Assert.False(cs.upgradeSuccess.gameObject.activeSelf);
@@ -204,9 +204,11 @@ public class CostumeTests : EngineTest, IDisposable {
 
 		Assert.True(cs.upgradeObjects[0].activeSelf);
 		menu.SendMessage("OnUpgradeCostume", (object)0);
+		// a second tap before the refresh hides the button: level 5 is the maximum
+		menu.SendMessage("OnUpgradeCostume", (object)0);
 		EngineHost.Run(0.5f);
 		Assert.Equal(5, data.suitHpLevels[1]);
-		Assert.Equal(400, data.coins);
+		Assert.Equal(900, data.coins);
 		Assert.True(cs.upgradeMax[0].activeSelf);
 		Assert.False(cs.upgradeObjects[0].activeSelf);
 	}

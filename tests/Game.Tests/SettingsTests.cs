@@ -21,6 +21,19 @@ public class SettingsTests : EngineTest {
 	}
 
 	[Fact]
+	public void AFirstLaunchKeepsTheDesignersLanguageAtTheNextLaunch() {
+		string english = Language.Get("Lv");
+		for (int launch = 0; launch < 2; launch++) {
+			EngineHost.Reset();
+			Application.persistentDataPath = dataPath;
+			new GameObject("Language").AddComponent<LanguageSetting>().currentLanguage = LanguageCode.TW;
+			EngineHost.Step();
+		}
+		Assert.Equal((int)LanguageCode.TW, PlayerPrefs.GetInt("Language"));
+		Assert.NotEqual(english, Language.Get("Lv"));
+	}
+
+	[Fact]
 	public void TogglesSaveMuteTheMusicAndEffectsAndTellListeners() {
 		PlayerPrefs.SetInt("BGM", 0);
 		GameObject options = new GameObject("Options");
