@@ -27,6 +27,8 @@ public class AudioRecorder : MonoBehaviour {
 	void OnStop()  
 	{     
 		Microphone.End(device.text);  
+		// Nothing was recorded yet.
+		if (audio.clip == null) return;
 		float[] samples = new float[audio.clip.samples *audio.clip.channels];  
 		audio.clip.GetData(samples, 0);  
 		for (int i = 0; i < samples.Length; i++) {  

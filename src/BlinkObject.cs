@@ -44,6 +44,7 @@ public class BlinkObject : MonoBehaviour
             if (blinkRemain <= 0)
             {
                 blinkToggle = 0;
+                displaying = true;
                 EnableHelper(true);
             }
             else
@@ -91,6 +92,7 @@ public class BlinkObject : MonoBehaviour
         blinkRemain = _status ? blinkDuration : 0;
         if (!_status)
         {
+            displaying = true;
             EnableHelper(true);
         }
     }

@@ -34,9 +34,9 @@ public class Button3D : MonoBehaviour {
 						if (animation != null) {
 							animation.Play();
 						}
-						// functionToCall defaults to an empty string, not null, so it is always
-						// sent; target must exist or SendMessage throws.
-						if (functionToCall != null) {
+						// functionToCall defaults to an empty string, which sends nothing; target
+						// must exist or SendMessage throws.
+						if (!string.IsNullOrEmpty(functionToCall)) {
 							target.SendMessage(functionToCall);
 						}
 					}
@@ -46,9 +46,9 @@ public class Button3D : MonoBehaviour {
 	}
 	
 	void CheckMouse() {
-		// GetMouseButton is true on every frame while the button is held, so reusable buttons fire
-		// every frame they are held over.
-		if (Input.GetMouseButton(0)) {
+		// GetMouseButtonDown is true only on the frame the button is pressed, so a held press fires
+		// once.
+		if (Input.GetMouseButtonDown(0)) {
 			RaycastHit hit = new RaycastHit();
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 			if (Physics.Raycast(ray, out hit)) {
@@ -58,7 +58,7 @@ public class Button3D : MonoBehaviour {
 					if (animation != null) {
 						animation.Play();
 					}
-					if (functionToCall != null) {
+					if (!string.IsNullOrEmpty(functionToCall)) {
 						target.SendMessage(functionToCall);
 					}
 				}

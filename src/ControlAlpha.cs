@@ -84,7 +84,8 @@ public class ControlAlpha : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Always reads the renderer material, even when isNgui is set.
+	/// Always reads the renderer material, even when isNgui is set. _duration replaces duration,
+	/// which Update divides by.
 	/// </summary>
 	public void Fade(float _to, float _duration) {
 		if (renderer.material.HasProperty("_alpha")) {
@@ -96,5 +97,6 @@ public class ControlAlpha : MonoBehaviour {
 		toAlpha = _to;
 		// A zero duration makes Update do nothing, so the alpha never changes.
 		timeRemain = _duration;
+		duration = _duration;
 	}
 }

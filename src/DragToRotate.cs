@@ -43,8 +43,8 @@ public class DragToRotate : MonoBehaviour
                 return;
 
             // Touch y counts from the bottom of the screen, so the vertical band runs from
-            // Screen.height - bottomRight.y up to topLeft.y.
-            if (touch.position.y > topLeft.y || touch.position.y < (Screen.height - bottomRight.y))
+            // Screen.height - bottomRight.y up to Screen.height - topLeft.y.
+            if (touch.position.y > (Screen.height - topLeft.y) || touch.position.y < (Screen.height - bottomRight.y))
                 return;
             
             float h = touch.deltaPosition.x * -touchScale;
@@ -66,7 +66,7 @@ public class DragToRotate : MonoBehaviour
             if ( pos.x < topLeft.x ||  pos.x > bottomRight.x)
                 return;
 
-            if (pos.y > topLeft.y || pos.y < (Screen.height - bottomRight.y))
+            if (pos.y > (Screen.height - topLeft.y) || pos.y < (Screen.height - bottomRight.y))
                 return;
 
             // Mouse uses the axis delta instead of pixel delta, which is why it has its own scale.

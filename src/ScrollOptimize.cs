@@ -22,8 +22,8 @@ public class ScrollOptimize : MonoBehaviour {
 		cameraLastPos = uiCamera.transform.position;
 		
 		// Start inverted so any visible collider narrows the range; if none is visible, padding
-		// leaves visibleFrom above visibleTo and every item is hidden.
-		visibleFrom = itemColliders.Count-1;
+		// leaves visibleFrom past the last item and every item is hidden.
+		visibleFrom = itemColliders.Count+paddingCount;
 		visibleTo = 0;
 		for (int i=0; i<itemColliders.Count; i++) {
 			Collider c = (Collider)itemColliders[i];

@@ -206,6 +206,7 @@ public class UIComboHit : MonoBehaviour
 
         if (visible == false)
         {
+            count += _count;
             return;
         }
         
@@ -314,7 +315,7 @@ public class UIComboHit : MonoBehaviour
                     filledCount.fillAmount = (count-(float)min) / (scoreMultiplyLimits[i] - min);
                 }
 
-                effectFever.SetActive(i == scoreMultiplyLimits.Length - 1);
+                effectFever.SetActive(false);
             }
             else
             {
@@ -328,10 +329,11 @@ public class UIComboHit : MonoBehaviour
             }
         }
 
-        // Once count reaches the last limit, no tier matches: all tier objects are off and the
-        // fill uses the first bar, so it goes above 1.
+        // Once count reaches the last limit, no tier matches: all tier objects are off, the fever
+        // effect shows and the fill uses the first bar, so it goes above 1.
         if (found == false)
         {
+            effectFever.SetActive(true);
             filledCount.spriteName = filledCountSprites[0];
             filledCount.fillAmount = count / (float)scoreMultiplyLimits[0];
         }

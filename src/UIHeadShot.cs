@@ -120,7 +120,7 @@ public class UIHeadShot : MonoBehaviour {
 		}
 		else
 		{
-			bonusScores[0].SetValue(delta, "{0}", 0.5f, Animated.True);
+			bonusScores[0].SetValue(score, "{0}", 0.5f, Animated.True);
 		}
 		
 		bonusCount.SetValue(consecutiveCount, "{0}", 0f, Animated.False);

@@ -78,6 +78,8 @@ public class UIMissionCount : MonoBehaviour {
 		missionObtained = 0;
 		missionType = _missionType;
 		fillCount.fillAmount = 0;
+		countToUpdate.Clear();
+		CancelInvoke("UpdateCountAsync");
 	}
 	
 	/// <summary>
@@ -87,5 +89,7 @@ public class UIMissionCount : MonoBehaviour {
 	{
 		missionObtained = 0;
 		fillCount.fillAmount = 0;
+		countToUpdate.Clear();
+		CancelInvoke("UpdateCountAsync");
 	}
 }

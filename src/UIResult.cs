@@ -197,9 +197,8 @@ public class UIResult : MonoBehaviour {
 	void UpdateScore(int _score)
 	{
 		int strongerI = -1;
-		// Index 0 is never reached, so crossing 1000 triggers no effect; crossing 10000 shows
-		// effect 1 and hides effect 0.
-		for (int i = scoreForEffects.Length - 1; i > 0; i --)
+		// Crossing 1000 shows effect 0; crossing 10000 shows effect 1 and hides effect 0.
+		for (int i = scoreForEffects.Length - 1; i >= 0; i --)
 		{
 			// An effect shows only on the update that crosses its threshold.
 			if (score + _score >= scoreForEffects[i] && score < scoreForEffects[i])
@@ -262,6 +261,8 @@ public class UIResult : MonoBehaviour {
 	
 	void ResetScore(int _playerId, PlayerData _missionType, int _missionCount)
 	{
+		missionData.Clear();
+		CancelInvoke("OnMissionTargetObtainedAsync");
 		foreach (UIAnimatedText text in scoreLabelForMission)
 		{
 			text.SetValue(0, "{0}", 0, Animated.False);
@@ -342,8 +343,7 @@ public class UIResult : MonoBehaviour {
 	void SetEffectInactiveHelper()
 	{
 		uiStars.gameObject.SetActive(false);
-		// Index 0 is skipped here as in UpdateScore.
-		for (int i = scoreForEffects.Length - 1; i > 0; i --)
+		for (int i = scoreForEffects.Length - 1; i >= 0; i --)
 		{
 			scoreEffects[i].SetActive(false);
 		}		

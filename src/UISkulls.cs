@@ -56,11 +56,12 @@ public class UISkulls : MonoBehaviour {
 			}
 			
 			// A full counter plays the merge animation and shows the merged icon after 0.5 s.
-			// Reset cancels that pending call.
+			// Reset, or a count below full, cancels that pending call.
 			if( countInternal == skulls.Length )  {
 				animation.Play(mergeAnimation);
 				Invoke("SetMerge", 0.5f);
 			} else {
+				CancelInvoke("SetMerge");
 				skullMerged.SetActive(false);
 			}
 		}

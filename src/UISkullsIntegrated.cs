@@ -42,15 +42,19 @@ public class UISkullsIntegrated : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Matches the pre-spawn event signature; the arguments are ignored and only the count is
-	/// cleared.
+	/// Matches the pre-spawn event signature; the arguments are ignored and the count and the
+	/// pickups still queued are cleared.
 	/// </summary>
 	void Reset(int _dummmy1, PlayerData _dummy2, int _dummy3) {
 		count = 0;
+		countToUpdate.Clear();
+		CancelInvoke("UpdateCountAsync");
 	}
 	
 	void Reset() {
 		count = 0;
+		countToUpdate.Clear();
+		CancelInvoke("UpdateCountAsync");
 	}
 
 	void UpdateCount(int _playerIndex, int _count, int _missionCount) {

@@ -105,6 +105,7 @@ public class HelperTests : EngineTest {
 		Add<AnimatedTexture>(sheet.gameObject, t => t.framesPerSecond = 1);	// 8x1 tiles
 		ghost.sharedMaterial.SetFloat("_alpha", 1);
 		ControlAlpha ghostFade = ghost.gameObject.AddComponent<ControlAlpha>();
+		ghostFade.duration = 0.5f;	// a fade of its own length; the npc's calls give theirs
 		GameObject blinker = Go("Blinker"), hpBar = Go("HpBar"), panel = Go("Panel"), tinted = Go("Tinted"), points = Go("Points");
 		MeshRenderer blinkMesh = Mesh(blinker);
 		blinker.AddComponent<BlinkObject>();
@@ -122,7 +123,7 @@ public class HelperTests : EngineTest {
 		UISprite fill = Part<UISprite>(bar.gameObject);
 		GameObject enemy = Go("Enemy", null, 2), model = Go("Model"), up = Go("Up"), down = Go("Down");
 		Add<FollowBar>(enemy, f => { f.follow = bar; f.filledSprite = fill; });
-		Add<DragToRotate>(model, d => d.topLeft = new Vector2(0, 640));
+		model.AddComponent<DragToRotate>();	// the lower left 600x350 of the screen
 		down.SetActive(false);
 		Switch trapSwitch = Add<Switch>(Go("Switch"), s => { s.buttons = new[] { up, down }; s.traps = new Animation[0]; });
 		Button3D press = Add<Button3D>(Part<BoxCollider>(null).gameObject, b => { b.target = trapSwitch.gameObject; b.functionToCall = "OnPress"; });
@@ -145,9 +146,12 @@ public class HelperTests : EngineTest {
 		Assert.Equal(0.0225f, near.localScale.x, 4);
 		Assert.Equal((enemy.transform, "UICamera", 0.4f), (bar.target, bar.transform.parent.name, fill.fillAmount));
 		Assert.InRange(model.transform.rotation.eulerAngles.y, 300, 359.9f);
+		Assert.Equal(0.936f, ghost.sharedMaterial.GetFloat("_alpha"), 3);	// 0.08 s of 1 s
 
 		Input.SetMouse(0, false, Vector3.zero);
+		Input.SetTouch(new Vector2(300, 400), TouchPhase.Moved, new Vector2(-80, 0));	// a finger turns it back
 		EngineHost.Run(1.2f);
+		Assert.InRange(Mathf.Abs(model.transform.rotation.eulerAngles.y - 180), 179, 180);	// back to about 0
 		Assert.Same(flash.materialOri[0], body.sharedMaterial);
 		body.SendMessage("ChangeColor", 1);
 		Assert.Same(blue, body.sharedMaterial);
@@ -162,6 +166,19 @@ public class HelperTests : EngineTest {
 		Input.SetTouch(new Vector2(480, 320), TouchPhase.Began);	// the screen's centre: on the cube
 		EngineHost.Run(1f);
 		Assert.True(press.used && down.activeSelf && !up.activeSelf && pointsLabel.color.a == 0);
+	}
+
+	[Fact]
+	public void AReusable3DButtonHeldDownSendsItsMessageOnce() {
+		Go("Main Camera", null, 0, 0, -10, "MainCamera").AddComponent<Camera>();
+		GameObject options = Go("Options");
+		UIToggle music = Part<UIToggle>(options);
+		Add<OptionController>(options, o => { o.toggleBgm = music; o.toggleSfx = Part<UIToggle>(options); });
+		Add<Button3D>(Part<BoxCollider>(null).gameObject, b => { b.target = music.gameObject; b.functionToCall = "OnClick"; b.useOnce = false; });
+		EngineHost.Step();
+		Input.SetMouse(0, true, new Vector3(480, 320, 0));	// held on the cube
+		EngineHost.Step(4);
+		Assert.Equal(0, PlayerPrefs.GetInt("BGM", 1));
 	}
 
 	// A scene's music and the GameController that plays the scene's sounds.

@@ -133,6 +133,7 @@ public class HudTests : EngineTest {
 		Assert.Equal(1, data.headshotComboQuest1Count[0]);
 		EngineHost.Run(3.6f);
 		Assert.Equal(8300 + 1500, UIResult.score);
+		Assert.Equal("1500", hs.bonusScores[0].label.text);	// the running bonus
 		Raise(typeof(PlayerController), "onBreakCombo", false);
 		Assert.Equal(0, c.count);
 
@@ -163,8 +164,10 @@ public class HudTests : EngineTest {
 		Show();
 		PlayerController.RunFinish(0);
 		UIComboHit c = r.uiComboHit[0];
-		int[] tiers = Enumerable.Range(1, 45).Select(i => { Hits(1); return c.scoreMultiply; }).ToArray();
+		bool feverBefore40 = false;
+		int[] tiers = Enumerable.Range(1, 45).Select(i => { Hits(1); feverBefore40 |= i < 40 && c.effectFever.activeSelf; return c.scoreMultiply; }).ToArray();
 		Assert.Equal(new[] { 1, 1, 2, 3, 3 }, new[] { tiers[8], tiers[18], tiers[19], tiers[29], tiers[44] });
+		Assert.False(feverBefore40);
 		Assert.True(c.IsFever() && c.effectFever.activeSelf);
 
 		Raise(typeof(Npc), "onHostageHit", true);
@@ -185,6 +188,16 @@ public class HudTests : EngineTest {
 		human.shielded = false;
 		Raise(typeof(PositionTrigger), "onTriggerHitted");
 		Assert.Equal(0, c.count);
+	}
+
+	[Fact]
+	public void AHiddenComboCounterCountsHitsIntoFever() {
+		UIResult r = Hud(Runner(false));
+		UIComboHit c = r.uiComboHit[0];
+		c.visible = false;
+		Show();
+		Hits(40);
+		Assert.True(c.count == 40 && c.IsFever() && c.killedCount == 40);
 	}
 
 	[Fact]
@@ -272,6 +285,11 @@ public class HudTests : EngineTest {
 		EngineHost.Step(1);
 		Assert.All(skulls.uiSkulls, s => Assert.Equal(0, s.count));
 		Assert.Equal(new[] { 0f, 0f }, new[] { bar.fillCount.fillAmount, cups.progress[0].fillAmount });
+		// a pickup still waiting to show when the game restarts is dropped
+		pickup.SendMessage("UpdatePlayer", "Player1");
+		game.Restart();
+		EngineHost.Run(1.1f);
+		Assert.All(skulls.uiSkulls, s => Assert.Equal(0, s.count));
 
 		// the mission effect's icon as its npc assigns it: an npc's group's
 		MissionIcon icon = Add<MissionIcon>(t);
