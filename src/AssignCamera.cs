@@ -66,7 +66,7 @@ public class AssignCamera : MonoBehaviour {
 			GameObject _aiStartTagObj = GameObject.FindGameObjectWithTag(aiStartTag);
 			// Taken before the start object is moved, so the AI keeps its authored distance from
 			// the player start.
-			Vector3 _posOffset = _aiStartTagObj.transform.position - _startObj.transform.position;
+			Vector3 _posOffset = (_aiStartTagObj != null && _startObj != null) ? _aiStartTagObj.transform.position - _startObj.transform.position : Vector3.zero;
 
 			if(_go != null) {
 				_go.transform.position = players[startAt].position + startOffset;
@@ -86,7 +86,9 @@ public class AssignCamera : MonoBehaviour {
 				playerPos[1] = _aiObj.transform.position;
 			}
 
-			_aiStartTagObj.transform.position = players[startAt].position + startOffset + _posOffset;
+			if(_aiStartTagObj != null) {
+				_aiStartTagObj.transform.position = players[startAt].position + startOffset + _posOffset;
+			}
 
 			// Only the first two pipe tags have a position slot. A third tag would index past
 			// playerPos.

@@ -180,6 +180,8 @@ public class AssignMultiSpawner : GameObjectPro
 
             if (assignAttackDirection)
             {
+                // One direction per path; earlier values keep their index.
+                System.Array.Resize(ref multiSpawner.attackDirections, multiSpawner.spawnLocations.Length);
                 for (int i = 0; i < multiSpawner.spawnLocations.Length; i++)
                 {
                     // The direction is read from fixed places counted from the end of the name:

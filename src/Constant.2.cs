@@ -167,12 +167,13 @@ public partial class Constant {
 		if ( (int)SavedData.Instance.stageUnlocked == 2 && (int)SavedData.Instance.stageScores[2] <= 0 ) {
 			return (int)QuestReward.DoubleCoinDrop;
 		}
-		// Chances add up cumulatively: with {0.5, 0.3, 0.2}, a roll of 0.7 returns index 1. A
-		// fresh random value is drawn per step, so the real odds differ from the listed ones.
+		// Chances add up cumulatively: with {0.5, 0.3, 0.2}, a roll of 0.7 returns index 1. One
+		// roll is drawn for the whole row, so each index comes with its listed chance.
 		float _rewardRate = 0;
+		float _roll = UnityEngine.Random.value;
 		for (int i=0; i<stageRewardChances[_stageId].Length; ++i) {
 			_rewardRate += stageRewardChances[_stageId][i];
-			if (UnityEngine.Random.value <= _rewardRate) {
+			if (_roll <= _rewardRate) {
 				return i;
 			}
 		}

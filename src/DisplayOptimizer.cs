@@ -103,7 +103,7 @@ public class DisplayOptimizer : MonoBehaviour
 			return;
 
 		//Trun on zones in front
-		if ( (player1.position.x - zones[nextToAppear].transform.position.x) < appearRadius)
+		if ( zones.Length > 0 && (player1.position.x - zones[nextToAppear].transform.position.x) < appearRadius)
 		{
 			zones[nextToAppear].SetActive(true);
 			// Clamped to the last index, so the final zone keeps being checked instead of running
@@ -112,7 +112,7 @@ public class DisplayOptimizer : MonoBehaviour
 		}
 		
 		//Trun off zones back
-		if (zones[nextToDisappear].transform.position.x - player1.position.x > appearRadius)
+		if (zones.Length > 0 && zones[nextToDisappear].transform.position.x - player1.position.x > appearRadius)
 		{
 			zones[nextToDisappear].SetActive(false);
 			nextToDisappear = Mathf.Min(nextToDisappear + 1, zones.Length-1);

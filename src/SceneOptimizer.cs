@@ -40,14 +40,11 @@ public class SceneOptimizer : MonoBehaviour {
 	
 	/// <summary>
 	/// Every trap is enabled for one physics step so it can receive Restart, then disabled again;
-	/// Update re-enables the ones near a player.
+	/// Update then walks from the first trap again and re-enables the ones near a player.
 	/// </summary>
 	IEnumerator Restart () {
-		// Waits before resetting the indices and traps.
+		// Waits before resetting the traps and the indices.
 		yield return new WaitForSeconds(1.5f);
-		nextToAppear = 0;
-		nextToDisappear = 0;
-		nextToAppear2 = 0;
 		
 		for (int i=0; i<assignTriggers.traps.Length; i++) {
 			assignTriggers.traps[i].gameObject.SetActive(true);
@@ -55,6 +52,10 @@ public class SceneOptimizer : MonoBehaviour {
 			yield return new WaitForFixedUpdate();
 			assignTriggers.traps[i].gameObject.SetActive(false);
 		}
+		// Reset only now: a trap that Update turned on during the loop was turned off again by it.
+		nextToAppear = 0;
+		nextToDisappear = 0;
+		nextToAppear2 = 0;
 	}
 	
 	void OnRestart () {

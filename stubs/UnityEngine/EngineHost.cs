@@ -16,6 +16,7 @@ namespace UnityEngine {
 		internal static Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
 		static Dictionary<string, MethodInfo[]> methods = new Dictionary<string, MethodInfo[]>();
 		internal static string levelToLoad;
+		static float fixedTime;
 
 		/// <summary>Raised after a scene has been loaded, with its name.</summary>
 		public static event Action<string> sceneLoaded;
@@ -41,6 +42,7 @@ namespace UnityEngine {
 			levelToLoad = null;
 			sceneLoaded = null;
 			Time.Reset();
+			fixedTime = 0f;
 			Application.loadedLevelName = "";
 			Application.isPlaying = true;
 			Input.Reset();
@@ -74,10 +76,13 @@ namespace UnityEngine {
 		static void Frame() {
 			Time.Advance();
 			RunStarts();
-			foreach (MonoBehaviour b in behaviours.ToArray())
-				if (b.live)
-					Message(b, "FixedUpdate");
-			Resume(c => c.waitFor is WaitForFixedUpdate);
+			// As many fixed steps as the frame's time holds: one a frame while both steps are equal.
+			for (fixedTime += Time.deltaTime; fixedTime >= Time.fixedDeltaTime; fixedTime -= Time.fixedDeltaTime) {
+				foreach (MonoBehaviour b in behaviours.ToArray())
+					if (b.live)
+						Message(b, "FixedUpdate");
+				Resume(c => c.waitFor is WaitForFixedUpdate);
+			}
 			Physics.Simulate();
 			RunStarts();
 			foreach (MonoBehaviour b in behaviours.ToArray())

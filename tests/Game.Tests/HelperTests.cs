@@ -81,18 +81,28 @@ public class HelperTests : EngineTest {
 
 		// the runner heads to lower x: traps and zones near it are shown, those it has passed hidden
 		PlayerController runner = Runner();
-		Add<GameController>(Go("GameController", null, 0, 0, 0, "GameController"), g => g.timeToRun = 100);
-		GameObject[] traps = new[] { -10, -40, -80 }.Select(x => Go("Trap", null, x)).ToArray();
+		GameController gc = Add<GameController>(Go("GameController", null, 0, 0, 0, "GameController"), g => g.timeToRun = 100);
+		GameObject[] traps = new[] { -10, -15, -40, -80 }.Select(x => Go("Trap", null, x)).ToArray();
 		GameObject[] zones = new[] { 0, -80 }.Select(x => Go("Zone", null, x, 0, 0, "Zone")).ToArray();
 		GameObject stage = Go("Stage");
-		AssignTriggers at = Add<AssignTriggers>(stage, t => { t.traps = traps.Select(g => g.transform).ToArray(); t.trapTypes = new int[3]; });
+		AssignTriggers at = Add<AssignTriggers>(stage, t => { t.traps = traps.Select(g => g.transform).ToArray(); t.trapTypes = new int[4]; });
 		Add<SceneOptimizer>(stage, s => s.assignTriggers = at);
 		stage.AddComponent<DisplayOptimizer>();
 		EngineHost.Run(2f);
-		Assert.Equal(new[] { true, false, false, true, false }, Active(traps.Concat(zones).ToArray()));
+		Assert.Equal(new[] { true, true, false, false, true, false }, Active(traps.Concat(zones).ToArray()));
 		runner.transform.position = new Vector3(-60, 0, 0);
 		EngineHost.Step(3);
-		Assert.Equal(new[] { false, true, false, false, true }, Active(traps.Concat(zones).ToArray()));
+		Assert.Equal(new[] { false, false, true, false, false, true }, Active(traps.Concat(zones).ToArray()));
+
+		// a restart on a device with two frames a physics step: the traps by the start are on again
+		try {
+			Time.deltaTime = 0.01f;
+			gc.SendMessage("Restart");
+			EngineHost.Run(2f);
+		} finally {
+			Time.deltaTime = 0.02f;
+		}
+		Assert.Equal(new[] { true, true, false, false }, Active(traps));
 	}
 
 	[Fact]
@@ -241,7 +251,7 @@ public class HelperTests : EngineTest {
 		Go("Enemy_a03_p", zone, 0, 0, 0, "Enemy");
 		Prefab("02_NPCs/Enemy_a03_p");
 		StageSetting setting = stage.AddComponent<StageSetting>();
-		MultiSpawner spawner = Add<MultiSpawner>(Go("Spawner_1", stage), m => m.id = 1);
+		MultiSpawner spawner = Add<MultiSpawner>(Go("Spawner_1", stage), m => { m.id = 1; m.attackDirections = new AttackDirection[1]; });	// saved with one path
 		AssignMultiSpawner ams = spawner.gameObject.AddComponent<AssignMultiSpawner>();
 		ams.zoneToAssign = zone.transform;
 		ams.assignNow = coins.assignNow = cams.autoAssignment = true;
@@ -306,6 +316,7 @@ public class HelperTests : EngineTest {
 		EngineHost.Step();
 
 		Assert.Equal(new[] { "PathA_L__", "PathB___U" }, spawner.spawnLocations.Select(t => t.name));
+		Assert.Equal(new[] { AttackDirection.Left, AttackDirection.Up }, spawner.attackDirections);
 		Assert.Equal(("Enemy_a03_p", 2), (spawner.prespawnPrefabs[0].name, spawner.prespawnNpcIds[0]));	// in play the table puts Enemy_a02_p there
 		Assert.Equal(new[] { "Mark200", "Mark102", "Mark101", "Mark50" }, coins.markers.Select(m => m.name));
 		Assert.Equal(new[] { true, true, true, false }, coins.withCoin);	// stage 0's table

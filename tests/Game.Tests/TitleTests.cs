@@ -214,6 +214,33 @@ public class TitleTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
+	public void EachStageRewardIsDrawnWithItsListedChance() {
+		SetPoints(5, 3);
+		SavedData.Instance.stageUnlocked = 1;
+		LoadTitle();
+		float[] chances = Constant.stageRewardChances[1];
+		int[] rewards = Constant.possibleStageRewards[1];
+		int[] drawn = new int[3];
+		try {
+			// a stage row of three rewards
+			Constant.stageRewardChances[1] = new float[] { 0.5f, 0.3f, 0.2f };
+			Constant.possibleStageRewards[1] = new int[] { (int)Constant.QuestReward.Coin, (int)Constant.QuestReward.Diamond, (int)Constant.QuestReward.DoubleCoinDrop };
+			Click(select.buttons[1].gameObject);
+			UnityEngine.Random.seed = 1;
+			for (int i = 0; i < 3000; i++) {
+				gc.SendMessage("OnMain");	// back from the opponents, then start again
+				Click(select.startButton);
+				drawn[SavedData.currentStageReward]++;
+			}
+		} finally {
+			Constant.stageRewardChances[1] = chances;
+			Constant.possibleStageRewards[1] = rewards;
+		}
+		int[] listed = { 1500, 900, 600 };
+		for (int i = 0; i < 3; i++) Assert.InRange(drawn[i], listed[i] - 100, listed[i] + 100);
+	}
+
+	[Fact]
 	public void TooLittleApOpensTheRefillWhichDiamondsPayAndTheBattleStarts() {
 		SetPoints(0, 3);
 		SavedData.Instance.iapCoins = Constant.rechargeCost + 2;
