@@ -577,7 +577,7 @@ public class FacebookController : MonoBehaviour
 				// from people not in fbFriends, and unknown types fall to the else branch and are
 				// deleted on the server. fbFriends must therefore be filled by QueryFriends first,
 				// or every request is deleted.
-				if(friend != null && (type == "2" || type == "3") && !heartRequests.ContainsKey(flend_uid) && !heartReturns.ContainsKey(flend_uid))
+				if(friend != null && (type == "2" && !heartRequests.ContainsKey(flend_uid) || type == "3" && !heartReturns.ContainsKey(flend_uid)))
                 {
                     if (type == "2")
                         heartRequests[flend_uid] = 1;

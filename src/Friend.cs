@@ -61,7 +61,7 @@ public class Friend
 
     /// <summary>
     /// Keyed by userId, not fId, so there is one entry per player, and Add with an existing userId
-    /// replaces the stored Friend.
+    /// replaces the stored Friend and its count.
     /// </summary>
     public static Hashtable hash = new Hashtable();
     public static void Add(
@@ -77,6 +77,11 @@ public class Friend
         int _currentSuit)
     {
         Friend f = new Friend(_fid, _userId, _name, _level, _battle, _win, _lose, _accepted, _suits, _currentSuit);
+        Friend old = Get(_userId);
+        if (old != null)
+        {
+            if (old.accepted) friendCount--; else requestCount--;
+        }
         hash[_userId] = f;
 
         if (_accepted)

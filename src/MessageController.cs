@@ -118,6 +118,8 @@ public class MessageController : MonoBehaviour {
 						break;
 				}
 			}
+			if (count >= _count)
+				break;
 		}
 		SortHelper(ref _to, _start, _increment);
 	}

@@ -60,10 +60,7 @@ public class PlayerConnection : MonoBehaviour {
 						SDNet.Instance.ContactMasterServer(OnNetMasterServerReply)
 						);
 
-				// The device identifier is written into both password fields, so login and
-				// registration use it as the password rather than anything the player types.
-				loginPassword.label.text = SystemInfo.deviceUniqueIdentifier;
-				newPassword.label.text = SystemInfo.deviceUniqueIdentifier;
+				// Login and registration send the password the player types.
 				loginUserName.label.text = PlayerPrefs.GetString("user_name", "demo_user");
 		}
 
@@ -92,28 +89,13 @@ public class PlayerConnection : MonoBehaviour {
 				state = State.waiting;
 				loginMessage.text = "Saving settings online ...";
 
-				// This flips the e-mail notify option between 0 and 1 on every save, so two saves
-				// in a row restore the old value. Any value other than 0 becomes 0.
-				if (Game.Instance.opt_email_notify == 0)
-						Game.Instance.opt_email_notify = 1;
-				else
-						Game.Instance.opt_email_notify = 0;
-
-				JSONObject npc1 = new JSONObject();
-				npc1.Add("npc1", 1.0);
-				npc1.Add("npc2", 2.0);
-				npc1.Add("npc3", "shit");
-
-				// The fields sent are fixed values and do not include the toggled notify option.
-				// OnUserUpdated ignores the reply.
+				// The player's e-mail notify option is sent as it is. OnUserUpdated ignores the reply.
 				SDNet.Instance.PriorityRequest(
 						Game.Instance.MainUrl + "update_user/",
 				OnUserUpdated,
 				new Dictionary<string, string>()
 				{
-						{"win", "1"},
-						{"lose", "1"},
-						{"npc_1", npc1.ToString()},
+						{"opt_email_notify", Game.Instance.opt_email_notify.ToString()},
 				}
 				);
 		}
@@ -141,9 +123,7 @@ public class PlayerConnection : MonoBehaviour {
 			}
 
 				state = State.waiting;
-				// This is appended rather than assigned, so any earlier text in the label stays in
-				// front of it.
-				loginMessage.text += "Processing registration ...";
+				loginMessage.text = "Processing registration ...";
 
 				StartCoroutine(
 						SDNet.Instance.Register(OnNetRegisterReply
@@ -455,11 +435,12 @@ public class PlayerConnection : MonoBehaviour {
 					string name = res.GetString("name");
 
 					RemoveFriendRequestFromDisplay(selectedFriendRequest);
-					// The new friend is added with status 0, while the request list still keeps
-					// the entry.
+					RemoveFriendReq(selectedFriendRequest);
+					// The new friend is added with status 0 and the request leaves the request list.
 					Chat.Instance.friends.Add(new Chat.ChatPlayer(fid, 0, name));
 					Chat.Instance.UpdateNamesCache();
 					DisplayFriends();
+					DisplayFriendRequests();
 
 					friendMessage.text = "Friend Confirmed";
 			} else {
@@ -474,6 +455,7 @@ public class PlayerConnection : MonoBehaviour {
 					RemoveFriendRequestFromDisplay(selectedFriendRequest);
 					RemoveFriendReq(selectedFriendRequest);
 					Chat.Instance.UpdateNamesCache();
+					DisplayFriendRequests();
 					// The selection is reset to 0 so the same id is not reused by a later reply.
 					selectedFriendRequest = 0;
 			}
@@ -485,6 +467,7 @@ public class PlayerConnection : MonoBehaviour {
 					RemoveFriendFromDisplay(selectedFriend);
 					RemoveFriend(selectedFriend);
 					Chat.Instance.UpdateNamesCache();
+					DisplayFriends();
 					selectedFriend = 0;
 			}
 	}
@@ -505,15 +488,12 @@ public class PlayerConnection : MonoBehaviour {
 									new Chat.ChatPlayer(fid, status, name));
 					}
 
-					// has_friends is set from the request count here, so whichever list answers
-					// last decides its value.
-					has_friends = false;
+					// has_friends follows the friend list only, whichever list answers last.
 					if (Chat.Instance.requests.Count > 0) {
 							Chat.Instance.requests.Sort(delegate(Chat.ChatPlayer f1, Chat.ChatPlayer f2) {
 									return f1.name.CompareTo(f2.name);
 							}
 							);
-							has_friends = true;
 					}
 
 					Chat.Instance.UpdateNamesCache();

@@ -45,11 +45,14 @@ public class RankingController : GameObjectPro
     {
         FacebookController.onFetchImageToMaterialFinished -= OnFetchImageFinished;
 
-        // Rows are destroyed on disable, but items and count are not reset here, so the next
-        // display reuses these entries.
+        // Rows are destroyed on disable and forgotten with their icons and count, so the next
+        // display adds new ones from the first rank.
         foreach (GameObject obj in items) {
             Destroy(obj);
         }
+        items.Clear();
+        iconOfItems.Clear();
+        count = 0;
         scrollOptimize.Clear();
     }
 

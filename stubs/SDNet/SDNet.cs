@@ -6,7 +6,7 @@
 //   login/       Login                fields: name, pw                    reply: error (shown even on success), opt_email_notify (number, optional)
 //   register/    Register             fields: email, pw, name, extra1, extra2, extra3 (the game sends email and extras empty)
 //                                                                         reply: friend_code, error
-//   update_user/ PriorityRequest      fields: win, lose, npc_1 (JSON text) reply: not read
+//   update_user/ PriorityRequest      fields: opt_email_notify (number)   reply: not read
 //   listf/       NormalRequest        fields: none                        reply: friends[] {fid: "<int>", status: <number>, name}
 //   listfreq/    NormalRequest        fields: none                        reply: the requests, also under "friends", same shape
 //   confirmf/    NormalRequest        fields: fid                         reply: fid ("<int>"), name

@@ -114,19 +114,19 @@ public class FacebookTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
-	public void HeartRequestsKeepOnePerFriendAndDeleteTheRest() {
-		Facebook.appRequests = new List<object> { Request("r1", "8", "2"), Request("r2", "8", "3"), Request("r3", "9", "3"), Request("r4", "5", "2"), Request("r5", "9", "1") };
+	public void HeartRequestsKeepOneOfEachTypePerFriendAndDeleteTheRest() {
+		Facebook.appRequests = new List<object> { Request("r1", "8", "2"), Request("r2", "8", "3"), Request("r3", "9", "3"), Request("r4", "5", "2"), Request("r5", "9", "1"), Request("r6", "8", "2") };
 		int done = 0;
 		FacebookController.onQueryHeartRequestFinished += () => done++;
 		fb.FBLogin();
 		fb.QueryFriends();
 		fb.QueryHeartRequest();
 		Assert.Equal(1, done);
-		Assert.Equal(new[] { "8 r1 2 Bob", "9 r3 3 Cat" }, FacebookController.appRequests.Select(r => r.senderId + " " + r.requestId + " " + r.type + " " + r.name));
+		Assert.Equal(new[] { "8 r1 2 Bob", "8 r2 3 Bob", "9 r3 3 Cat" }, FacebookController.appRequests.Select(r => r.senderId + " " + r.requestId + " " + r.type + " " + r.name));
 		Assert.True(FacebookController.heartRequests.ContainsKey("8") && FacebookController.heartReturns.ContainsKey("9"));
-		Assert.Equal(new[] { "r1", "r3" }, Facebook.appRequests.Select(r => ((Dictionary<string, object>)r)["id"]));
+		Assert.Equal(new[] { "r1", "r2", "r3" }, Facebook.appRequests.Select(r => ((Dictionary<string, object>)r)["id"]));
 		fb.DeleteRequest("r1");
-		Assert.Single(Facebook.appRequests);
+		Assert.Equal(2, Facebook.appRequests.Count);
 	}
 
 	[Fact]

@@ -50,25 +50,32 @@ public class ServerTests : EngineTest, IDisposable {
 		return pc;
 	}
 
+	// The player types the name and the password.
 	static PlayerConnection LoggedIn(string _name) {
 		PlayerConnection pc = AccountScreen();
 		Wait(() => pc.loginMessage.text == "Current version: 1.2.0");
 		pc.loginUserName.label.text = _name;
+		pc.loginPassword.label.text = "pw-" + _name;
 		pc.SendMessage("OnLogin");
 		Wait(() => pc.loginMessage.text.StartsWith("Login success"));
 		return pc;
 	}
 
 	[Fact]
-	public void AccountScreenChecksTheVersionThenLogsInWithTheDeviceIdOrShowsTheRefusal() {
-		server.AddUser("alice", device);
-		server.AddUser("bobby", "another-device");
+	public void AccountScreenChecksTheVersionThenLogsInWithTheTypedPasswordOrShowsTheRefusalAndSavesTheNotifyOption() {
+		server.AddUser("alice", "pw-alice").emailNotify = 1;
+		server.AddUser("bobby", device);
 		PlayerConnection pc = LoggedIn("alice");
 		Assert.Equal("alice", PlayerPrefs.GetString("user_name"));
-		pc.loginUserName.label.text = "bobby";
-		pc.SendMessage("OnLogin");
-		Wait(() => pc.loginMessage.text.StartsWith("Login failed"));
-		Assert.Equal("Login failed: Wrong name or password", pc.loginMessage.text);
+		pc.SendMessage("OnSave");
+		Assert.Equal(("Saving settings online ...", 1), (pc.loginMessage.text, Game.Instance.opt_email_notify));
+		// only a name typed: the device's identifier is no password
+		PlayerConnection other = AccountScreen();
+		Wait(() => other.loginMessage.text == "Current version: 1.2.0");
+		other.loginUserName.label.text = "bobby";
+		other.SendMessage("OnLogin");
+		Wait(() => other.loginMessage.text.StartsWith("Login failed"));
+		Assert.Equal("Login failed: Wrong name or password", other.loginMessage.text);
 		Assert.Equal("alice", PlayerPrefs.GetString("user_name"));
 
 		server.version = "1.2.1";
@@ -91,29 +98,31 @@ public class ServerTests : EngineTest, IDisposable {
 		Wait(() => pc.newUserMessage.text != "");
 		Assert.Equal("\nERROR: The name is taken\n", pc.newUserMessage.text);
 		pc.newUserName.label.text = "ab.cd";
+		pc.newPassword.label.text = "pw-ab.cd";
 		pc.SendMessage("OnConfirmNewUser");
 		Wait(() => pc.newUserMessage.text.StartsWith("Register Complete"));
-		Assert.Equal(device, server.users.Find(u => u.name == "ab.cd").pw);
+		Assert.Equal("pw-ab.cd", server.users.Find(u => u.name == "ab.cd").pw);
 	}
 
 	[Fact]
-	public void FriendPanelListsFriendsAndRequestsByNameAndConfirmsAndRemoves() {
-		GameServer.User me = server.AddUser("alice", device);
-		GameServer.User zed = server.AddUser("zed", "x"), carl = server.AddUser("carl", "x"), mia = server.AddUser("mia", "x");
+	public void FriendPanelListsFriendsAndRequestsByNameAndConfirmsDeniesAndRemovesTheirRows() {
+		GameServer.User me = server.AddUser("alice", "pw-alice");
+		GameServer.User zed = server.AddUser("zed", "x"), carl = server.AddUser("carl", "x"), mia = server.AddUser("mia", "x"), nina = server.AddUser("nina", "x");
 		server.AddFriends(me, zed);
 		server.AddFriends(me, carl);
 		server.AddRequest(me, server.AddUser("bobby", "x"));
 		server.AddRequest(mia, me);
+		server.AddRequest(nina, me);
 		PlayerConnection pc = LoggedIn("alice");
 		pc.SendMessage("OnFriends");
 		Assert.True(pc.panelFriends.activeSelf);
-		Wait(() => Chat.Instance.friends.Count == 3 && Chat.Instance.requests.Count == 1);
+		Wait(() => Chat.Instance.friends.Count == 3 && Chat.Instance.requests.Count == 2);
 		Assert.Equal(new[] { "bobby", "carl", "zed" }, Chat.Instance.friends.ConvertAll(f => f.name).ToArray());
 		Assert.Equal(4, Chat.Instance.friends[0].status);
-		Assert.Equal(mia.id, Chat.Instance.requests[0].id);
+		Assert.Equal(new[] { mia.id, nina.id }, Chat.Instance.requests.ConvertAll(f => f.id).ToArray());
 		EngineHost.Step();
 		Assert.Equal(3, pc.friendListGridTransform.childCount);
-		Assert.Equal(1, pc.friendRequestGridTransform.childCount);
+		Assert.Equal(2, pc.friendRequestGridTransform.childCount);
 
 		pc.SendMessage("OnConfirmFriendRequest", mia.id);
 		Wait(() => pc.friendMessage.text == "Friend Confirmed");
@@ -121,15 +130,24 @@ public class ServerTests : EngineTest, IDisposable {
 		Assert.Contains(mia.id, me.friends);
 		EngineHost.Step();
 		Assert.Equal(4, pc.friendListGridTransform.childCount);
+		Assert.Equal(new[] { nina.id }, Chat.Instance.requests.ConvertAll(f => f.id).ToArray());
+		Assert.Equal(1, pc.friendRequestGridTransform.childCount);
+
+		pc.SendMessage("OnDenyFriendRequest", nina.id);
+		Wait(() => Chat.Instance.requests.Count == 0);
+		EngineHost.Step();
+		Assert.Equal(0, pc.friendRequestGridTransform.childCount);
 
 		pc.SendMessage("OnRemoveFriend", zed.id);
 		Wait(() => !Chat.Instance.friends.Exists(f => f.id == zed.id));
 		Assert.DoesNotContain(zed.id, me.friends);
+		EngineHost.Step();
+		Assert.Equal(3, pc.friendListGridTransform.childCount);
 	}
 
 	[Fact]
 	public void FriendRequestIsSentByNameOrTheServerErrorShown() {
-		GameServer.User me = server.AddUser("alice", device);
+		GameServer.User me = server.AddUser("alice", "pw-alice");
 		GameServer.User carl = server.AddUser("carl", "x");
 		server.AddFriends(me, server.AddUser("zed", "x"));
 		PlayerConnection pc = LoggedIn("alice");

@@ -149,6 +149,16 @@ public class SocialTests : EngineTest, IDisposable {
 		Assert.Equal(("friend12", "Lv 5", "OnFriendDetailBack"), (detail.friendName.text, detail.level.text, DetailBack()));
 	}
 
+	[Fact]
+	public void AStoredPlayerAddedAgainIsCountedOnce() {
+		Friend.friendCount = Friend.requestCount = 0;
+		Friend.Add("1", "8", "ann", 0, 0, 0, 0, false, null, 0);
+		Friend.Add("2", "9", "bob", 0, 0, 0, 0, false, null, 0);
+		Friend.Add("1", "8", "ann", 3, 0, 0, 0, false, null, 0);
+		Friend.Add("2", "9", "bob", 3, 0, 0, 0, true, null, 0);
+		Assert.Equal((1, 1, 2), (Friend.friendCount, Friend.requestCount, Friend.hash.Count));
+	}
+
 	// The request screen with its details loaded.
 	UIFriendRequest Requests() {
 		gc.SendMessage("FriendRequest");
@@ -315,6 +325,11 @@ public class SocialTests : EngineTest, IDisposable {
 		root.SetActive(false);
 		EngineHost.Step();
 		Assert.All(rows, r => Assert.True(r == null));
+		// shown again: the tab builds new rows from the first rank
+		root.SetActive(true);
+		root.SendMessage("OnRankingChange", 1);
+		rows = rc.items.Cast<GameObject>().Select(g => g.GetComponent<UIWidgets>()).ToArray();
+		Assert.Equal("1,150.0,Lv 3,cat Rank_Kill 2,20.0,Lv 1,dan", shown());
 	}
 
 	[Fact]
