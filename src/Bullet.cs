@@ -109,12 +109,9 @@ public class Bullet : GameObjectPro {
 	}
 	
 	public void CheckFrom() {
-		// isFromPlayer is only set here and never reset, so a pooled bullet stays marked as from a
-		// player after CheckFrom has once found a PlayerController.
+		// Set on every shot, as a pooled bullet may be fired by a player and later by an enemy.
 		fromPlayer = from != null ? from.gameObject.GetComponent<PlayerController>() : null;
-		if (fromPlayer != null) {
-			isFromPlayer = true;
-		}
+		isFromPlayer = fromPlayer != null;
 	}
 
 	public void OnSpawned() {
@@ -385,7 +382,7 @@ public class Bullet : GameObjectPro {
 							if (pm != null) {
 								PlayerController pc = tranformTostore.GetComponent<PlayerController>();
 								Npc npc = tranformTostore.GetComponent<Npc>();
-								if ((npc != null && (!npc.isHostage || pm.messageReceiver == npc.gameObject)) || (pc != null && (canBeShot || pc.canBeShot))) {
+								if ((npc != null && (!npc.isHostage || tranformTostore == target)) || (pc != null && (canBeShot || pc.canBeShot))) {
 									SpawnEffect(other);
 									pm.SendMessage("OnHit", this, SendMessageOptions.DontRequireReceiver);
 									if (!shootThrough) {
@@ -468,7 +465,7 @@ public class Bullet : GameObjectPro {
 						} else if ((((other.tag == "Player1" || other.tag == "Player2" || other.tag == "Friend") && isFromPlayer == false) || other.tag == "Enemy")) {
 							PlayerController pc = tranformTostore.GetComponent<PlayerController>();
 							Npc npc = tranformTostore.GetComponent<Npc>();
-							if ((npc != null && (!npc.isHostage || tranformTostore.gameObject == npc.gameObject)) || (pc != null && (canBeShot || pc.canBeShot))) {
+							if ((npc != null && (!npc.isHostage || tranformTostore == target)) || (pc != null && (canBeShot || pc.canBeShot))) {
 								SpawnEffect(other);
 								if (pm != null) {
 									pm.SendMessage("OnHit", this, SendMessageOptions.DontRequireReceiver);
@@ -491,7 +488,7 @@ public class Bullet : GameObjectPro {
 					if ((((other.tag == "Player1" || other.tag == "Player2" || other.tag == "Friend") && isFromPlayer == false) || other.tag == "Enemy")) {
 						PlayerController pc = tranformTostore.GetComponent<PlayerController>();
 						Npc npc = tranformTostore.GetComponent<Npc>();
-						if ((npc != null && (!npc.isHostage || tranformTostore.gameObject == npc.gameObject)) || (pc != null && (canBeShot || pc.canBeShot))) {
+						if ((npc != null && (!npc.isHostage || tranformTostore == target)) || (pc != null && (canBeShot || pc.canBeShot))) {
 							SpawnEffect(other);
 							if (pm != null) {
 								pm.SendMessage("OnHit", this, SendMessageOptions.DontRequireReceiver);

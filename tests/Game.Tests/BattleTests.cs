@@ -442,4 +442,38 @@ public class BattleTests : EngineTest {
 		Frames(1f);
 		Assert.Equal(2f, pirate.hp);
 	}
+
+	// The human's shot at the cover goes back to the pool, and the pool gives it to the axe man's
+	// gun next: as his it hits the human. The human's next shot, at the axe man, passes the
+	// hostage standing in its way.
+	[Fact]
+	public void ABulletTakesTheSideOfItsNextShooterAndPassesAHostageItIsNotAimedAt() {
+		Stage();
+		ai.stunned = true;
+		spawner.delaySequences[0][0] = 1;
+		Npc hostage = spawner.enemyPrefabs[0][0].GetComponent<Npc>(), axe = spawner.enemyPrefabs[0][1].GetComponent<Npc>();
+		hostage.isHostage = true;
+		hostage.gun = null;
+		hostage.armors = new Transform[0];
+		foreach (PassMessage p in hostage.GetComponentsInChildren<PassMessage>(true)) p.message = "OnHostageHit";
+		axe.gun.bullet = bullet.gameObject;
+		int hostageHits = 0;
+		Npc.onHostageHit += a => hostageHits++;
+		Battle();
+		hostage = Enemies()[0]; axe = Enemies()[1];
+		human.OnFire(cover.transform.position, cover.transform, Vector2.zero, false, false);
+		Transform shot = Spawned("bullet").Last();
+		float life = human.currentLife;
+		Until(() => !shot.gameObject.activeSelf);
+		Until(() => shot.gameObject.activeSelf);
+		Assert.Same(axe.gameObject, shot.GetComponent<Bullet>().from);
+		Until(() => !shot.gameObject.activeSelf);
+		Assert.True(human.currentLife < life);
+
+		Vector3 from = human.GetComponentInChildren<Gun>().muzzle.position, aim = axe.avatarAnimation.head.position;
+		hostage.transform.position = Vector3.Lerp(from, aim, 0.5f) - new Vector3(0, 1.8f, 0);
+		human.OnFire(aim, axe.transform, Vector2.zero, false, false);
+		Frames(1f);
+		Assert.Equal((0, true), (hostageHits, axe.hp < 2));
+	}
 }
