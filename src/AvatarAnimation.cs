@@ -182,7 +182,7 @@ public class AvatarAnimation : MonoBehaviour
 			{
 				gunAngry.transform.parent = leftHand;
 				gunAngry.transform.localPosition = Vector3.zero;
-                gunAngry.transform.localRotation = Quaternion.Euler(gunAngry.gunEulerNormal);
+                gunAngry.transform.localRotation = Quaternion.Euler((gunAngry.gunEulerNormal.x),((gunAngry.gunEulerNormal.y+180)),(gunAngry.gunEulerNormal.z));
 			}
 		}
 		else

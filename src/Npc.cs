@@ -1080,9 +1080,9 @@ public class Npc : GameObjectPro
 		if (running || infiniteHp)
 		{
 			Vector3 forward = (transform.position - lastPosition).normalized;
-			// A normalized vector has length 1 after a real move and 0 when standing still, so a
-			// still frame keeps the old facing.
-			if (forward.magnitude >= 1)
+			// A normalized vector has length about 1 after a real move and 0 when standing still, so
+			// a still frame keeps the old facing.
+			if (forward.magnitude > 0.5f)
 			{
 				transform.forward = forward;
 			}

@@ -207,6 +207,8 @@ public class PlayerAI : MonoBehaviour
 		}
 
 		if(chosenNpc!=null){
+			// The aim reads shootCurrentPosition, so it is taken for the chosen npc.
+			CanShootNowAccordingToPlayerAI(chosenNpc, (int)chosenNpc.attackDirection);
 			// npcsHitPerTap is only decremented here; it is reset by RandomBulletPerTap.
 			npcsHitPerTap --;
 
@@ -762,15 +764,18 @@ public class PlayerAI : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Calling this every frame also refreshes the shot delay while armour is selected.
+	/// Keeps the chosen npc's armour selected while it stands; the shot delay starts when it is
+	/// first chosen.
 	/// </summary>
 	bool PickArmor ()
 	{
 		// make better choice that lead to victory battle
-		if(armorBreaker && chosenArmor==null && chosenNpc!=null && chosenNpc.armors.Length>0 && !chosenNpc.justDestroyArmor && !chosenNpc.disappeared){
+		if(armorBreaker && chosenNpc!=null && chosenNpc.armors.Length>0 && !chosenNpc.justDestroyArmor && !chosenNpc.disappeared){
+			if(chosenArmor==null){
+				GetTimeBetweenShot();
+			}
 			// Assumes activeArmor is a valid index into armors.
 			chosenArmor = chosenNpc.armors[chosenNpc.activeArmor];
-			GetTimeBetweenShot();
 			return true;
 		}
 		

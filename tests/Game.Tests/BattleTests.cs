@@ -83,7 +83,7 @@ public class BattleTests : EngineTest {
 		Npc n = e.GetComponent<Npc>();
 		n.npcType = _type; n.hpMax = 2; n.avatar = av; n.avatarCenter = aa.body; n.avatarRenderer = av.AddComponent<MeshRenderer>();
 		n.gun = Add<Gun>(Go("gun", av, new Vector3(0, 1, -0.6f)), g => { g.bullet = g.bulletWontHit = Bullet("shell").gameObject; g.muzzle = g.transform; });
-		n.emoji = new GameObject[0]; n.circleCreateTime = 0.5f; n.elapseToFire = -1; n.coinPrefab = coin;
+		n.emoji = new GameObject[0]; n.armors = new Transform[0]; n.circleCreateTime = 0.5f; n.elapseToFire = -1; n.coinPrefab = coin;
 		n.killEffectPrefabs = n.labels = new[] { fx, fx }; n.missionEffectPrefabs = new[] { mission, mission };
 		n.targetCirclePrefabs = new[] { Prefab("circle", typeof(FollowObject), typeof(TargetCircle), typeof(SpawnAI)) };
 		return e;
@@ -454,7 +454,6 @@ public class BattleTests : EngineTest {
 		Npc hostage = spawner.enemyPrefabs[0][0].GetComponent<Npc>(), axe = spawner.enemyPrefabs[0][1].GetComponent<Npc>();
 		hostage.isHostage = true;
 		hostage.gun = null;
-		hostage.armors = new Transform[0];
 		foreach (PassMessage p in hostage.GetComponentsInChildren<PassMessage>(true)) p.message = "OnHostageHit";
 		axe.gun.bullet = bullet.gameObject;
 		int hostageHits = 0;
@@ -475,5 +474,32 @@ public class BattleTests : EngineTest {
 		human.OnFire(aim, axe.transform, Vector2.zero, false, false);
 		Frames(1f);
 		Assert.Equal((0, true), (hostageHits, axe.hp < 2));
+	}
+
+	// A left-handed boss holds its angry gun turned the same way as its gun, both in the left
+	// hand; an armour-breaking partner keeps to the boss's armour and shoots it.
+	[Fact]
+	public void ALeftHandedBossHoldsBothGunsAlikeAndTheArmorBreakerShootsItsArmor() {
+		Stage();
+		Npc boss = spawner.enemyPrefabs[0][0].GetComponent<Npc>();
+		boss.isBoss = true;
+		boss.effectAngry = new GameObject[0];
+		spawner.maxSpawnAllowed = 1;
+		GameObject av = boss.avatar;
+		av.GetComponent<AvatarAnimation>().leftHanded = true;
+		Go("Bip001 L Hand", av, new Vector3(-0.3f, 1.2f, 0));
+		boss.gunAngry = Add<Gun>(Go("angry gun", av, Vector3.zero), g => { g.bullet = g.bulletWontHit = boss.gun.bullet; g.muzzle = g.transform; });
+		GameObject point = Go("armor point", av, new Vector3(0, 2.6f, 0));
+		Transform armor = Part(point, "armor", 0, 0.4f, "Enemy", boss.gameObject, "OnHitArmor");
+		armor.gameObject.AddComponent<AnimateMeshColor>().renderers = new Renderer[0];
+		boss.armors = new[] { armor };
+		boss.armorAttachPoints = new[] { point.transform };
+		boss.armorsBroken = new[] { Go("armor broken", point, Vector3.zero).transform };
+		ai.GetComponent<PlayerAI>().armorBreaker = true;
+		Until(() => Npc.activeNpcs.Count == 1 && Npc.allCanFireNow && ai.transform.position.x == 5);
+		boss = Enemies()[0];
+		Assert.True(Vector3.Angle(boss.gun.transform.forward, boss.gunAngry.transform.forward) < 1);
+		ai.SendMessage("ActiveNow");
+		Until(() => boss.hpArmor < boss.hpArmorMax);
 	}
 }
