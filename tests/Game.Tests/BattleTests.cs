@@ -83,7 +83,7 @@ public class BattleTests : EngineTest {
 		Npc n = e.GetComponent<Npc>();
 		n.npcType = _type; n.hpMax = 2; n.avatar = av; n.avatarCenter = aa.body; n.avatarRenderer = av.AddComponent<MeshRenderer>();
 		n.gun = Add<Gun>(Go("gun", av, new Vector3(0, 1, -0.6f)), g => { g.bullet = g.bulletWontHit = Bullet("shell").gameObject; g.muzzle = g.transform; });
-		n.emoji = new GameObject[0]; n.circleCreateTime = 0.5f; n.elapseToFire = -1; n.coinPrefab = coin;
+		n.emoji = new GameObject[0]; n.armors = new Transform[0]; n.circleCreateTime = 0.5f; n.elapseToFire = -1; n.coinPrefab = coin;
 		n.killEffectPrefabs = n.labels = new[] { fx, fx }; n.missionEffectPrefabs = new[] { mission, mission };
 		n.targetCirclePrefabs = new[] { Prefab("circle", typeof(FollowObject), typeof(TargetCircle), typeof(SpawnAI)) };
 		return e;
@@ -441,5 +441,65 @@ public class BattleTests : EngineTest {
 		human.OnFire(pirate.avatarCenter.position, pirate.transform, Vector2.zero, false, false);
 		Frames(1f);
 		Assert.Equal(2f, pirate.hp);
+	}
+
+	// The human's shot at the cover goes back to the pool, and the pool gives it to the axe man's
+	// gun next: as his it hits the human. The human's next shot, at the axe man, passes the
+	// hostage standing in its way.
+	[Fact]
+	public void ABulletTakesTheSideOfItsNextShooterAndPassesAHostageItIsNotAimedAt() {
+		Stage();
+		ai.stunned = true;
+		spawner.delaySequences[0][0] = 1;
+		Npc hostage = spawner.enemyPrefabs[0][0].GetComponent<Npc>(), axe = spawner.enemyPrefabs[0][1].GetComponent<Npc>();
+		hostage.isHostage = true;
+		hostage.gun = null;
+		foreach (PassMessage p in hostage.GetComponentsInChildren<PassMessage>(true)) p.message = "OnHostageHit";
+		axe.gun.bullet = bullet.gameObject;
+		int hostageHits = 0;
+		Npc.onHostageHit += a => hostageHits++;
+		Battle();
+		hostage = Enemies()[0]; axe = Enemies()[1];
+		human.OnFire(cover.transform.position, cover.transform, Vector2.zero, false, false);
+		Transform shot = Spawned("bullet").Last();
+		float life = human.currentLife;
+		Until(() => !shot.gameObject.activeSelf);
+		Until(() => shot.gameObject.activeSelf);
+		Assert.Same(axe.gameObject, shot.GetComponent<Bullet>().from);
+		Until(() => !shot.gameObject.activeSelf);
+		Assert.True(human.currentLife < life);
+
+		Vector3 from = human.GetComponentInChildren<Gun>().muzzle.position, aim = axe.avatarAnimation.head.position;
+		hostage.transform.position = Vector3.Lerp(from, aim, 0.5f) - new Vector3(0, 1.8f, 0);
+		human.OnFire(aim, axe.transform, Vector2.zero, false, false);
+		Frames(1f);
+		Assert.Equal((0, true), (hostageHits, axe.hp < 2));
+	}
+
+	// A left-handed boss holds its angry gun turned the same way as its gun, both in the left
+	// hand; an armour-breaking partner keeps to the boss's armour and shoots it.
+	[Fact]
+	public void ALeftHandedBossHoldsBothGunsAlikeAndTheArmorBreakerShootsItsArmor() {
+		Stage();
+		Npc boss = spawner.enemyPrefabs[0][0].GetComponent<Npc>();
+		boss.isBoss = true;
+		boss.effectAngry = new GameObject[0];
+		spawner.maxSpawnAllowed = 1;
+		GameObject av = boss.avatar;
+		av.GetComponent<AvatarAnimation>().leftHanded = true;
+		Go("Bip001 L Hand", av, new Vector3(-0.3f, 1.2f, 0));
+		boss.gunAngry = Add<Gun>(Go("angry gun", av, Vector3.zero), g => { g.bullet = g.bulletWontHit = boss.gun.bullet; g.muzzle = g.transform; });
+		GameObject point = Go("armor point", av, new Vector3(0, 2.6f, 0));
+		Transform armor = Part(point, "armor", 0, 0.4f, "Enemy", boss.gameObject, "OnHitArmor");
+		armor.gameObject.AddComponent<AnimateMeshColor>().renderers = new Renderer[0];
+		boss.armors = new[] { armor };
+		boss.armorAttachPoints = new[] { point.transform };
+		boss.armorsBroken = new[] { Go("armor broken", point, Vector3.zero).transform };
+		ai.GetComponent<PlayerAI>().armorBreaker = true;
+		Until(() => Npc.activeNpcs.Count == 1 && Npc.allCanFireNow && ai.transform.position.x == 5);
+		boss = Enemies()[0];
+		Assert.True(Vector3.Angle(boss.gun.transform.forward, boss.gunAngry.transform.forward) < 1);
+		ai.SendMessage("ActiveNow");
+		Until(() => boss.hpArmor < boss.hpArmorMax);
 	}
 }
