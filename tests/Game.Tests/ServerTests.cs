@@ -334,7 +334,8 @@ public class ServerTests : EngineTest, IDisposable {
 		Connector.Instance().GetRank(3);
 		Wait(() => ranks != null);
 		Assert.Equal("1 1", ranks);
-		Assert.Null(DataSerializer.Deserialize("stage_result"));
+		// the result's reply may land after the ranking's
+		Wait(() => DataSerializer.Deserialize("stage_result") == null);
 	}
 
 	[Fact]
