@@ -21,6 +21,7 @@ namespace UnityEngine {
 		internal static void Reset() {
 			time = 0f;
 			frameCount = 0;
+			deltaTime = 0.02f;
 		}
 	}
 

@@ -95,13 +95,9 @@ public class HelperTests : EngineTest {
 		Assert.Equal(new[] { false, false, true, false, false, true }, Active(traps.Concat(zones).ToArray()));
 
 		// a restart on a device with two frames a physics step: the traps by the start are on again
-		try {
-			Time.deltaTime = 0.01f;
-			gc.SendMessage("Restart");
-			EngineHost.Run(2f);
-		} finally {
-			Time.deltaTime = 0.02f;
-		}
+		Time.deltaTime = 0.01f;	// the next test's engine reset puts it back
+		gc.SendMessage("Restart");
+		EngineHost.Run(2f);
 		Assert.Equal(new[] { true, true, false, false }, Active(traps));
 	}
 
