@@ -59,7 +59,7 @@ public class Bullet : GameObjectPro {
 	
 	public static event System.Action<int, bool, bool> onHit;
 	
-	private bool rearchedTarget = false;
+	private bool reachedTarget = false;
 	
 	void OnEnable() {
 		PlayerController.onSpawnerFinish += OnSpanwerFinish;
@@ -93,16 +93,16 @@ public class Bullet : GameObjectPro {
 			holdTimeRemain -= Time.deltaTime;
 		} else {
 			float distanceStartToEnd = Vector3.Distance(startPosition, targetPosition);
-			float distanceStartToBurrent = Vector3.Distance(startPosition, transform.position);
+			float distanceStartToCurrent = Vector3.Distance(startPosition, transform.position);
 			// Step length is force units per second, scaled by frame time; e.g. force 2 at 0.02 s
 			// per frame moves 0.04 units.
 			float t = Time.deltaTime * force;
 			// Clamp the last step so the bullet stops exactly at targetPosition instead of
 			// overshooting; e.g. start-to-end 10, travelled 9.7, step 0.5 gives a step of 0.3.
-			// rearchedTarget makes this happen once, after which steps are no longer clamped.
-			if (!rearchedTarget && distanceStartToEnd > distanceStartToBurrent && distanceStartToEnd < (distanceStartToBurrent + t)) {
-				rearchedTarget = true;
-				t = distanceStartToEnd - distanceStartToBurrent;
+			// reachedTarget makes this happen once, after which steps are no longer clamped.
+			if (!reachedTarget && distanceStartToEnd > distanceStartToCurrent && distanceStartToEnd < (distanceStartToCurrent + t)) {
+				reachedTarget = true;
+				t = distanceStartToEnd - distanceStartToCurrent;
 			}	
 			transform.Translate(Vector3.forward * t);
 		}
@@ -162,7 +162,7 @@ public class Bullet : GameObjectPro {
 		startPosition = transform.position;
 		rigidbody.velocity = Vector3.zero;
 		createdTime = Time.time;
-		rearchedTarget = false;
+		reachedTarget = false;
 		hpCurrent = hpMax;
 		// This must come after collider.enabled = true above, or the delayed collider check would
 		// be undone.
