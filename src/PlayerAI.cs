@@ -221,11 +221,11 @@ public class PlayerAI : MonoBehaviour
 	/// <summary>
 	/// Sets shootCurrentPosition as a side effect, so aiming reads the result of the latest call.
 	/// </summary>
-	bool CanShootNowAccordingToPlayerAI (Npc _npc, int i)
+	bool CanShootNowAccordingToPlayerAI (Npc _npc, int _attackDirection)
 	{
 		bool shootNow = false;
 		
-		float npcWatTime = 0;
+		float waitTime = 0;
 		float npcFirstWaitTime = 0;
 		
 		shootCurrentPosition = false;
@@ -236,13 +236,13 @@ public class PlayerAI : MonoBehaviour
 		
 		// Caches per-npc wait times by name, so npcs with the same name share entries.
 		if(npcWaitTime[_npc.name] == null){
-			npcWatTime = savedData.GetShootTimeRelativeToNpcAppear(_npc);
+			waitTime = savedData.GetShootTimeRelativeToNpcAppear(_npc);
 			
 		}else{
-			npcWatTime = (float)npcWaitTime[_npc.name];
+			waitTime = (float)npcWaitTime[_npc.name];
 		}
 		
-		npcWaitTime[_npc.name] = npcWatTime;
+		npcWaitTime[_npc.name] = waitTime;
 		
 		if(npcFirstShotTime[_npc.name] == null){
 			npcFirstWaitTime = savedData.GetNpcFirstShotTime(_npc) + delayAddOnInitialShot;
@@ -283,7 +283,7 @@ public class PlayerAI : MonoBehaviour
 		return shootNow;
 	}
 	
-	float ChecktActiveBullet ()
+	float CheckActiveBullet ()
 	{
 		float timeToTarget = 100;
 		foreach(DictionaryEntry temp in Bullet.activeBullets)
@@ -334,7 +334,7 @@ public class PlayerAI : MonoBehaviour
 		}
 		
 		//remaining time of fire used for knock back
-		float timeToTarget = ChecktActiveBullet();					
+		float timeToTarget = CheckActiveBullet();					
 		// Holds fire when a bullet will arrive before the shot animation returns to idle, or for a
 		// normal shooter within 2 seconds. A combo tracer keeps firing to preserve a combo whose
 		// time remaining is short.
@@ -584,7 +584,7 @@ public class PlayerAI : MonoBehaviour
 			
 			// A single roll is compared with the jump chance first and then the slide chance, so
 			// the slide chance acts as a cumulative threshold.
-			float chance = (float)Random.value;
+			float chance = Random.value;
 			
 			if(jumper){
 				if(trapActions[trapType]==1)
@@ -784,7 +784,7 @@ public class PlayerAI : MonoBehaviour
 		return false;
 	}
 
-	void OnNpcArmorBroken (Npc _this)
+	void OnNpcArmorBroken (Npc _npc)
 	{
 		chosenArmor = null;
 	}
