@@ -592,7 +592,7 @@ public class Npc : GameObjectPro
 		}
 	}
 	
-	private void CheckSelfDepawn()
+	private void CheckSelfDespawn()
 	{
 		//npc despawn when
 		
@@ -879,7 +879,7 @@ public class Npc : GameObjectPro
 
 		AnimateIfNecessary();
 		ExplodeLogic();
-		CheckSelfDepawn();
+		CheckSelfDespawn();
 		
 		
 		if (isBoss && !randomPath)
@@ -1695,7 +1695,7 @@ public class Npc : GameObjectPro
 		}
 	}
 	
-	private IEnumerator Killed(PlayerController _playerController,bool _killWhenSpanwerFinish)
+	private IEnumerator Killed(PlayerController _playerController,bool _killWhenSpawnerFinish)
 	{
 		Npc.activeNpcs.Remove(id);
 		exploded = true;
@@ -1717,18 +1717,18 @@ public class Npc : GameObjectPro
 		
 		// Index 0 is used for a human player or no killer, and 1 for an AI-controlled player. It
 		// selects the effect, its material and the colour.
-		int _i = ((_playerController != null) && _playerController.controlByAI) ? 1 : 0;
+		int _effectIndex = ((_playerController != null) && _playerController.controlByAI) ? 1 : 0;
 		
 		//change side print
 		
 		Vector3 _forward = (_playerController != null) ? (_playerController.transform.position - transform.position).normalized : Vector3.zero;
-		Transform effect = PoolManager.Pools["SpawnedEnemy"].Spawn(killEffectPrefabs[_i],avatarCenter.position,Quaternion.identity);
+		Transform effect = PoolManager.Pools["SpawnedEnemy"].Spawn(killEffectPrefabs[_effectIndex],avatarCenter.position,Quaternion.identity);
 		effect.forward = _forward;
 		
 		SwapMaterial _sw = effect.GetComponent<SwapMaterial>();
 		if (_sw != null)
 		{
-			_sw.ChangeMaterial(_i);
+			_sw.ChangeMaterial(_effectIndex);
 		}
 		
 		ParticleSystem _p = effect.GetComponent<ParticleSystem>();
@@ -1750,7 +1750,7 @@ public class Npc : GameObjectPro
 		
 		// A kill caused by a finished spawner plays the effects but gives no score and no quest
 		// progress.
-		if (!_killWhenSpanwerFinish)
+		if (!_killWhenSpawnerFinish)
 		{	
 			UpdatePlayerOnKill(_playerController);
 			
@@ -1776,7 +1776,7 @@ public class Npc : GameObjectPro
 		animator.SetBool("Hiding",!showing);
 		
 		RemoveTargetCircleIfNecessary();
-		animatedMeshColor.AnimateColor(_i, 1f);
+		animatedMeshColor.AnimateColor(_effectIndex, 1f);
 		SendMessage("Blink",true,SendMessageOptions.DontRequireReceiver);
 		
 		if (avatarAnimationEx != null)
@@ -1813,9 +1813,9 @@ public class Npc : GameObjectPro
 			npcEvent.npc = null;
 		}
 
-		int _i = ((_playerController != null) && _playerController.controlByAI) ? 1 : 0;
+		int _effectIndex = ((_playerController != null) && _playerController.controlByAI) ? 1 : 0;
 		
-		PoolManager.Pools["SpawnedEnemy"].Spawn(killEffectPrefabs[(int)_i],avatarCenter.position,Quaternion.identity);
+		PoolManager.Pools["SpawnedEnemy"].Spawn(killEffectPrefabs[_effectIndex],avatarCenter.position,Quaternion.identity);
 		
 		avatarAnimation.Dead(true);
 		avatarAnimation.SetShoot(false,Vector3.zero);
@@ -1986,13 +1986,13 @@ public class Npc : GameObjectPro
 		
 	}
 	
-	private void UpdatePlayerStatHelper(int i)
+	private void UpdatePlayerStatHelper(int _attackDirection)
 	{
-		SavedData.Instance.npcHitSum[i][npcType]++;
+		SavedData.Instance.npcHitSum[_attackDirection][npcType]++;
 		if (!hittedForTheFirstTime)
 		{
 			hittedForTheFirstTime = true;
-			SavedData.Instance.npcFirstShotTimeData[i][npcType].Add(Time.time - timeWhenSpawned);
+			SavedData.Instance.npcFirstShotTimeData[_attackDirection][npcType].Add(Time.time - timeWhenSpawned);
 		}
 	}
 	
