@@ -1758,9 +1758,9 @@ public class Npc : GameObjectPro
 			{
 				SavedData.Instance.headshotQuestCount++;
 			}
-			if (Constant.killQuests.Length > (int)SavedData.Instance.killQuest)
+			if (Constant.killQuests.Length > SavedData.Instance.killQuest)
 			{
-				if (Constant.npcIdToGroup[npcType] == Constant.killQuestNpcGroup[(int)SavedData.Instance.killQuest])
+				if (Constant.npcIdToGroup[npcType] == Constant.killQuestNpcGroup[SavedData.Instance.killQuest])
 				{
 					SavedData.Instance.killQuestCount[Constant.npcIdToGroup[npcType]]++;
 				}
@@ -1842,9 +1842,9 @@ public class Npc : GameObjectPro
 		{
 			SavedData.Instance.headshotQuestCount++;
 		}
-		if (Constant.killQuests.Length > (int)SavedData.Instance.killQuest)
+		if (Constant.killQuests.Length > SavedData.Instance.killQuest)
 		{
-			if (Constant.npcIdToGroup[npcType] == Constant.killQuestNpcGroup[(int)SavedData.Instance.killQuest])
+			if (Constant.npcIdToGroup[npcType] == Constant.killQuestNpcGroup[SavedData.Instance.killQuest])
 			{
 				SavedData.Instance.killQuestCount[Constant.npcIdToGroup[npcType]]++;
 			}
@@ -3057,7 +3057,7 @@ public class Npc : GameObjectPro
 	private void OnTreasureHit(Object _bObject)
 	{
 		// No coins drop once the obtained coins reach coinMax.
-		if ((int)SavedData.coinsObtained < Constant.coinMax)
+		if (SavedData.coinsObtained < Constant.coinMax)
 		{
 			
 			float _rate = coinDropRate;
@@ -3091,7 +3091,7 @@ public class Npc : GameObjectPro
 	
 	private void SpawnCoinIfPlayerSuitMatch(Object _bObject)
 	{
-		if ((int)SavedData.coinsObtained < Constant.coinMax)
+		if (SavedData.coinsObtained < Constant.coinMax)
 		{
 			Bullet cBullet = null;
 	

@@ -136,7 +136,7 @@ public class SuperEffectController : MonoBehaviour {
         stunCount--;
         // Clamping to the new stunCount keeps saved lightning from ever going above the charges
         // left in this battle.
-        SavedData.Instance.lightning = Mathf.Clamp((int)SavedData.Instance.lightning - 1, 0, stunCount);
+        SavedData.Instance.lightning = Mathf.Clamp(SavedData.Instance.lightning - 1, 0, stunCount);
         if (stunLabel != null){
 			// Labels show at most two digits; anything over 99 reads "99+".
 			if (stunCount > 99)
