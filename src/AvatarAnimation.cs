@@ -163,7 +163,7 @@ public class AvatarAnimation : MonoBehaviour
                 gun.transform.localPosition = Vector3.zero;
                 // The gun in the left hand gets 180 degrees extra yaw so it points the same way as
                 // a right-hand gun.
-                gun.transform.localRotation = Quaternion.Euler((gun.gunEulerNormal.x),((gun.gunEulerNormal.y+180)),(gun.gunEulerNormal.z));
+                gun.transform.localRotation = Quaternion.Euler(gun.gunEulerNormal.x,gun.gunEulerNormal.y+180,gun.gunEulerNormal.z);
 			}
 			if( rightHand != null && gun2 != null )
 			{
@@ -182,7 +182,7 @@ public class AvatarAnimation : MonoBehaviour
 			{
 				gunAngry.transform.parent = leftHand;
 				gunAngry.transform.localPosition = Vector3.zero;
-                gunAngry.transform.localRotation = Quaternion.Euler((gunAngry.gunEulerNormal.x),((gunAngry.gunEulerNormal.y+180)),(gunAngry.gunEulerNormal.z));
+                gunAngry.transform.localRotation = Quaternion.Euler(gunAngry.gunEulerNormal.x,gunAngry.gunEulerNormal.y+180,gunAngry.gunEulerNormal.z);
 			}
 		}
 		else
@@ -197,7 +197,7 @@ public class AvatarAnimation : MonoBehaviour
 			{
 				gun2.transform.parent = leftHand;
 				gun2.transform.localPosition = Vector3.zero;
-				gun2.transform.localRotation = Quaternion.Euler((gun2.gunEulerNormal.x),((gun2.gunEulerNormal.y+180)),(gun2.gunEulerNormal.z));
+				gun2.transform.localRotation = Quaternion.Euler(gun2.gunEulerNormal.x,gun2.gunEulerNormal.y+180,gun2.gunEulerNormal.z);
 			}
 			if( objectsToActive.Length >= 2 )
 			{

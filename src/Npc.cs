@@ -987,7 +987,7 @@ public class Npc : GameObjectPro
 			}
 			gunAngry.gameObject.SetActive(false);
 			gunNormal.gameObject.SetActive(gunOn);
-			animator.SetFloat("Attack Mode",((int)attackDirection));
+			animator.SetFloat("Attack Mode",(int)attackDirection);
 		}
 	}
 	
@@ -2654,7 +2654,7 @@ public class Npc : GameObjectPro
 		}
 		else
 		{
-			animator.SetFloat("Attack Mode",((int)attackDirection));
+			animator.SetFloat("Attack Mode",(int)attackDirection);
 		}
 		avatarAnimation.SetShoot(false,Vector3.zero);
 		avatarAnimation.Dead(false);
