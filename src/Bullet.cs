@@ -283,8 +283,8 @@ public class Bullet : GameObjectPro {
 		return false;
 	}
 	
-	void HandleBulletHelper(Transform _transformTostore, Collider other) {
-		Bullet bulletScript = _transformTostore.gameObject.GetComponent<Bullet>();
+	void HandleBulletHelper(Transform _transformToStore, Collider other) {
+		Bullet bulletScript = _transformToStore.gameObject.GetComponent<Bullet>();
 		// Only player bullets can damage bullets marked canBeShot; otherwise this does nothing.
 		if (isFromPlayer && bulletScript != null && bulletScript.canBeShot) {
 			
@@ -343,9 +343,9 @@ public class Bullet : GameObjectPro {
 	void CheckCollide(Collider other) {
 			
 		PassMessage pm = other.GetComponent<PassMessage>();
-		Transform tranformTostore = pm == null ? other.transform : pm.messageReceiver.transform;
+		Transform transformToStore = pm == null ? other.transform : pm.messageReceiver.transform;
 		foreach (Transform t in hittedObjects) {
-			if (tranformTostore == t) {
+			if (transformToStore == t) {
 				return;
 			}
 		}
@@ -354,14 +354,14 @@ public class Bullet : GameObjectPro {
 		if (!ignoreTarget && target!= null
 			&& (target.tag == "Obstacle" || target.tag == "Cover" || target.tag == "Transparent" || target.tag == "Breakable" || target.tag == "Rock")) {
 			// The bullet hit the cover it was aimed at: this is recorded as the target hit.
-			if (targetHitted == false && tranformTostore == target) {
-				hittedObjects.Add(tranformTostore);
+			if (targetHitted == false && transformToStore == target) {
+				hittedObjects.Add(transformToStore);
 				SpawnObstacleEffect(other);
 				target.SendMessage("OnHit", this, SendMessageOptions.DontRequireReceiver);
 				RemoveObject();
 				targetHitted = true;
 			} else {
-				hittedObjects.Add(tranformTostore);
+				hittedObjects.Add(transformToStore);
 				RaycastHit hit = new RaycastHit();
 				RaycastHit hit2 = new RaycastHit();
 				Collider c = target.GetComponentInChildren<Collider>();
@@ -380,9 +380,9 @@ public class Bullet : GameObjectPro {
 						} else if ((other.tag == "Player1" || other.tag == "Player2" || other.tag == "Friend") && isFromPlayer == false 
 							|| other.tag == "Enemy" && Vector3.Distance(hit.point, hit2.point) < 2) {
 							if (pm != null) {
-								PlayerController pc = tranformTostore.GetComponent<PlayerController>();
-								Npc npc = tranformTostore.GetComponent<Npc>();
-								if ((npc != null && (!npc.isHostage || tranformTostore == target)) || (pc != null && (canBeShot || pc.canBeShot))) {
+								PlayerController pc = transformToStore.GetComponent<PlayerController>();
+								Npc npc = transformToStore.GetComponent<Npc>();
+								if ((npc != null && (!npc.isHostage || transformToStore == target)) || (pc != null && (canBeShot || pc.canBeShot))) {
 									SpawnEffect(other);
 									pm.SendMessage("OnHit", this, SendMessageOptions.DontRequireReceiver);
 									if (!shootThrough) {
@@ -397,12 +397,12 @@ public class Bullet : GameObjectPro {
 							}
 						// 撞到子弹
 						} else if (other.tag == "Bullet") {
-							HandleBulletHelper(tranformTostore, other);
+							HandleBulletHelper(transformToStore, other);
 						}
 						
 					// 互相看不到 或者 后面中的子弹
 				} else if (targetHitted || other.tag == "Bullet") {
-					HandleBulletHelper(tranformTostore, other);
+					HandleBulletHelper(transformToStore, other);
 				}
 			}
 			
@@ -410,14 +410,14 @@ public class Bullet : GameObjectPro {
 		} else if (!ignoreTarget && target != null 
 			&& other.tag != from.tag 
 			&& (((target.tag == "Player1" || target.tag == "Player2" || target.tag == "Friend") && isFromPlayer == false ) || target.tag == "Enemy")) {
-			hittedObjects.Add(tranformTostore);
-			if (targetHitted == false && tranformTostore == target) {
-				PlayerController pc = tranformTostore.GetComponent<PlayerController>();
-				Npc npc = tranformTostore.GetComponent<Npc>();
+			hittedObjects.Add(transformToStore);
+			if (targetHitted == false && transformToStore == target) {
+				PlayerController pc = transformToStore.GetComponent<PlayerController>();
+				Npc npc = transformToStore.GetComponent<Npc>();
 				
-				// tranformTostore.gameObject equals npc.gameObject whenever npc was found on it,
+				// transformToStore.gameObject equals npc.gameObject whenever npc was found on it,
 				// so hostages pass this check too.
-				if ((npc != null && (!npc.isHostage || tranformTostore.gameObject == npc.gameObject)) || (pc != null && (canBeShot || pc.canBeShot))) {
+				if ((npc != null && (!npc.isHostage || transformToStore.gameObject == npc.gameObject)) || (pc != null && (canBeShot || pc.canBeShot))) {
 					SpawnEffect(other);
 					if (pm != null) { 
 						pm.SendMessage("OnHit", this, SendMessageOptions.DontRequireReceiver);
@@ -445,7 +445,7 @@ public class Bullet : GameObjectPro {
 								PlayerController pc = pm2.messageReceiver.GetComponent<PlayerController>();
 								Npc npc = pm2.messageReceiver.GetComponent<Npc>();
 				
-								if ((npc != null && (!npc.isHostage || tranformTostore.gameObject == npc.gameObject)) || (pc != null && (canBeShot || pc.canBeShot))) {
+								if ((npc != null && (!npc.isHostage || transformToStore.gameObject == npc.gameObject)) || (pc != null && (canBeShot || pc.canBeShot))) {
 									pm2.SendMessage("OnHit", this, SendMessageOptions.DontRequireReceiver);
 									targetHitted = true;
 									hittedObjects.Add(target);
@@ -463,9 +463,9 @@ public class Bullet : GameObjectPro {
 								}
 							}
 						} else if ((((other.tag == "Player1" || other.tag == "Player2" || other.tag == "Friend") && isFromPlayer == false) || other.tag == "Enemy")) {
-							PlayerController pc = tranformTostore.GetComponent<PlayerController>();
-							Npc npc = tranformTostore.GetComponent<Npc>();
-							if ((npc != null && (!npc.isHostage || tranformTostore == target)) || (pc != null && (canBeShot || pc.canBeShot))) {
+							PlayerController pc = transformToStore.GetComponent<PlayerController>();
+							Npc npc = transformToStore.GetComponent<Npc>();
+							if ((npc != null && (!npc.isHostage || transformToStore == target)) || (pc != null && (canBeShot || pc.canBeShot))) {
 								SpawnEffect(other);
 								if (pm != null) {
 									pm.SendMessage("OnHit", this, SendMessageOptions.DontRequireReceiver);
@@ -475,7 +475,7 @@ public class Bullet : GameObjectPro {
 								}
 							}
 						} else if (other.tag == "Bullet") {
-							HandleBulletHelper(tranformTostore, other);
+							HandleBulletHelper(transformToStore, other);
 						} else if (targetHitted) {
 							if ((!ignoreObstacleTag && other.tag == "Obstacle")
 								|| (!ignoreCoverTag && other.tag == "Cover") || other.tag == "Transparent" || other.tag == "Rock" || other.tag == "Breakable") {
@@ -486,9 +486,9 @@ public class Bullet : GameObjectPro {
 				} else {
 					// end up hitting Target
 					if ((((other.tag == "Player1" || other.tag == "Player2" || other.tag == "Friend") && isFromPlayer == false) || other.tag == "Enemy")) {
-						PlayerController pc = tranformTostore.GetComponent<PlayerController>();
-						Npc npc = tranformTostore.GetComponent<Npc>();
-						if ((npc != null && (!npc.isHostage || tranformTostore == target)) || (pc != null && (canBeShot || pc.canBeShot))) {
+						PlayerController pc = transformToStore.GetComponent<PlayerController>();
+						Npc npc = transformToStore.GetComponent<Npc>();
+						if ((npc != null && (!npc.isHostage || transformToStore == target)) || (pc != null && (canBeShot || pc.canBeShot))) {
 							SpawnEffect(other);
 							if (pm != null) {
 								pm.SendMessage("OnHit", this, SendMessageOptions.DontRequireReceiver);
@@ -499,7 +499,7 @@ public class Bullet : GameObjectPro {
 						}
 					} 
 					if (other.tag == "Bullet") {
-						HandleBulletHelper(tranformTostore, other);
+						HandleBulletHelper(transformToStore, other);
 					} else if (targetHitted) {
 						SpawnObstacleEffect(other);
 						RemoveObject();
@@ -514,7 +514,7 @@ public class Bullet : GameObjectPro {
 			SpawnObstacleEffect(other);
 			RemoveObject();
 		} else if (other.tag == "Bullet") {
-			HandleBulletHelper(tranformTostore, other);
+			HandleBulletHelper(transformToStore, other);
 		}
 	}
 	
