@@ -171,7 +171,7 @@ public class PlayerAI : MonoBehaviour
 			// type minus 200, and Spirit covers types 31 to 50.
 			if( ((int)missionType>=(int)PlayerData.Mission1 && (int)missionType<=(int)PlayerData.Mission50 && npc.npcType==(int)missionType) || 
 				((int)missionType>=(int)PlayerData.Mission201 && (int)missionType<=(int)PlayerData.Mission250 && npc.npcType==(int)missionType-200) || 
-				(missionType==PlayerData.Spirit && npc.npcType>=31 && npc.npcType<=50) ){
+				(missionType==PlayerData.Spirit && npc.npcType>=(int)PlayerData.SpiritShock && npc.npcType<=(int)PlayerData.SpiritMagic) ){
 				
 				anyMissionMonster = true;
 			}
