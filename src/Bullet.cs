@@ -297,7 +297,7 @@ public class Bullet : GameObjectPro {
 				// Score is 10 times the combo count of the first combo UI, at least 10; e.g. a
 				// count of 3 gives 30. Needs uiComboHit to have at least one element.
 				int hit	= Mathf.Max(uiComboHit[combo].count, 1);
-				int dpScore = 10 * hit;
+				int dpScore = Constant.scoreBullet * hit;
 				fromPlayer.UpdateData(PlayerData.Score, dpScore);
 				
 				if (onHit != null) {
