@@ -218,8 +218,8 @@ public class CostumeSceneController : GameObjectPro {
 			// if pw level is 0 and can upgrade, tell power upgrade tutorial
 			if (currentSuit == 8)
 			{
-				if ((int)SavedData.Instance.suitPwLevels[currentSuit] == 0)
-				if (SavedData.Instance.coins >= Constant.pwUpgradeCoins[currentSuit][Mathf.Min(Constant.pwUpgradeCoins[0].Length-1, (int)SavedData.Instance.suitPwLevels[currentSuit])])
+				if (SavedData.Instance.suitPwLevels[currentSuit] == 0)
+				if (SavedData.Instance.coins >= Constant.pwUpgradeCoins[currentSuit][Mathf.Min(Constant.pwUpgradeCoins[0].Length-1, SavedData.Instance.suitPwLevels[currentSuit])])
                 if (gc != null)
 			    {
 					gc.CheckTutorialHelper(14);
@@ -299,7 +299,7 @@ public class CostumeSceneController : GameObjectPro {
 		
 		// A stage lock of -1 is always below stageUnlocked, so quest-only suits take this branch
 		// and show the quest label.
-		if ((int)SavedData.Instance.stageUnlocked < Constant.suitStageLock[currentSuit])
+		if (SavedData.Instance.stageUnlocked < Constant.suitStageLock[currentSuit])
 		{
 			Debug.Log("1");
 			buyBtn.SetActive(false);
@@ -388,7 +388,7 @@ public class CostumeSceneController : GameObjectPro {
 			// pieces and a full price of 50 gives (1 - 0.6) * 50 = 20. If owned pieces exceed the
 			// requirement, the result goes negative.
 			int cost = Mathf.FloorToInt(
-				(1.0f-(float)((int)SavedData.Instance.suitPieces[currentSuit])/Constant.suitPieces[currentSuit])
+				(1.0f-(float)SavedData.Instance.suitPieces[currentSuit]/Constant.suitPieces[currentSuit])
 				*Constant.suitIapCoins[currentSuit]);
 			unlockDiamondNum.text = cost.ToString();
 		}
@@ -455,8 +455,8 @@ public class CostumeSceneController : GameObjectPro {
 				{
 					uiMyButton.sprites[3].gameObject.SetActive(false);
 				}
-				int level = (int)SavedData.Instance.suits[index]-1;
-				if ((int)SavedData.Instance.suits[index]==0)
+				int level = SavedData.Instance.suits[index]-1;
+				if (SavedData.Instance.suits[index]==0)
 				{
 					uiMyButton.sprites[4].gameObject.SetActive(true);
 				}
@@ -793,7 +793,7 @@ public class CostumeSceneController : GameObjectPro {
 				// OnUpgradeOK.
 				OnUpgradeOK(_type, level+1, 
 						SavedData.Instance.coins - cost, 
-						(int)SavedData.Instance.suitPieces[currentSuit]- pieces);
+						SavedData.Instance.suitPieces[currentSuit]- pieces);
 			}
 		}
 		else
@@ -950,7 +950,7 @@ public class CostumeSceneController : GameObjectPro {
 		// is now 1.
 		if (currentUpgradeType == 1 && currentSuit == 8)
 		{
-			if ((int)SavedData.Instance.suitPwLevels[currentSuit] == 1)
+			if (SavedData.Instance.suitPwLevels[currentSuit] == 1)
 			if (gc != null)
 			{
 				Invoke("CheckTutorialHelper15", 0.5f);
@@ -1009,13 +1009,13 @@ public class CostumeSceneController : GameObjectPro {
 			// A piece unlock is applied locally and costs no diamonds: iapCoins is passed through
 			// unchanged, and only the required pieces are deducted. Example: 12 owned and 10
 			// required leaves 2.
-			OnUnlockSuitOK(currentSuit, 0, SavedData.Instance.iapCoins, (int)SavedData.Instance.suitPieces[currentSuit] - Constant.suitPieces[currentSuit]);
+			OnUnlockSuitOK(currentSuit, 0, SavedData.Instance.iapCoins, SavedData.Instance.suitPieces[currentSuit] - Constant.suitPieces[currentSuit]);
 		}
 		else
 		{
 			string name = Language.Get(string.Format("Costume{0:00}", currentSuit+1));
 			string number = string.Format(Language.Get("No."), currentDisplayIndex+1);
-			int more = Constant.suitPieces[currentSuit] - (int)SavedData.Instance.suitPieces[currentSuit];
+			int more = Constant.suitPieces[currentSuit] - SavedData.Instance.suitPieces[currentSuit];
 			notEnoughPiecesDialog.gameObject.SetActive(true);
 			notEnoughPiecesDialog.guiTextMulti[0].SetValue(string.Format(Language.Get("You_need_n"), more) + " "+Language.Get("pieces_more_to_unlock"));
 		}
@@ -1077,7 +1077,7 @@ public class CostumeSceneController : GameObjectPro {
 		OnCostumeHelper();
 		yield return new WaitForSeconds(0.5f);
 		UpdateUIHelper();
-		int iCurrentLevel = (int)SavedData.Instance.suits[currentSuit]-1;
+		int iCurrentLevel = SavedData.Instance.suits[currentSuit]-1;
 		string _no = string.Format(Language.Get("No."), currentDisplayIndex+1);
 		string _name = Language.Get(string.Format("Costume{0:00}", currentSuit+1));
 		
@@ -1166,7 +1166,7 @@ public class CostumeSceneController : GameObjectPro {
 		// Equipping persists the displayed suit. updatedCostume tells PositionModelOnMain to hand
 		// this model to the player.
 		SavedData.Instance.currentSuit = currentSuit;
-		int level = (int)SavedData.Instance.suits[currentSuit]-1;
+		int level = SavedData.Instance.suits[currentSuit]-1;
 		string number = string.Format(Language.Get("No."), currentDisplayIndex+1);
 		
 		SavedData.Instance.Save();
@@ -1270,7 +1270,7 @@ public class CostumeSceneController : GameObjectPro {
 		// Same price formula as OnSelectCostume, but the suit is looked up from the display index,
 		// so the shown price and the charged price both depend on the current piece count.
 		int cost = Mathf.FloorToInt(
-				(1.0f-(float)((int)SavedData.Instance.suitPieces[suitId])/Constant.suitPieces[suitId])
+				(1.0f-(float)SavedData.Instance.suitPieces[suitId]/Constant.suitPieces[suitId])
 				*Constant.suitIapCoins[suitId]);
 				
 		if (cost <= SavedData.Instance.iapCoins)

@@ -39,13 +39,13 @@ public class UIAp : MonoBehaviour {
         SavedData.InitCP();
         UpdateApOnScreen();
 
-        apCurrent = (int)SavedData.ap;
+        apCurrent = SavedData.ap;
 	}
     private void UpdateApOnScreen()
     {
-        // Energy is truncated to a whole number before dividing, so the sprite fills only in
-        // whole-point steps, e.g. 3 of 5 fills 0.6.
-        apSprite.fillAmount = (((float)(int)SavedData.ap) / ((float)SavedData.GetApMax()));
+        // Energy is a whole number of points, so the sprite fills only in whole-point steps,
+        // e.g. 3 of 5 fills 0.6.
+        apSprite.fillAmount = (((float)SavedData.ap) / ((float)SavedData.GetApMax()));
     }
     
     void Update () 
@@ -78,10 +78,10 @@ public class UIAp : MonoBehaviour {
         // earned this frame.
         SavedData.AddAPIfTimeUp();
         
-        apCurrent = (int)SavedData.ap;
+        apCurrent = SavedData.ap;
         
         apNum.text = apCurrent.ToString();
-        if (((int)SavedData.ap) == SavedData.GetApMax())
+        if (SavedData.ap == SavedData.GetApMax())
         {
             apTime.text = string.Empty;
         }

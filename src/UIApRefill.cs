@@ -14,7 +14,7 @@ public class UIApRefill : MonoBehaviour {
         TimeSpan time = SavedData.timeRemainOfAp;
 
         int apMax = SavedData.GetApMax();
-        if (((int)SavedData.ap) == apMax)
+        if (SavedData.ap == apMax)
         {
             refillTime.text = string.Format("--:--");
         }
@@ -22,7 +22,7 @@ public class UIApRefill : MonoBehaviour {
         {
             // Each missing point after the next one is taken to add 2 minutes, e.g. 2 of 5 gives 2
             // more points at 2 minutes each.
-            int deltaAp = apMax - ((int)SavedData.ap) - 1;
+            int deltaAp = apMax - SavedData.ap - 1;
             time += new TimeSpan(0, 2 * deltaAp, 0);
             // Hours come from TotalHours so waits longer than a day are not cut off.
             refillTime.text = string.Format("{0:00}:{1:00}:{2:00}",

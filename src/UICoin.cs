@@ -61,7 +61,7 @@ public class UICoin : MonoBehaviour
 
         if (isCoinGameThisGame)
         {
-            coin.SetValue((int)SavedData.coinsObtained, "{0}", 0, Animated.False);
+            coin.SetValue(SavedData.coinsObtained, "{0}", 0, Animated.False);
         }
         else
         {
@@ -81,7 +81,7 @@ public class UICoin : MonoBehaviour
     {
         if (isCoinGameThisGame)
         {
-            coin.SetValue((int)SavedData.coinsObtained, "{0}", 0, Animated.False);
+            coin.SetValue(SavedData.coinsObtained, "{0}", 0, Animated.False);
         }
         else
         {
@@ -93,7 +93,7 @@ public class UICoin : MonoBehaviour
     {
         if (isCoinGameThisGame)
         {
-            coin.SetValue((int)SavedData.coinsObtained, "{0}", .5f, Animated.True);
+            coin.SetValue(SavedData.coinsObtained, "{0}", .5f, Animated.True);
         }
         else
         {
@@ -108,7 +108,7 @@ public class UICoin : MonoBehaviour
     {
         if (isCoinGameThisGame)
         {
-            coin.SetValue((int)SavedData.coinsObtained, "{0}", .5f, Animated.True);
+            coin.SetValue(SavedData.coinsObtained, "{0}", .5f, Animated.True);
         }
         else
         {

@@ -214,7 +214,7 @@ public class UISelectStage : GameObjectPro {
 		for( int i=0 ; i<buttons.Length ; i++ ) {
 			// A stage is playable when its index is at or below stageUnlocked. The button's
 			// command parameter carries the absolute stage index.
-			EnableButton( i, (int)SavedData.Instance.stageUnlocked >= (currentStageFrom+i) );
+			EnableButton( i, SavedData.Instance.stageUnlocked >= (currentStageFrom+i) );
 			buttons[i].GetComponent<UIButtonMessageProp>().commandParam = (currentStageFrom+i);
 		}
 	}
@@ -288,8 +288,8 @@ public class UISelectStage : GameObjectPro {
 	private void OnSelectStage( int _stage ) {
 		// Stages at 60 or above (event stages) always show the start button, whatever the unlock
 		// state.
-		startButton.SetActive( ( _stage >= 60 ) || !( _stage > (int)SavedData.Instance.stageUnlocked ) );
-		startButtonDisable.SetActive( _stage < 60 && ( _stage > (int)SavedData.Instance.stageUnlocked ) );
+		startButton.SetActive( ( _stage >= 60 ) || !( _stage > SavedData.Instance.stageUnlocked ) );
+		startButtonDisable.SetActive( _stage < 60 && ( _stage > SavedData.Instance.stageUnlocked ) );
 		stageSelected = _stage;
 		int __stage = stageSelected % 15;
 		for( int i=0 ; i<buttons.Length ; i++ ) {
@@ -307,7 +307,7 @@ public class UISelectStage : GameObjectPro {
 		}
 		
 		// Ranks are requested only for unlocked stages or event stages, and only when logged in.
-		if( (int)SavedData.Instance.stageUnlocked >= _stage || eventFlow ) {
+		if( SavedData.Instance.stageUnlocked >= _stage || eventFlow ) {
 			if( Game.Instance.loggedIn ) {
 				Connector.Instance().GetRank( _stage );
 			}
