@@ -632,7 +632,7 @@ public class CostumeSceneController : GameObjectPro {
 		int index = 0;
 		// Level 5 is the maximum for each stat. The stat tables need index 5, but the cost tables
 		// only need indices 0 to 4.
-		if (level >= 5)
+		if (level >= Constant.suitLevelMax)
 		{
 			upgradeObjects[index].SetActive(false);
 			upgradeMax[index].SetActive(true);
@@ -648,7 +648,7 @@ public class CostumeSceneController : GameObjectPro {
 		
 		level = SavedData.Instance.suitPwLevels[currentSuit];
 		index = 1;
-		if (level >= 5)
+		if (level >= Constant.suitLevelMax)
 		{
 			upgradeObjects[index].SetActive(false);
 			upgradeMax[index].SetActive(true);
@@ -664,7 +664,7 @@ public class CostumeSceneController : GameObjectPro {
 		
 		level = SavedData.Instance.suitAmmoLevels[currentSuit];
 		index = 2;
-		if (level >= 5)
+		if (level >= Constant.suitLevelMax)
 		{
 			upgradeObjects[index].SetActive(false);
 			upgradeMax[index].SetActive(true);
@@ -680,7 +680,7 @@ public class CostumeSceneController : GameObjectPro {
 		
 		level = SavedData.Instance.suitSkillLevels[currentSuit];
 		index = 3;
-		if (level >= 5)
+		if (level >= Constant.suitLevelMax)
 		{
 			upgradeObjects[index].SetActive(false);
 			upgradeMax[index].SetActive(true);
@@ -786,7 +786,7 @@ public class CostumeSceneController : GameObjectPro {
 		{
 			// Level 5 is the maximum, so a tap at max (before the refresh hides its button) does
 			// nothing.
-			if (level < 5)
+			if (level < Constant.suitLevelMax)
 			{
 				// Coins and pieces are computed here and applied directly. No server round trip
 				// happens for stat upgrades, and the piece value is passed but not stored by

@@ -97,7 +97,7 @@ public class UISelectStage : GameObjectPro {
 		}
 		
 		// With 15 stages per theme, stage 37 opens theme 2 (37 / 15 = 2).
-		OnStageMenu( SavedData.Instance.currentStage / 15 );
+		OnStageMenu( SavedData.Instance.currentStage / Constant.stagesPerTheme );
 		UpdateThemeButton();
 		
 		audioSource = GetComponent<AudioSource>();
@@ -116,12 +116,12 @@ public class UISelectStage : GameObjectPro {
 	
 	void OnLoginOK( string _dummy, string _dummy1, string _dummy2, string _dummy3 ) {
 		
-		OnStageMenu( SavedData.Instance.currentStage / 15 );
+		OnStageMenu( SavedData.Instance.currentStage / Constant.stagesPerTheme );
 		UpdateThemeButton();
 	}
 	
 	void OnFacebookUserFound( string _dummy, string _dummy1, string _dummy2 ) {
-		OnStageMenu( SavedData.Instance.currentStage / 15 );
+		OnStageMenu( SavedData.Instance.currentStage / Constant.stagesPerTheme );
 		UpdateThemeButton();
 	}
 	
@@ -141,7 +141,7 @@ public class UISelectStage : GameObjectPro {
 				// (i+1)/15 unlocks the next theme when its last stage is scored. For example,
 				// stage index 14 gives 15/15 = 1, so theme 1 opens. The clamp keeps index 59 on
 				// button 3.
-				int button = Mathf.Clamp( (i+1) / 15, 0, 3 );
+				int button = Mathf.Clamp( (i+1) / Constant.stagesPerTheme, 0, 3 );
 				themeButtonsEnable[button].SetActive( true );
 				themeButtonsDisable[button].SetActive( false );
 				theemButtons[button].isEnabled = true;
@@ -239,13 +239,13 @@ public class UISelectStage : GameObjectPro {
 			Debug.Log( "current stage" + SavedData.Instance.currentStage );
 			// The saved stage is preselected only if it lies on this page. Otherwise the first
 			// stage of the page is used.
-			int __stage = SavedData.Instance.currentStage >= currentStageFrom && SavedData.Instance.currentStage < currentStageFrom + 15 ? SavedData.Instance.currentStage : currentStageFrom;
+			int __stage = SavedData.Instance.currentStage >= currentStageFrom && SavedData.Instance.currentStage < currentStageFrom + Constant.stagesPerTheme ? SavedData.Instance.currentStage : currentStageFrom;
 			OnSelectStage( __stage );
 			
 			UIPanel __p = dragPanel.GetComponent<UIPanel>();
 			// The panel scrolls one clip width per 3 stages. For example, stage 7 on its page
 			// gives -width * 7 / 3.
-			float __pos = -__p.clipRange.z * (__stage % 15) / 3.0f;
+			float __pos = -__p.clipRange.z * (__stage % Constant.stagesPerTheme) / 3.0f;
 			StartCoroutine( MoveDragPanel( __pos ) );
 			
 			// The unlock flag is one-shot. It is cleared here so the effect plays only once per
@@ -276,8 +276,8 @@ public class UISelectStage : GameObjectPro {
 			AudioSource.PlayClipAtPoint( unlockSfx, Vector3.zero );
 		}
 		// The effect index is the position of the current stage within its 15-stage page.
-		buttons[SavedData.Instance.currentStage % 15].effects[0].SetActive( true );
-		effectToBeDisabled = buttons[SavedData.Instance.currentStage % 15].effects[0];
+		buttons[SavedData.Instance.currentStage % Constant.stagesPerTheme].effects[0].SetActive( true );
+		effectToBeDisabled = buttons[SavedData.Instance.currentStage % Constant.stagesPerTheme].effects[0];
 		Invoke( "DisableEffect", 1f );	
 	}
 	
@@ -291,7 +291,7 @@ public class UISelectStage : GameObjectPro {
 		startButton.SetActive( ( _stage >= 60 ) || !( _stage > SavedData.Instance.stageUnlocked ) );
 		startButtonDisable.SetActive( _stage < 60 && ( _stage > SavedData.Instance.stageUnlocked ) );
 		stageSelected = _stage;
-		int __stage = stageSelected % 15;
+		int __stage = stageSelected % Constant.stagesPerTheme;
 		for( int i=0 ; i<buttons.Length ; i++ ) {
 			buttons[i].sprites[0].gameObject.SetActive( i == __stage );
 		}
