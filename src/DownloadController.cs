@@ -141,7 +141,7 @@ public class DownloadController : SceneLoader
         Debug.Log(_resource);
         int retry = retryCount;
         downloadingFile = _resource;
-        string key = _resource + "_" + 2;
+        string key = _resource + "_" + Constant.version;
         if (!AssetBundleTracker.Instance.IsLoaded(_resource))
         {
             errorEncountered = false;
@@ -152,7 +152,7 @@ public class DownloadController : SceneLoader
 
             while (retry > 0)
             {
-                WWW bundle = WWW.LoadFromCacheOrDownload(path + _resource + ".unity3d", 2, _crc);
+                WWW bundle = WWW.LoadFromCacheOrDownload(path + _resource + ".unity3d", Constant.version, _crc);
                 while (!bundle.isDone && bundle.error == null)
                 {
                     if (currentStatus != DisplayStatus.Dowloading)

@@ -26,7 +26,7 @@ public class SceneLoader : MonoBehaviour {
 	protected IEnumerator LoadHelper(string _sceneName, bool _level) {
 		string _bundle = _level ? "Levels" : "GameScenes";
 		if (!AssetBundleTracker.Instance.IsLoaded(_bundle)) {
-			WWW _www = WWW.LoadFromCacheOrDownload(path + _bundle + ".unity3d", 2, 0);
+			WWW _www = WWW.LoadFromCacheOrDownload(path + _bundle + ".unity3d", Constant.version, 0);
 			yield return _www;
 			if (_www.error != null) {
 				Debug.LogError(_www.error);
