@@ -455,7 +455,6 @@ public class CostumeSceneController : GameObjectPro {
 				{
 					uiMyButton.sprites[3].gameObject.SetActive(false);
 				}
-				int level = SavedData.Instance.suits[index]-1;
 				if (SavedData.Instance.suits[index]==0)
 				{
 					uiMyButton.sprites[4].gameObject.SetActive(true);
@@ -544,7 +543,7 @@ public class CostumeSceneController : GameObjectPro {
 			Transform player = gc.players[0];
 			PlayerController pc = player.GetComponent<PlayerController>();
 			pc.avatar.SetActive(false);
-			GameObject tAvatar = LoadCostmeModel(currentSuit);
+			LoadCostmeModel(currentSuit);
 		}
 		
 		// Turn the model to face the camera at 200 degrees. The root's Reset message receives the
@@ -1077,7 +1076,6 @@ public class CostumeSceneController : GameObjectPro {
 		OnCostumeHelper();
 		yield return new WaitForSeconds(0.5f);
 		UpdateUIHelper();
-		int iCurrentLevel = SavedData.Instance.suits[currentSuit]-1;
 		string _no = string.Format(Language.Get("No."), currentDisplayIndex+1);
 		string _name = Language.Get(string.Format("Costume{0:00}", currentSuit+1));
 		
@@ -1166,7 +1164,6 @@ public class CostumeSceneController : GameObjectPro {
 		// Equipping persists the displayed suit. updatedCostume tells PositionModelOnMain to hand
 		// this model to the player.
 		SavedData.Instance.currentSuit = currentSuit;
-		int level = SavedData.Instance.suits[currentSuit]-1;
 		string number = string.Format(Language.Get("No."), currentDisplayIndex+1);
 		
 		SavedData.Instance.Save();

@@ -48,8 +48,7 @@ public class DataSerializer {
 		
 		Debug.Log("Open "+_filePath);
 		if (File.Exists(_filePath)) {
-			FileStream _stream = File.Open(Application.persistentDataPath + "/"+dataId, FileMode.Open);
-			return _stream;	
+			return File.Open(Application.persistentDataPath + "/"+dataId, FileMode.Open);
 		}
 		return null;
 	}
@@ -58,8 +57,7 @@ public class DataSerializer {
 		string _filePath = Application.persistentDataPath + "/"+dataId;
 		Debug.Log("Open/Create "+_filePath);
 		
-		FileStream _stream = File.Open(_filePath, FileMode.OpenOrCreate);
-		return _stream;
+		return File.Open(_filePath, FileMode.OpenOrCreate);
 	}
 	
 	private static void CloseStream(FileStream _sourceStream) {
