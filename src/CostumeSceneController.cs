@@ -133,25 +133,25 @@ public class CostumeSceneController : GameObjectPro {
 		gc = gameController.GetComponent<GameController>();
 		
 		modelRoots = new Transform[2];
-		GameObject tp = GameObject.Find("TitleSceneBG/costume_model_root");
-		if (tp == null)
+		GameObject root = GameObject.Find("TitleSceneBG/costume_model_root");
+		if (root == null)
 		{
-			tp = GameObject.FindWithTag("CostumeModelRoot");
+			root = GameObject.FindWithTag("CostumeModelRoot");
 		}
-		Debug.Log(tp);
-		if (tp != null)
+		Debug.Log(root);
+		if (root != null)
 		{
-			modelRoots[0] = tp.transform;
+			modelRoots[0] = root.transform;
 		}
 		
-		tp = GameObject.Find("TitleSceneBG/player_position");
-		if (tp == null)
+		root = GameObject.Find("TitleSceneBG/player_position");
+		if (root == null)
 		{
-			tp = GameObject.Find("BattleReward/Player1");
+			root = GameObject.Find("BattleReward/Player1");
 		}
-		if (tp != null)
+		if (root != null)
 		{
-			modelRoots[1] = tp.transform;
+			modelRoots[1] = root.transform;
 		}
 		
 		costumePiecesCube = new GameObject[costumePiecesRoot.Length];
@@ -160,17 +160,17 @@ public class CostumeSceneController : GameObjectPro {
 
 		// The grid pages five buttons per screen, 1024 units wide. Example: display index 7 gives
 		// page 1 and scrolls to x = -1024.
-		int countIndex = currentDisplayIndex / 5;
-		int tOffset = countIndex * 1024;
-		SpringPanel.Begin(dragPanel.gameObject, new Vector3(-tOffset, 72, 0), 1000);
+		int page = currentDisplayIndex / 5;
+		int offset = page * 1024;
+		SpringPanel.Begin(dragPanel.gameObject, new Vector3(-offset, 72, 0), 1000);
 		
 		// A command stored in PlayerPrefs is replayed once, then cleared, so it cannot fire again
 		// on the next visit.
-		string s = PlayerPrefs.GetString("PendingCostumeCommand", string.Empty);
-		Debug.Log("Pending: "+s);
-		if (s != string.Empty)
+		string command = PlayerPrefs.GetString("PendingCostumeCommand", string.Empty);
+		Debug.Log("Pending: "+command);
+		if (command != string.Empty)
 		{
-            messageController.SendMessage(s);
+            messageController.SendMessage(command);
 			PlayerPrefs.SetString("PendingCostumeCommand", string.Empty);
 		}
 		
@@ -428,13 +428,13 @@ public class CostumeSceneController : GameObjectPro {
 		
 		// The equipped marker uses the saved suit, raised to at least 1, and compares it with the
 		// suit id rather than the display slot.
-		int max = Mathf.Max(SavedData.Instance.currentSuit, 1);
+		int equippedSuit = Mathf.Max(SavedData.Instance.currentSuit, 1);
 		// Only the first costumeCountByServer buttons are used. The rest are hidden below, so
 		// costumeButtons must be at least that long.
 		for (int i=0; i<Constant.costumeCountByServer; i++)
 		{
-			int index = Constant.costumeDisplayOrder[i];
-			if (currentSuit==index)
+			int suit = Constant.costumeDisplayOrder[i];
+			if (currentSuit==suit)
 			{
 				currentDisplayIndex = i;
 			}
@@ -444,10 +444,10 @@ public class CostumeSceneController : GameObjectPro {
 			buttonMessage.commandParam = i;
 			if (uiMyButton!=null)
 			{
-				Debug.Log(index);
-				uiMyButton.sprites[1].spriteName = Constant.costumeIconSprite[index];
+				Debug.Log(suit);
+				uiMyButton.sprites[1].spriteName = Constant.costumeIconSprite[suit];
 				uiMyButton.sprites[2].gameObject.SetActive(false);
-				if (max == index)
+				if (equippedSuit == suit)
 				{
 					uiMyButton.sprites[3].gameObject.SetActive(true);
 				}
@@ -455,7 +455,7 @@ public class CostumeSceneController : GameObjectPro {
 				{
 					uiMyButton.sprites[3].gameObject.SetActive(false);
 				}
-				if (SavedData.Instance.suits[index]==0)
+				if (SavedData.Instance.suits[suit]==0)
 				{
 					uiMyButton.sprites[4].gameObject.SetActive(true);
 				}
