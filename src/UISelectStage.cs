@@ -188,14 +188,14 @@ public class UISelectStage : GameObjectPro {
 		Debug.Log("LoadLevel");
 		startLevelButton.SetActive( false );
 		
-		SavedData __d = SavedData.GetInstance( SavedData.tankIndex );
+		SavedData __tank = SavedData.GetInstance( SavedData.tankIndex );
 		Debug.Log(SavedData.tankIndex);
-		Debug.Log(__d.friendCode);
+		Debug.Log(__tank.friendCode);
 		// A friend code means a friend is assisting, so the assist time is stamped and saved
 		// before the battle loads.
-		if( __d.friendCode != string.Empty ) {
-			__d.lastAssistTime = DateTime.Now;
-			__d.SaveToDisk();
+		if( __tank.friendCode != string.Empty ) {
+			__tank.lastAssistTime = DateTime.Now;
+			__tank.SaveToDisk();
 		}
 		
 		// The delays give the button hide and loading screen time to show before the interstitial
@@ -242,10 +242,10 @@ public class UISelectStage : GameObjectPro {
 			int __stage = SavedData.Instance.currentStage >= currentStageFrom && SavedData.Instance.currentStage < currentStageFrom + Constant.stagesPerTheme ? SavedData.Instance.currentStage : currentStageFrom;
 			OnSelectStage( __stage );
 			
-			UIPanel __p = dragPanel.GetComponent<UIPanel>();
+			UIPanel __panel = dragPanel.GetComponent<UIPanel>();
 			// The panel scrolls one clip width per 3 stages. For example, stage 7 on its page
 			// gives -width * 7 / 3.
-			float __pos = -__p.clipRange.z * (__stage % Constant.stagesPerTheme) / 3.0f;
+			float __pos = -__panel.clipRange.z * (__stage % Constant.stagesPerTheme) / 3.0f;
 			StartCoroutine( MoveDragPanel( __pos ) );
 			
 			// The unlock flag is one-shot. It is cleared here so the effect plays only once per
@@ -259,9 +259,9 @@ public class UISelectStage : GameObjectPro {
 			eventFlow = true;
 			// Range's int upper bound is exclusive. The clamp keeps the index valid, though an
 			// empty list still leaves no stage to pick.
-			int __r = Mathf.Clamp( UnityEngine.Random.Range(0, SavedData.eventStages.Count), 0, SavedData.eventStages.Count - 1 );
-			Debug.Log(__r);
-			stageSelected = SavedData.eventStages[__r];
+			int __index = Mathf.Clamp( UnityEngine.Random.Range(0, SavedData.eventStages.Count), 0, SavedData.eventStages.Count - 1 );
+			Debug.Log(__index);
+			stageSelected = SavedData.eventStages[__index];
 			OnSelectStage( stageSelected );
 			Debug.Log(stageSelected);
 			title.SetKey( "Challenge" );
@@ -318,7 +318,7 @@ public class UISelectStage : GameObjectPro {
 	IEnumerator MoveDragPanel( float _x ) {
 		yield return new WaitForSeconds(0.1f);
 		// The short wait lets the panel finish laying out before the spring move starts.
-		SpringPanel.Begin( dragPanel.gameObject, new Vector3( _x, -(-97), 0 ), 100 );
+		SpringPanel.Begin( dragPanel.gameObject, new Vector3( _x, 97, 0 ), 100 );
 	}
 	
 	void OnLoadOpponent() {
@@ -503,9 +503,9 @@ public class UISelectStage : GameObjectPro {
 	/// the break leaves only the inner name loop, so extra matches can overrun the array.
 	/// </summary>
 	void AssignTextureHelper(GameObject _root, ref UITexture[] _to, string[] _names, int _count, int _start = 0, int _increment = 1 ) {
-		UITexture[] __labels = _root.GetComponentsInChildren<UITexture>();
+		UITexture[] __textures = _root.GetComponentsInChildren<UITexture>();
 		int __count = _start;
-		foreach( UITexture __ref in __labels ) {
+		foreach( UITexture __ref in __textures ) {
 			foreach( string __name in _names ) {
 				if( __ref.name == __name ) {
 					_to[__count] = __ref;
@@ -533,9 +533,9 @@ public class UISelectStage : GameObjectPro {
 	}
 	
 	void AssignMessagePropHelper(GameObject _root, ref UIMyButton[] _to, string[] _names, int _count, int _start = 0, int _increment = 1 ) {
-		UIMyButton[] __labels = _root.GetComponentsInChildren<UIMyButton>();
+		UIMyButton[] __buttons = _root.GetComponentsInChildren<UIMyButton>();
 		int __count = _start;
-		foreach( UIMyButton __ref in __labels ) {
+		foreach( UIMyButton __ref in __buttons ) {
 			foreach( string __name in _names ) {
 				if( __ref.name == __name ) {
 					_to[__count] = __ref;
@@ -629,9 +629,9 @@ public class UISelectStage : GameObjectPro {
 			
 	}
 	
-	void OnGetRankOK( int _gloBalRank, int _friendRank ) {
-		if( _gloBalRank > 0 ) {
-			globalTitle.SetValue( string.Format( "{0} [00ff00]{1}{2}[-]", Language.Get("Global"), _gloBalRank, Ordinal(_gloBalRank) ) );
+	void OnGetRankOK( int _globalRank, int _friendRank ) {
+		if( _globalRank > 0 ) {
+			globalTitle.SetValue( string.Format( "{0} [00ff00]{1}{2}[-]", Language.Get("Global"), _globalRank, Ordinal(_globalRank) ) );
 		} else {
 			globalTitle.SetValue( Language.Get( "Global" ) );
 		}
