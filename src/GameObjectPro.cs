@@ -28,12 +28,12 @@ public class GameObjectPro : MonoBehaviour
 			// Bundle mode keeps only the text after the last '/', so "A/Tree" and "B/Tree" load
 			// the same asset. Asset names must be unique across folders. A path with no '/' is
 			// used whole.
-			string[] tmp = _path.Split("/"[0]);
-			string filename = tmp[tmp.Length-1];
+			string[] parts = _path.Split("/"[0]);
+			string filename = parts[parts.Length-1];
 
 			// If the name is absent from the bundle or is not a GameObject, this is null.
-			GameObject robj1 = bundle.Load(filename, typeof (GameObject)) as GameObject;
-			go = (GameObject)Instantiate(robj1,new Vector3(0,0,0), Quaternion.identity);
+			GameObject prefab = bundle.Load(filename, typeof (GameObject)) as GameObject;
+			go = (GameObject)Instantiate(prefab,new Vector3(0,0,0), Quaternion.identity);
 		}
 		else
 		{
@@ -58,8 +58,8 @@ public class GameObjectPro : MonoBehaviour
 		if (Constant.useAssetBundle)
 		{
 			AssetBundle bundle = AssetBundleTracker.Instance.Get("Resources");
-			string[] tmp = _filename.Split("/"[0]);
-			string filename = tmp[tmp.Length-1];
+			string[] parts = _filename.Split("/"[0]);
+			string filename = parts[parts.Length-1];
 			return bundle.Load(filename, typeof (Texture2D)) as Texture2D;
 		}
 		else
@@ -73,8 +73,8 @@ public class GameObjectPro : MonoBehaviour
 		if (Constant.useAssetBundle)
 		{
 			AssetBundle bundle = AssetBundleTracker.Instance.Get("Resources");
-			string[] tmp = _filename.Split("/"[0]);
-			string filename = tmp[tmp.Length-1];
+			string[] parts = _filename.Split("/"[0]);
+			string filename = parts[parts.Length-1];
 			return bundle.Load(filename, typeof (AudioClip)) as AudioClip;
 		}
 		else
@@ -88,8 +88,8 @@ public class GameObjectPro : MonoBehaviour
 		if (Constant.useAssetBundle)
 		{
 			AssetBundle bundle = AssetBundleTracker.Instance.Get("Resources");
-			string[] tmp = _filename.Split("/"[0]);
-			string filename = tmp[tmp.Length-1];
+			string[] parts = _filename.Split("/"[0]);
+			string filename = parts[parts.Length-1];
 			return bundle.Load(filename, typeof (LightProbes)) as LightProbes;
 		}
 		else
@@ -103,8 +103,8 @@ public class GameObjectPro : MonoBehaviour
 		if (Constant.useAssetBundle)
 		{
 			AssetBundle bundle = AssetBundleTracker.Instance.Get("Resources");
-			string[] tmp = _filename.Split("/"[0]);
-			string filename = tmp[tmp.Length-1];
+			string[] parts = _filename.Split("/"[0]);
+			string filename = parts[parts.Length-1];
 			return bundle.Load(filename, typeof (GameObject)) as GameObject;
 		}
 		else
@@ -118,8 +118,8 @@ public class GameObjectPro : MonoBehaviour
 		if (Constant.useAssetBundle)
 		{
 			AssetBundle bundle = AssetBundleTracker.Instance.Get("Resources");
-			string[] tmp = _filename.Split("/"[0]);
-			string filename = tmp[tmp.Length-1];
+			string[] parts = _filename.Split("/"[0]);
+			string filename = parts[parts.Length-1];
 			return bundle.Load(filename, typeof (Material)) as Material;
 		}
 		else
