@@ -10,7 +10,7 @@ public class Bgm : MonoBehaviour
 	private float step = 1.0f;
 	private float start;
 	private float end;
-	private float i;
+	private float progress;
 	
 	void Awake()
 	{
@@ -29,8 +29,8 @@ public class Bgm : MonoBehaviour
 		if (accumulatedTime > 0f)
 		{
 			accumulatedTime -= Time.deltaTime;
-			i += step * Time.deltaTime;
-			audio.volume = Mathf.Lerp (start,end,i);			
+			progress += step * Time.deltaTime;
+			audio.volume = Mathf.Lerp (start,end,progress);			
 		}
 		
 		if (destroying && accumulatedTime <= 0)
@@ -46,10 +46,10 @@ public class Bgm : MonoBehaviour
 		
 		start = (fadeType== Fade.In ) ? 0 : volumeMax;
 		end = (fadeType == Fade.In ) ? volumeMax : 0;
-		// i runs from 0 to 1 over timer seconds; e.g. timer 2 gives 0.5 per second. With timer 0
+		// progress runs from 0 to 1 over timer seconds; e.g. timer 2 gives 0.5 per second. With timer 0
 		// the volume is left as is.
 		step = 1/timer;
-		i = 0;
+		progress = 0;
 		destroying = _destroy;
         if (destroying)
         {
