@@ -394,7 +394,7 @@ public class CostumeSceneController : GameObjectPro {
 		}
 	}
 	
-	void SetCostumeButtonInActive()
+	void SetCostumeButtonActive()
 	{
 		for (int i=0; i<costumeButtons.Length; i++)
 		{
@@ -1059,7 +1059,7 @@ public class CostumeSceneController : GameObjectPro {
 		{
 			backButton.isEnabled = true;
 			backButtonBg.spriteName = "v5_result_bgbtn3";
-			SetCostumeButtonInActive();
+			SetCostumeButtonActive();
 			
 			unlockBubble.SetActive(false);
 			
@@ -1181,7 +1181,7 @@ public class CostumeSceneController : GameObjectPro {
 		{
 			backButton.isEnabled = true;
 			backButtonBg.spriteName = "v5_result_bgbtn3";
-			SetCostumeButtonInActive();
+			SetCostumeButtonActive();
 			
 			unlockBubble.SetActive(false);
 			bubbleForEquipButton.SetActive(false);
