@@ -38,7 +38,7 @@ public class SavedData {
 	
 	// one AP point every 2 minutes up to 5, one CP point every 30 minutes up to 3
 	const int apMax = 5;
-	const int apMinutes = 2;
+	public const int apMinutes = 2;
 	const int cpMax = 3;
 	const int cpMinutes = 30;
 	static bool apLoaded;

@@ -23,7 +23,7 @@ public class UIApRefill : MonoBehaviour {
             // Each missing point after the next one is taken to add 2 minutes, e.g. 2 of 5 gives 2
             // more points at 2 minutes each.
             int deltaAp = apMax - SavedData.ap - 1;
-            time += new TimeSpan(0, 2 * deltaAp, 0);
+            time += new TimeSpan(0, SavedData.apMinutes * deltaAp, 0);
             // Hours come from TotalHours so waits longer than a day are not cut off.
             refillTime.text = string.Format("{0:00}:{1:00}:{2:00}",
                                            (int)time.TotalHours,
