@@ -133,25 +133,25 @@ public class CostumeSceneController : GameObjectPro {
 		gc = gameController.GetComponent<GameController>();
 		
 		modelRoots = new Transform[2];
-		GameObject tp = GameObject.Find("TitleSceneBG/costume_model_root");
-		if (tp == null)
+		GameObject root = GameObject.Find("TitleSceneBG/costume_model_root");
+		if (root == null)
 		{
-			tp = GameObject.FindWithTag("CostumeModelRoot");
+			root = GameObject.FindWithTag("CostumeModelRoot");
 		}
-		Debug.Log(tp);
-		if (tp != null)
+		Debug.Log(root);
+		if (root != null)
 		{
-			modelRoots[0] = tp.transform;
+			modelRoots[0] = root.transform;
 		}
 		
-		tp = GameObject.Find("TitleSceneBG/player_position");
-		if (tp == null)
+		root = GameObject.Find("TitleSceneBG/player_position");
+		if (root == null)
 		{
-			tp = GameObject.Find("BattleReward/Player1");
+			root = GameObject.Find("BattleReward/Player1");
 		}
-		if (tp != null)
+		if (root != null)
 		{
-			modelRoots[1] = tp.transform;
+			modelRoots[1] = root.transform;
 		}
 		
 		costumePiecesCube = new GameObject[costumePiecesRoot.Length];
@@ -160,17 +160,17 @@ public class CostumeSceneController : GameObjectPro {
 
 		// The grid pages five buttons per screen, 1024 units wide. Example: display index 7 gives
 		// page 1 and scrolls to x = -1024.
-		int countIndex = currentDisplayIndex / 5;
-		int tOffset = countIndex * 1024;
-		SpringPanel.Begin(dragPanel.gameObject, new Vector3(-tOffset, 72, 0), 1000);
+		int page = currentDisplayIndex / 5;
+		int offset = page * 1024;
+		SpringPanel.Begin(dragPanel.gameObject, new Vector3(-offset, 72, 0), 1000);
 		
 		// A command stored in PlayerPrefs is replayed once, then cleared, so it cannot fire again
 		// on the next visit.
-		string s = PlayerPrefs.GetString("PendingCostumeCommand", string.Empty);
-		Debug.Log("Pending: "+s);
-		if (s != string.Empty)
+		string command = PlayerPrefs.GetString("PendingCostumeCommand", string.Empty);
+		Debug.Log("Pending: "+command);
+		if (command != string.Empty)
 		{
-            messageController.SendMessage(s);
+            messageController.SendMessage(command);
 			PlayerPrefs.SetString("PendingCostumeCommand", string.Empty);
 		}
 		
@@ -218,8 +218,8 @@ public class CostumeSceneController : GameObjectPro {
 			// if pw level is 0 and can upgrade, tell power upgrade tutorial
 			if (currentSuit == 8)
 			{
-				if ((int)SavedData.Instance.suitPwLevels[currentSuit] == 0)
-				if (SavedData.Instance.coins >= Constant.pwUpgradeCoins[currentSuit][Mathf.Min(Constant.pwUpgradeCoins[0].Length-1, (int)SavedData.Instance.suitPwLevels[currentSuit])])
+				if (SavedData.Instance.suitPwLevels[currentSuit] == 0)
+				if (SavedData.Instance.coins >= Constant.pwUpgradeCoins[currentSuit][Mathf.Min(Constant.pwUpgradeCoins[0].Length-1, SavedData.Instance.suitPwLevels[currentSuit])])
                 if (gc != null)
 			    {
 					gc.CheckTutorialHelper(14);
@@ -299,7 +299,7 @@ public class CostumeSceneController : GameObjectPro {
 		
 		// A stage lock of -1 is always below stageUnlocked, so quest-only suits take this branch
 		// and show the quest label.
-		if ((int)SavedData.Instance.stageUnlocked < Constant.suitStageLock[currentSuit])
+		if (SavedData.Instance.stageUnlocked < Constant.suitStageLock[currentSuit])
 		{
 			Debug.Log("1");
 			buyBtn.SetActive(false);
@@ -388,13 +388,13 @@ public class CostumeSceneController : GameObjectPro {
 			// pieces and a full price of 50 gives (1 - 0.6) * 50 = 20. If owned pieces exceed the
 			// requirement, the result goes negative.
 			int cost = Mathf.FloorToInt(
-				(1.0f-(float)((int)SavedData.Instance.suitPieces[currentSuit])/Constant.suitPieces[currentSuit])
+				(1.0f-(float)SavedData.Instance.suitPieces[currentSuit]/Constant.suitPieces[currentSuit])
 				*Constant.suitIapCoins[currentSuit]);
 			unlockDiamondNum.text = cost.ToString();
 		}
 	}
 	
-	void SetCostumeButtonInActive()
+	void SetCostumeButtonActive()
 	{
 		for (int i=0; i<costumeButtons.Length; i++)
 		{
@@ -428,13 +428,13 @@ public class CostumeSceneController : GameObjectPro {
 		
 		// The equipped marker uses the saved suit, raised to at least 1, and compares it with the
 		// suit id rather than the display slot.
-		int max = Mathf.Max(SavedData.Instance.currentSuit, 1);
+		int equippedSuit = Mathf.Max(SavedData.Instance.currentSuit, 1);
 		// Only the first costumeCountByServer buttons are used. The rest are hidden below, so
 		// costumeButtons must be at least that long.
 		for (int i=0; i<Constant.costumeCountByServer; i++)
 		{
-			int index = Constant.costumeDisplayOrder[i];
-			if (currentSuit==index)
+			int suit = Constant.costumeDisplayOrder[i];
+			if (currentSuit==suit)
 			{
 				currentDisplayIndex = i;
 			}
@@ -444,10 +444,10 @@ public class CostumeSceneController : GameObjectPro {
 			buttonMessage.commandParam = i;
 			if (uiMyButton!=null)
 			{
-				Debug.Log(index);
-				uiMyButton.sprites[1].spriteName = Constant.costumeIconSprite[index];
+				Debug.Log(suit);
+				uiMyButton.sprites[1].spriteName = Constant.costumeIconSprite[suit];
 				uiMyButton.sprites[2].gameObject.SetActive(false);
-				if (max == index)
+				if (equippedSuit == suit)
 				{
 					uiMyButton.sprites[3].gameObject.SetActive(true);
 				}
@@ -455,8 +455,7 @@ public class CostumeSceneController : GameObjectPro {
 				{
 					uiMyButton.sprites[3].gameObject.SetActive(false);
 				}
-				int level = (int)SavedData.Instance.suits[index]-1;
-				if ((int)SavedData.Instance.suits[index]==0)
+				if (SavedData.Instance.suits[suit]==0)
 				{
 					uiMyButton.sprites[4].gameObject.SetActive(true);
 				}
@@ -544,7 +543,7 @@ public class CostumeSceneController : GameObjectPro {
 			Transform player = gc.players[0];
 			PlayerController pc = player.GetComponent<PlayerController>();
 			pc.avatar.SetActive(false);
-			GameObject tAvatar = LoadCostmeModel(currentSuit);
+			LoadCostmeModel(currentSuit);
 		}
 		
 		// Turn the model to face the camera at 200 degrees. The root's Reset message receives the
@@ -632,7 +631,7 @@ public class CostumeSceneController : GameObjectPro {
 		int index = 0;
 		// Level 5 is the maximum for each stat. The stat tables need index 5, but the cost tables
 		// only need indices 0 to 4.
-		if (level >= 5)
+		if (level >= Constant.suitLevelMax)
 		{
 			upgradeObjects[index].SetActive(false);
 			upgradeMax[index].SetActive(true);
@@ -648,7 +647,7 @@ public class CostumeSceneController : GameObjectPro {
 		
 		level = SavedData.Instance.suitPwLevels[currentSuit];
 		index = 1;
-		if (level >= 5)
+		if (level >= Constant.suitLevelMax)
 		{
 			upgradeObjects[index].SetActive(false);
 			upgradeMax[index].SetActive(true);
@@ -664,7 +663,7 @@ public class CostumeSceneController : GameObjectPro {
 		
 		level = SavedData.Instance.suitAmmoLevels[currentSuit];
 		index = 2;
-		if (level >= 5)
+		if (level >= Constant.suitLevelMax)
 		{
 			upgradeObjects[index].SetActive(false);
 			upgradeMax[index].SetActive(true);
@@ -680,7 +679,7 @@ public class CostumeSceneController : GameObjectPro {
 		
 		level = SavedData.Instance.suitSkillLevels[currentSuit];
 		index = 3;
-		if (level >= 5)
+		if (level >= Constant.suitLevelMax)
 		{
 			upgradeObjects[index].SetActive(false);
 			upgradeMax[index].SetActive(true);
@@ -786,14 +785,14 @@ public class CostumeSceneController : GameObjectPro {
 		{
 			// Level 5 is the maximum, so a tap at max (before the refresh hides its button) does
 			// nothing.
-			if (level < 5)
+			if (level < Constant.suitLevelMax)
 			{
 				// Coins and pieces are computed here and applied directly. No server round trip
 				// happens for stat upgrades, and the piece value is passed but not stored by
 				// OnUpgradeOK.
 				OnUpgradeOK(_type, level+1, 
 						SavedData.Instance.coins - cost, 
-						(int)SavedData.Instance.suitPieces[currentSuit]- pieces);
+						SavedData.Instance.suitPieces[currentSuit]- pieces);
 			}
 		}
 		else
@@ -950,7 +949,7 @@ public class CostumeSceneController : GameObjectPro {
 		// is now 1.
 		if (currentUpgradeType == 1 && currentSuit == 8)
 		{
-			if ((int)SavedData.Instance.suitPwLevels[currentSuit] == 1)
+			if (SavedData.Instance.suitPwLevels[currentSuit] == 1)
 			if (gc != null)
 			{
 				Invoke("CheckTutorialHelper15", 0.5f);
@@ -1009,13 +1008,13 @@ public class CostumeSceneController : GameObjectPro {
 			// A piece unlock is applied locally and costs no diamonds: iapCoins is passed through
 			// unchanged, and only the required pieces are deducted. Example: 12 owned and 10
 			// required leaves 2.
-			OnUnlockSuitOK(currentSuit, 0, SavedData.Instance.iapCoins, (int)SavedData.Instance.suitPieces[currentSuit] - Constant.suitPieces[currentSuit]);
+			OnUnlockSuitOK(currentSuit, 0, SavedData.Instance.iapCoins, SavedData.Instance.suitPieces[currentSuit] - Constant.suitPieces[currentSuit]);
 		}
 		else
 		{
 			string name = Language.Get(string.Format("Costume{0:00}", currentSuit+1));
 			string number = string.Format(Language.Get("No."), currentDisplayIndex+1);
-			int more = Constant.suitPieces[currentSuit] - (int)SavedData.Instance.suitPieces[currentSuit];
+			int more = Constant.suitPieces[currentSuit] - SavedData.Instance.suitPieces[currentSuit];
 			notEnoughPiecesDialog.gameObject.SetActive(true);
 			notEnoughPiecesDialog.guiTextMulti[0].SetValue(string.Format(Language.Get("You_need_n"), more) + " "+Language.Get("pieces_more_to_unlock"));
 		}
@@ -1060,7 +1059,7 @@ public class CostumeSceneController : GameObjectPro {
 		{
 			backButton.isEnabled = true;
 			backButtonBg.spriteName = "v5_result_bgbtn3";
-			SetCostumeButtonInActive();
+			SetCostumeButtonActive();
 			
 			unlockBubble.SetActive(false);
 			
@@ -1077,7 +1076,6 @@ public class CostumeSceneController : GameObjectPro {
 		OnCostumeHelper();
 		yield return new WaitForSeconds(0.5f);
 		UpdateUIHelper();
-		int iCurrentLevel = (int)SavedData.Instance.suits[currentSuit]-1;
 		string _no = string.Format(Language.Get("No."), currentDisplayIndex+1);
 		string _name = Language.Get(string.Format("Costume{0:00}", currentSuit+1));
 		
@@ -1166,7 +1164,6 @@ public class CostumeSceneController : GameObjectPro {
 		// Equipping persists the displayed suit. updatedCostume tells PositionModelOnMain to hand
 		// this model to the player.
 		SavedData.Instance.currentSuit = currentSuit;
-		int level = (int)SavedData.Instance.suits[currentSuit]-1;
 		string number = string.Format(Language.Get("No."), currentDisplayIndex+1);
 		
 		SavedData.Instance.Save();
@@ -1184,7 +1181,7 @@ public class CostumeSceneController : GameObjectPro {
 		{
 			backButton.isEnabled = true;
 			backButtonBg.spriteName = "v5_result_bgbtn3";
-			SetCostumeButtonInActive();
+			SetCostumeButtonActive();
 			
 			unlockBubble.SetActive(false);
 			bubbleForEquipButton.SetActive(false);
@@ -1270,7 +1267,7 @@ public class CostumeSceneController : GameObjectPro {
 		// Same price formula as OnSelectCostume, but the suit is looked up from the display index,
 		// so the shown price and the charged price both depend on the current piece count.
 		int cost = Mathf.FloorToInt(
-				(1.0f-(float)((int)SavedData.Instance.suitPieces[suitId])/Constant.suitPieces[suitId])
+				(1.0f-(float)SavedData.Instance.suitPieces[suitId]/Constant.suitPieces[suitId])
 				*Constant.suitIapCoins[suitId]);
 				
 		if (cost <= SavedData.Instance.iapCoins)
