@@ -197,7 +197,7 @@ public class FacebookController : MonoBehaviour
         parameters.Add("fields", "id,name,picture");
         // loginDone and the onLoginOK event are set only inside this callback, so they follow a
         // successful profile reply.
-        Facebook.instance.graphRequest("me", HTTPVerb.GET, (Dictionary<string, object>)parameters, (error, obj) =>
+        Facebook.instance.graphRequest("me", HTTPVerb.GET, parameters, (error, obj) =>
 		{	
             Debug.Log("after RequestMyInfo");
             myInfoProceeding = false;
@@ -266,7 +266,7 @@ public class FacebookController : MonoBehaviour
 		Debug.Log ("QueryFriends");
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("fields", "installed,name,picture.type(small)");
-        Facebook.instance.graphRequest("me/friends", HTTPVerb.GET, (Dictionary<string, object>)parameters, QueryFriendsReply);
+        Facebook.instance.graphRequest("me/friends", HTTPVerb.GET, parameters, QueryFriendsReply);
     }
 
     void QueryFriendsReply(string error, object result)
