@@ -226,14 +226,14 @@ public class FacebookController : MonoBehaviour
 			if(obj_dict.ContainsKey("picture"))
 			{
 				//picture =>data=>url
-				Dictionary<string, object> obj2_dict = obj_dict["picture"] as Dictionary<string, object>;
+				Dictionary<string, object> picture_dict = obj_dict["picture"] as Dictionary<string, object>;
 				
-				if(obj2_dict.ContainsKey("data"))
+				if(picture_dict.ContainsKey("data"))
 				{
-					Dictionary<string, object> obj3_dict = obj2_dict["data"] as Dictionary<string, object>;
+					Dictionary<string, object> data_dict = picture_dict["data"] as Dictionary<string, object>;
 					
-					if(obj3_dict.ContainsKey("url"))
-						facebookIcon = obj3_dict["url"].ToString();
+					if(data_dict.ContainsKey("url"))
+						facebookIcon = data_dict["url"].ToString();
 						
 					Debug.Log(facebookIcon);
 				}
@@ -290,12 +290,12 @@ public class FacebookController : MonoBehaviour
                 string name = (string)(((Dictionary<string, object>)data[i])["name"]);
 				string pic = string.Empty;
 				
-				Dictionary<string, object> dict_Level1 = ((Dictionary<string, object>)data[i])["picture"] as Dictionary<string, object>;
-				if(dict_Level1.ContainsKey("data"))
+				Dictionary<string, object> picture_dict = ((Dictionary<string, object>)data[i])["picture"] as Dictionary<string, object>;
+				if(picture_dict.ContainsKey("data"))
 				{
-					Dictionary<string, object> dict_Level2 = dict_Level1["data"] as Dictionary<string, object>;
-					if(dict_Level2.ContainsKey("url"))
-						pic = dict_Level2["url"].ToString();
+					Dictionary<string, object> data_dict = picture_dict["data"] as Dictionary<string, object>;
+					if(data_dict.ContainsKey("url"))
+						pic = data_dict["url"].ToString();
 				}				
                 // Keyed by friend id, so a repeated entry replaces the earlier one.
                 fbFriends[id] = new FBFriend(id, name, pic);
@@ -335,20 +335,20 @@ public class FacebookController : MonoBehaviour
 		}
 	}
 
-	public void fetchRequestImage(string[] _facebookIcons,GameObject[] _textures,bool _storeTexure = false,string _shader = "Unlit/Texture")
+	public void fetchRequestImage(string[] _facebookIcons,GameObject[] _textures,bool _storeTexture = false,string _shader = "Unlit/Texture")
 	{
 		// While a fetch runs, later calls are queued in iconTextures and started from FixedUpdate
 		// once it finishes; they are not dropped.
 		if(!fetchingImage)
 		{
-			StartCoroutine(fetchImage(_facebookIcons,_textures,_storeTexure,_shader));
+			StartCoroutine(fetchImage(_facebookIcons,_textures,_storeTexture,_shader));
 			
 		}
 		else
 		{
 			lock(iconTextures)
 			{
-				iconTextures.Add(new IconTexturePair(_facebookIcons,_textures,_storeTexure,_shader));
+				iconTextures.Add(new IconTexturePair(_facebookIcons,_textures,_storeTexture,_shader));
 			}
 		}
 	}
@@ -564,26 +564,26 @@ public class FacebookController : MonoBehaviour
                 Debug.Log("2");
                 Dictionary<string, object> from = ((Dictionary<string, object>)data[i])["from"] as Dictionary<string, object>;
                 Debug.Log("3");
-                string flend_uid = (string)from["id"];
+                string senderId = (string)from["id"];
                 Debug.Log("4");
                 string id = (string)(((Dictionary<string, object>)data[i])["id"]);
                 Debug.Log("5");
                 string type = (string)(((Dictionary<string, object>)data[i])["data"]);
                 // The Hashtable indexer gives null for a missing key rather than throwing, which
                 // the check below relies on.
-                FBFriend friend = (FBFriend)fbFriends[flend_uid];
+                FBFriend friend = (FBFriend)fbFriends[senderId];
 
 				// Keeps at most one request of each type per sender; later duplicates, requests
 				// from people not in fbFriends, and unknown types fall to the else branch and are
 				// deleted on the server. fbFriends must therefore be filled by QueryFriends first,
 				// or every request is deleted.
-				if(friend != null && (type == "2" && !heartRequests.ContainsKey(flend_uid) || type == "3" && !heartReturns.ContainsKey(flend_uid)))
+				if(friend != null && (type == "2" && !heartRequests.ContainsKey(senderId) || type == "3" && !heartReturns.ContainsKey(senderId)))
                 {
                     if (type == "2")
-                        heartRequests[flend_uid] = 1;
+                        heartRequests[senderId] = 1;
                     else
-                        heartReturns[flend_uid] = 1;
-                    AppRequest appRequest = new AppRequest(flend_uid, id, type, friend.name, friend.pic);
+                        heartReturns[senderId] = 1;
+                    AppRequest appRequest = new AppRequest(senderId, id, type, friend.name, friend.pic);
                     appRequests.Add(appRequest);
                 }
                 else
