@@ -260,7 +260,7 @@ public class FacebookController : MonoBehaviour
 	#endregion
 
     //=================================================
-	#region app request
+	#region friends
     public void QueryFriends()
     {
 		Debug.Log ("QueryFriends");
