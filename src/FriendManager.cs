@@ -1097,10 +1097,10 @@ public class FriendManager : GameObjectPro
 	{
 		if(uiFriendCode==null)
 		{
-			GameObject _detailOptions = GameObject.FindWithTag("FriendCodeController");
-			if(_detailOptions!=null)
+			GameObject _friendCodeObject = GameObject.FindWithTag("FriendCodeController");
+			if(_friendCodeObject!=null)
 			{
-				uiFriendCode = _detailOptions.GetComponent<UIFriendCode>();
+				uiFriendCode = _friendCodeObject.GetComponent<UIFriendCode>();
 			}
 		}
 	}
