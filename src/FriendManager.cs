@@ -616,7 +616,6 @@ public class FriendManager : GameObjectPro
 		{			
 			if(_retrieveFriendDetail)
 			{
-				int num = Mathf.Min(totalCount - requestStartAt, friendPerPage * pagesPerLoad);
 				OnFriendsDetailOK();
 			}
 			else
@@ -664,7 +663,6 @@ public class FriendManager : GameObjectPro
 				ui.SetBackUIActive(false);				
 			}
 			
-			int _num = Mathf.Min(totalCount - friendStartAt, friendPerPage);
 			OnFriendsDetailOK();
 		}
 	}
