@@ -409,11 +409,11 @@ public class MessageController : MonoBehaviour {
         }
     }
 	
-	private void OnDeleteAppRequest(int i)
+	private void OnDeleteAppRequest(int _index)
 	{
-        AppRequest msg = FacebookController.appRequests[i];
+        AppRequest msg = FacebookController.appRequests[_index];
         fb.DeleteRequest(msg.requestId);
-		FacebookController.appRequests.RemoveAt(i);
+		FacebookController.appRequests.RemoveAt(_index);
 		DecreaseMessageCount();
 		AssignMessages();
 	}
