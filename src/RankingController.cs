@@ -305,7 +305,7 @@ public class RankingController : GameObjectPro
             }
             else
             {
-                w.textures[0].material = (Material)iconMaterials[("default")];
+                w.textures[0].material = (Material)iconMaterials["default"];
             }
         }
     }
