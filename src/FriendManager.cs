@@ -616,7 +616,6 @@ public class FriendManager : GameObjectPro
 		{			
 			if(_retrieveFriendDetail)
 			{
-				int num = Mathf.Min(totalCount - requestStartAt, friendPerPage * pagesPerLoad);
 				OnFriendsDetailOK();
 			}
 			else
@@ -664,7 +663,6 @@ public class FriendManager : GameObjectPro
 				ui.SetBackUIActive(false);				
 			}
 			
-			int _num = Mathf.Min(totalCount - friendStartAt, friendPerPage);
 			OnFriendsDetailOK();
 		}
 	}
@@ -1097,10 +1095,10 @@ public class FriendManager : GameObjectPro
 	{
 		if(uiFriendCode==null)
 		{
-			GameObject _detailOptions = GameObject.FindWithTag("FriendCodeController");
-			if(_detailOptions!=null)
+			GameObject _friendCodeObject = GameObject.FindWithTag("FriendCodeController");
+			if(_friendCodeObject!=null)
 			{
-				uiFriendCode = _detailOptions.GetComponent<UIFriendCode>();
+				uiFriendCode = _friendCodeObject.GetComponent<UIFriendCode>();
 			}
 		}
 	}
