@@ -93,7 +93,7 @@ public partial class Constant {
 	
 	public static float CoinDropRate(int _currentSuit, int _currentlevel, int _npcId) {
 		int _specialNpcGroupId = (int)suitNpcGroupCoinDropRates[_currentSuit][0];
-		float _npcGroupId = (float)npcIdToGroup[_npcId];
+		int _npcGroupId = npcIdToGroup[_npcId];
 		if (_npcGroupId == _specialNpcGroupId) {
 			// The 0.1 is added on top of the table value, so a table value of 0.25 gives 0.35.
 			return suitNpcGroupCoinDropRates[_currentSuit][_currentlevel+1]+0.1f;
@@ -106,7 +106,7 @@ public partial class Constant {
 	public static float DamageRate(int _currentSuit, int _currentlevel, int _npcId) {
 		int _specialNpcGroupId = (int)suitNpcGroupDamageRates[_currentSuit][0];
 		int _specialNpcGroupId2 = (int)suitNpcGroupDamageRates2[_currentSuit][0];
-		float _npcGroupId = (float)npcIdToGroup[_npcId];
+		int _npcGroupId = npcIdToGroup[_npcId];
 		if (_npcGroupId == _specialNpcGroupId) {
 			return suitNpcGroupDamageRates[_currentSuit][_currentlevel+1];
 		}
@@ -121,7 +121,7 @@ public partial class Constant {
 	public static float ScoreMultipleOnFever(int _currentSuit, int _currentlevel, int _npcId)
 	{
 		int _specialNpcGroupId = (int)suitNpcGroupKillScoreMultipliesOnFever[_currentSuit][0];
-		float _npcGroupId = (float)npcIdToGroup[_npcId];
+		int _npcGroupId = npcIdToGroup[_npcId];
 		// A group id equal to scoreRunning (100) applies the suit's value to every npc group.
 		if ( (_npcGroupId == _specialNpcGroupId) || (_specialNpcGroupId == scoreRunning) ) {
 			return suitNpcGroupKillScoreMultipliesOnFever[_currentSuit][_currentlevel+1];
@@ -134,7 +134,7 @@ public partial class Constant {
 	public static float DamageRateOnFever(int _currentSuit, int _currentlevel, int _npcId)
 	{
 		int _specialNpcGroupId = (int)suitNpcGroupDamageRatesOnFever[_currentSuit][0];
-		float _npcGroupId = (float)npcIdToGroup[_npcId];
+		int _npcGroupId = npcIdToGroup[_npcId];
 		if ( (_npcGroupId == _specialNpcGroupId) || (_specialNpcGroupId == scoreRunning) ) {
 			return suitNpcGroupDamageRatesOnFever[_currentSuit][_currentlevel+1];
 		}
@@ -146,7 +146,7 @@ public partial class Constant {
 	public static float CoinDropRateOnFever(int _currentSuit, int _currentlevel, int _npcId)
 	{
 		int _specialNpcGroupId = (int)suitNpcGroupCoinDropRatesOnFever[_currentSuit][0];
-		float _npcGroupId = (float)npcIdToGroup[_npcId];
+		int _npcGroupId = npcIdToGroup[_npcId];
 		if ( (_npcGroupId == _specialNpcGroupId) || (_specialNpcGroupId == scoreRunning) ) {
 			return suitNpcGroupCoinDropRatesOnFever[_currentSuit][_currentlevel+1]+0.1f;
 		}
@@ -164,7 +164,7 @@ public partial class Constant {
 	}
 	
 	public static int RandomStageReward(int _stageId) {
-		if ( (int)SavedData.Instance.stageUnlocked == 2 && (int)SavedData.Instance.stageScores[2] <= 0 ) {
+		if ( SavedData.Instance.stageUnlocked == 2 && SavedData.Instance.stageScores[2] <= 0 ) {
 			return (int)QuestReward.DoubleCoinDrop;
 		}
 		// Chances add up cumulatively: with {0.5, 0.3, 0.2}, a roll of 0.7 returns index 1. One
