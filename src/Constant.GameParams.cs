@@ -1,6 +1,6 @@
 public partial class Constant {
 #region Game params	
-	public const int scoreRunning = 100;
+	public const int allNpcGroups = 100;
 	public enum QuestReward {
 		Coin,
 		Diamond,
@@ -122,8 +122,8 @@ public partial class Constant {
 	{
 		int _specialNpcGroupId = (int)suitNpcGroupKillScoreMultipliesOnFever[_currentSuit][0];
 		int _npcGroupId = npcIdToGroup[_npcId];
-		// A group id equal to scoreRunning (100) applies the suit's value to every npc group.
-		if ( (_npcGroupId == _specialNpcGroupId) || (_specialNpcGroupId == scoreRunning) ) {
+		// A group id equal to allNpcGroups (100) applies the suit's value to every npc group.
+		if ( (_npcGroupId == _specialNpcGroupId) || (_specialNpcGroupId == allNpcGroups) ) {
 			return suitNpcGroupKillScoreMultipliesOnFever[_currentSuit][_currentlevel+1];
 		}
 		else {
@@ -135,7 +135,7 @@ public partial class Constant {
 	{
 		int _specialNpcGroupId = (int)suitNpcGroupDamageRatesOnFever[_currentSuit][0];
 		int _npcGroupId = npcIdToGroup[_npcId];
-		if ( (_npcGroupId == _specialNpcGroupId) || (_specialNpcGroupId == scoreRunning) ) {
+		if ( (_npcGroupId == _specialNpcGroupId) || (_specialNpcGroupId == allNpcGroups) ) {
 			return suitNpcGroupDamageRatesOnFever[_currentSuit][_currentlevel+1];
 		}
 		else {
@@ -147,7 +147,7 @@ public partial class Constant {
 	{
 		int _specialNpcGroupId = (int)suitNpcGroupCoinDropRatesOnFever[_currentSuit][0];
 		int _npcGroupId = npcIdToGroup[_npcId];
-		if ( (_npcGroupId == _specialNpcGroupId) || (_specialNpcGroupId == scoreRunning) ) {
+		if ( (_npcGroupId == _specialNpcGroupId) || (_specialNpcGroupId == allNpcGroups) ) {
 			return suitNpcGroupCoinDropRatesOnFever[_currentSuit][_currentlevel+1]+0.1f;
 		}
 		else {
