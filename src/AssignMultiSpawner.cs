@@ -330,14 +330,14 @@ public class AssignMultiSpawner : GameObjectPro
             // (hostage counts) are read only when the row has at least 7 columns.
             if (multiSpawner.id == Constant.spawnerSettings[i][0])
             {
-                int adsj = Constant.spawnerSettings[i][1];
+                int cameraRow = Constant.spawnerSettings[i][1];
                 // Column 1 selects a row of cameraAdjust: horizontal angle, vertical angle, z, y,
                 // x.
-                multiSpawner.angleAdjustmentHori = Constant.cameraAdjust[adsj][0];
-                multiSpawner.angleAdjustmentVert = Constant.cameraAdjust[adsj][1];
-                multiSpawner.zAdjustment = Constant.cameraAdjust[adsj][2];
-                multiSpawner.yAdjustment = Constant.cameraAdjust[adsj][3];
-                multiSpawner.xAdjustment = Constant.cameraAdjust[adsj][4];
+                multiSpawner.angleAdjustmentHori = Constant.cameraAdjust[cameraRow][0];
+                multiSpawner.angleAdjustmentVert = Constant.cameraAdjust[cameraRow][1];
+                multiSpawner.zAdjustment = Constant.cameraAdjust[cameraRow][2];
+                multiSpawner.yAdjustment = Constant.cameraAdjust[cameraRow][3];
+                multiSpawner.xAdjustment = Constant.cameraAdjust[cameraRow][4];
 
                 multiSpawner.maxSpawnAllowed = Constant.spawnerSettings[i][2];
                 multiSpawner.maxSpawnAllowedInTrap = new int[1];
@@ -404,8 +404,8 @@ public class AssignMultiSpawner : GameObjectPro
         {
             for (int j = 0; j < Constant.preSpawnSequence.Length; j++)
             {
-                if (multiSpawner.id == (int)Constant.preSpawnSequence[j][0]
-                    && (int)Constant.preSpawnSequence[j][1] == _npcTier)
+                if (multiSpawner.id == Constant.preSpawnSequence[j][0]
+                    && Constant.preSpawnSequence[j][1] == _npcTier)
                 {
                     // prespawnPrefabs and prespawnNpcIds are sized when assignFixedSettings is
                     // true, so this loop relies on a refresh with that setting having run earlier.
@@ -413,10 +413,10 @@ public class AssignMultiSpawner : GameObjectPro
                     {
                         if (k + 2 < Constant.preSpawnSequence[j].Length)
                         {
-                            string path = Constant.enemyPaths[(int)Constant.preSpawnSequence[j][k + 2]];
+                            string path = Constant.enemyPaths[Constant.preSpawnSequence[j][k + 2]];
                             Debug.Log(path);
                             multiSpawner.prespawnPrefabs[k] = Load(path).transform;
-                            multiSpawner.prespawnNpcIds[k] = (int)Constant.preSpawnSequence[j][k + 2];
+                            multiSpawner.prespawnNpcIds[k] = Constant.preSpawnSequence[j][k + 2];
                         }
                     }
                 }
@@ -432,7 +432,7 @@ public class AssignMultiSpawner : GameObjectPro
                     // The header is [id, tier, slot], followed by (trigger, count) pairs. Column 2
                     // picks which of the five slots receives the pairs.
                     int length = (Constant.spawnSequences[j].Length - 3)/2;
-                    int sequenceStart = Constant.spawnSequences[j][2];
+                    int playerPositionIndex = Constant.spawnSequences[j][2];
 
                     if (multiSpawner.spawnTriggers == null)
                     {
@@ -440,13 +440,13 @@ public class AssignMultiSpawner : GameObjectPro
                         multiSpawner.spawnCounts = new int[5][];
                     }
 
-                    multiSpawner.spawnTriggers[sequenceStart] = new int[length];
-                    multiSpawner.spawnCounts[sequenceStart] = new int[length];
+                    multiSpawner.spawnTriggers[playerPositionIndex] = new int[length];
+                    multiSpawner.spawnCounts[playerPositionIndex] = new int[length];
 
                     for (int k = 0; k < length; k++)
                     {
-                        multiSpawner.spawnTriggers[sequenceStart][k] = Constant.spawnSequences[j][3 + k*2];
-                        multiSpawner.spawnCounts[sequenceStart][k] = Constant.spawnSequences[j][4+k*2];
+                        multiSpawner.spawnTriggers[playerPositionIndex][k] = Constant.spawnSequences[j][3 + k*2];
+                        multiSpawner.spawnCounts[playerPositionIndex][k] = Constant.spawnSequences[j][4+k*2];
                     }
                 }
             }
