@@ -25,7 +25,7 @@ public class AssignCamera : MonoBehaviour {
 	public int startAt;
 	public bool disablePlayer2;
 
-	private DisplayOptimizer dislayOptimizer;
+	private DisplayOptimizer displayOptimizer;
 
 	/// <summary>
 	/// Slot 0 holds the player's placed position and slot 1 the AI's. These are the anchors for
@@ -132,10 +132,10 @@ public class AssignCamera : MonoBehaviour {
 
 		autoAssignment = false;
 
-		dislayOptimizer = GetComponent<DisplayOptimizer>();
-		if(dislayOptimizer != null) {
-			dislayOptimizer.zones = GameObject.FindGameObjectsWithTag("Zone");
-			SortArray(ref dislayOptimizer.zones);
+		displayOptimizer = GetComponent<DisplayOptimizer>();
+		if(displayOptimizer != null) {
+			displayOptimizer.zones = GameObject.FindGameObjectsWithTag("Zone");
+			SortArray(ref displayOptimizer.zones);
 		}
 	}
 
