@@ -20,24 +20,24 @@ public class CheckPath : MonoBehaviour {
 		}
 		
 		checkNow = false;
-		Cutscene[] cncs = gameObject.GetComponentsInChildren<Cutscene>();
-		GameObject[] gos = new GameObject[cncs.Length];
-		for (int i = 0; i < cncs.Length; i++) {
-			gos[i] = cncs[i].transform.parent.gameObject;
+		Cutscene[] cutscenes = gameObject.GetComponentsInChildren<Cutscene>();
+		GameObject[] gos = new GameObject[cutscenes.Length];
+		for (int i = 0; i < cutscenes.Length; i++) {
+			gos[i] = cutscenes[i].transform.parent.gameObject;
 		}
 		
 		SortArrayByName(ref gos);
 		string newString = string.Empty;
-		for (int i = 0; i < cncs.Length; i++) {
+		for (int i = 0; i < cutscenes.Length; i++) {
 			// Parent names must be at least 6 characters. Of the last six characters, the first is
 			// printed as is; the third to sixth become 1/0 flags for S, L, R, U in any case.
-			string numbers = gos[i].name.Substring(gos[i].name.Length - 6);
+			string suffix = gos[i].name.Substring(gos[i].name.Length - 6);
 			newString += "\n" + gos[i].name;
-			newString += "\t" + numbers[0];
-			newString += "\t" + (numbers[2] == 'S' || numbers[2] == 's' ? "1" : "0");
-			newString += "\t" + (numbers[3] == 'L' || numbers[3] == 'l' ? "1" : "0");
-			newString += "\t" + (numbers[4] == 'R' || numbers[4] == 'r' ? "1" : "0");
-			newString += "\t" + (numbers[5] == 'U' || numbers[5] == 'u' ? "1" : "0");
+			newString += "\t" + suffix[0];
+			newString += "\t" + (suffix[2] == 'S' || suffix[2] == 's' ? "1" : "0");
+			newString += "\t" + (suffix[3] == 'L' || suffix[3] == 'l' ? "1" : "0");
+			newString += "\t" + (suffix[4] == 'R' || suffix[4] == 'r' ? "1" : "0");
+			newString += "\t" + (suffix[5] == 'U' || suffix[5] == 'u' ? "1" : "0");
 		}
 		Debug.Log(newString);
 	}
