@@ -132,9 +132,9 @@ public class AssignMaterial : GameObjectPro {
 				for(int _j = 0; _j < nonStaticName.Length; ++_j) {
 					if(_t[_i].name == nonStaticName[_j]) {
 						Debug.Log(_t[_i].name);
-						object[] _oo = _t[_i].GetComponentsInChildren(typeof(Transform));
-						for(int _k = 0; _k < _oo.Length; ++_k) {
-							Transform _tr = _oo[_k] as Transform;
+						object[] _children = _t[_i].GetComponentsInChildren(typeof(Transform));
+						for(int _k = 0; _k < _children.Length; ++_k) {
+							Transform _tr = _children[_k] as Transform;
 							_tr.gameObject.isStatic = false;
 						}
 						break;
