@@ -43,11 +43,11 @@ public class TrapSpearDevice : MonoBehaviour {
             // A zero remaining time after SetTrapStatus makes the first spear fire on the next
             // frame.
             if (timeRemainToShot <= 0) {
-				  Transform transform = (Transform)Instantiate(spearPrefab, this.transform.position, Quaternion.identity); 
-				  TrapSpear script = transform.GetComponent<TrapSpear>();
+				  Transform spear = (Transform)Instantiate(spearPrefab, this.transform.position, Quaternion.identity); 
+				  TrapSpear trapSpear = spear.GetComponent<TrapSpear>();
 				  // playerTransform stays null until onLoaded finds a player with playerTag.
-				  script.target = playerTransform;
-                  script.from = this.transform;
+				  trapSpear.target = playerTransform;
+                  trapSpear.from = this.transform;
                   timeRemainToShot = timePerShot;
             }
         }
