@@ -86,7 +86,7 @@ public class MultiSpawner : MonoBehaviour {
 
 	public float timeToRunOn = 2f;
 	// 0 waiting, 1 mission shown, 2 battle, 3 finished
-	int stage;
+	int phase;
 	// npcs of this spawner killed in this battle
 	int killed;
 
@@ -105,8 +105,8 @@ public class MultiSpawner : MonoBehaviour {
 	}
 
 	void ShowMissionUI() {
-		if (stage > 0) return;
-		stage = 1;
+		if (phase > 0) return;
+		phase = 1;
 		GameController.currentMission = missionType;
 		if (GameController.instance != null) {
 			GameController.instance.missionType = missionType;
@@ -126,13 +126,13 @@ public class MultiSpawner : MonoBehaviour {
 
 	void StopRunNStartSpawn(int _player) {
 		PlayerController p = PlayerController.player[_player];
-		if (stage > 2 || p == null) return;
+		if (phase > 2 || p == null) return;
 		ShowMissionUI();
 		p.missionItems = 0;
 		p.spawnerId = id;
 		p.RunTo(playerPositions != null && playerPositions.Length > 0 ? playerPositions[0].position : transform.position);
-		if (stage == 1) {
-			stage = 2;
+		if (phase == 1) {
+			phase = 2;
 			PlayerController.missionObtained = 0;
 			PlayerController.RunFinish(_player);
 			if (onPrepareBattle != null) onPrepareBattle(id, p.transform.position);
@@ -227,7 +227,7 @@ public class MultiSpawner : MonoBehaviour {
 	// treasure points, running to that point's side; after enemyKilledToTriggerHostage kills a
 	// hostage comes out at a hostage point.
 	void OnKill(int _spawnerId, int _location, int _hitIndex) {
-		if (stage != 2 || _spawnerId != id) return;
+		if (phase != 2 || _spawnerId != id) return;
 		killed++;
 		if (killed == treasureBoxAppearAfterNKilled && treasureBoxPrefab != null && treasurePosition.Length > 0 && Random.value <= treasureCreateChance) {
 			int i = Random.Range(0, treasurePosition.Length);
@@ -250,11 +250,11 @@ public class MultiSpawner : MonoBehaviour {
 	}
 
 	void OnItemObtained(int _player, int _obtained, int _missionCount) {
-		if (stage != 2 || _obtained < _missionCount) return;
-		stage = 3;
+		if (phase != 2 || _obtained < _missionCount) return;
+		phase = 3;
 		StopAllCoroutines();
 		PlayerController.SpawnerFinish(_player);
-		if (spawners.TrueForAll(s => s.stage == 3)) {
+		if (spawners.TrueForAll(s => s.phase == 3)) {
 			if (GameController.instance != null) GameController.instance.LevelFinish();
 		} else {
 			foreach (PlayerController p in PlayerController.player) {
@@ -265,7 +265,7 @@ public class MultiSpawner : MonoBehaviour {
 
 	void OnRestart() {
 		StopAllCoroutines();
-		stage = 0;
+		phase = 0;
 		foreach (Npc npc in new ArrayList(Npc.activeNpcs.Values)) {
 			if (npc.spawnerId == id) npc.SendMessage("Remove", SendMessageOptions.DontRequireReceiver);
 		}
