@@ -89,7 +89,7 @@ public class AutoConstructScene : GameObjectPro {
 						// debug -- print prefab name
 						Debug.Log (data[1]);
 						// load from folder
-						GameObject child = InstantiateObject(data[1], currentParent, 
+						InstantiateObject(data[1], currentParent, 
 							new Vector3(float.Parse(data[2]), float.Parse(data[3]), float.Parse(data[4])), 
 							new Vector3(float.Parse(data[5]), float.Parse(data[6]), float.Parse(data[7])), 
 							new Vector3(float.Parse(data[8]), float.Parse(data[9]), float.Parse(data[10])));
