@@ -135,7 +135,7 @@ public class AssignPrespawner : GameObjectPro {
 		foreach(DictionaryEntry i in hash) {
 			Transform prefab =(Transform) i.Value;	
 			preSpawner.prefabList[count] = prefab;
-			preSpawner.prefabCount[count] = (int)hashCountMax[i.Key];;
+			preSpawner.prefabCount[count] = (int)hashCountMax[i.Key];
 			
 			count ++;
 		}
