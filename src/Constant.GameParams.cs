@@ -1,6 +1,6 @@
 public partial class Constant {
 #region Game params	
-	public const int scoreRunning = 100;
+	public const int allNpcGroups = 100;
 	public enum QuestReward {
 		Coin,
 		Diamond,
@@ -93,7 +93,7 @@ public partial class Constant {
 	
 	public static float CoinDropRate(int _currentSuit, int _currentlevel, int _npcId) {
 		int _specialNpcGroupId = (int)suitNpcGroupCoinDropRates[_currentSuit][0];
-		float _npcGroupId = (float)npcIdToGroup[_npcId];
+		int _npcGroupId = npcIdToGroup[_npcId];
 		if (_npcGroupId == _specialNpcGroupId) {
 			// The 0.1 is added on top of the table value, so a table value of 0.25 gives 0.35.
 			return suitNpcGroupCoinDropRates[_currentSuit][_currentlevel+1]+0.1f;
@@ -106,7 +106,7 @@ public partial class Constant {
 	public static float DamageRate(int _currentSuit, int _currentlevel, int _npcId) {
 		int _specialNpcGroupId = (int)suitNpcGroupDamageRates[_currentSuit][0];
 		int _specialNpcGroupId2 = (int)suitNpcGroupDamageRates2[_currentSuit][0];
-		float _npcGroupId = (float)npcIdToGroup[_npcId];
+		int _npcGroupId = npcIdToGroup[_npcId];
 		if (_npcGroupId == _specialNpcGroupId) {
 			return suitNpcGroupDamageRates[_currentSuit][_currentlevel+1];
 		}
@@ -121,9 +121,9 @@ public partial class Constant {
 	public static float ScoreMultipleOnFever(int _currentSuit, int _currentlevel, int _npcId)
 	{
 		int _specialNpcGroupId = (int)suitNpcGroupKillScoreMultipliesOnFever[_currentSuit][0];
-		float _npcGroupId = (float)npcIdToGroup[_npcId];
-		// A group id equal to scoreRunning (100) applies the suit's value to every npc group.
-		if ( (_npcGroupId == _specialNpcGroupId) || (_specialNpcGroupId == scoreRunning) ) {
+		int _npcGroupId = npcIdToGroup[_npcId];
+		// A group id equal to allNpcGroups (100) applies the suit's value to every npc group.
+		if ( (_npcGroupId == _specialNpcGroupId) || (_specialNpcGroupId == allNpcGroups) ) {
 			return suitNpcGroupKillScoreMultipliesOnFever[_currentSuit][_currentlevel+1];
 		}
 		else {
@@ -134,8 +134,8 @@ public partial class Constant {
 	public static float DamageRateOnFever(int _currentSuit, int _currentlevel, int _npcId)
 	{
 		int _specialNpcGroupId = (int)suitNpcGroupDamageRatesOnFever[_currentSuit][0];
-		float _npcGroupId = (float)npcIdToGroup[_npcId];
-		if ( (_npcGroupId == _specialNpcGroupId) || (_specialNpcGroupId == scoreRunning) ) {
+		int _npcGroupId = npcIdToGroup[_npcId];
+		if ( (_npcGroupId == _specialNpcGroupId) || (_specialNpcGroupId == allNpcGroups) ) {
 			return suitNpcGroupDamageRatesOnFever[_currentSuit][_currentlevel+1];
 		}
 		else {
@@ -146,8 +146,8 @@ public partial class Constant {
 	public static float CoinDropRateOnFever(int _currentSuit, int _currentlevel, int _npcId)
 	{
 		int _specialNpcGroupId = (int)suitNpcGroupCoinDropRatesOnFever[_currentSuit][0];
-		float _npcGroupId = (float)npcIdToGroup[_npcId];
-		if ( (_npcGroupId == _specialNpcGroupId) || (_specialNpcGroupId == scoreRunning) ) {
+		int _npcGroupId = npcIdToGroup[_npcId];
+		if ( (_npcGroupId == _specialNpcGroupId) || (_specialNpcGroupId == allNpcGroups) ) {
 			return suitNpcGroupCoinDropRatesOnFever[_currentSuit][_currentlevel+1]+0.1f;
 		}
 		else {
@@ -164,7 +164,7 @@ public partial class Constant {
 	}
 	
 	public static int RandomStageReward(int _stageId) {
-		if ( (int)SavedData.Instance.stageUnlocked == 2 && (int)SavedData.Instance.stageScores[2] <= 0 ) {
+		if ( SavedData.Instance.stageUnlocked == 2 && SavedData.Instance.stageScores[2] <= 0 ) {
 			return (int)QuestReward.DoubleCoinDrop;
 		}
 		// Chances add up cumulatively: with {0.5, 0.3, 0.2}, a roll of 0.7 returns index 1. One
