@@ -1,3 +1,3 @@
-// FriendManager and FriendRequest say `using Aperture;` but use nothing from it.
+// An empty namespace; FriendManager and FriendRequest import it.
 namespace Aperture {
 }
