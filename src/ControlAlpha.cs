@@ -24,17 +24,17 @@ public class ControlAlpha : MonoBehaviour {
 			timeRemain -= Time.deltaTime;
 			// Fraction of the fade done, from 0 to 1; it passes 1 on the last frame and Lerp
 			// clamps it.
-			float _dt = 1-(timeRemain/duration);
-			float _newAlpha = Mathf.Lerp(fromAlpha, toAlpha, _dt);
+			float progress = 1-(timeRemain/duration);
+			float newAlpha = Mathf.Lerp(fromAlpha, toAlpha, progress);
 			if (isNgui) {
 				for (int i=0; i<widgets.Length; ++i) {
 					widgets[i].color = new Color(
-						widgets[i].color.r, widgets[i].color.g, widgets[i].color.b, _newAlpha); 
+						widgets[i].color.r, widgets[i].color.g, widgets[i].color.b, newAlpha); 
 				}
 			}
 			else {
 				if (renderer.material.HasProperty("_alpha")) {
-					renderer.material.SetFloat("_alpha", _newAlpha);
+					renderer.material.SetFloat("_alpha", newAlpha);
 				}
 			}
 		}
