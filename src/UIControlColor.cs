@@ -16,10 +16,10 @@ public class UIControlColor : MonoBehaviour {
 		widgets = GetComponentsInChildren<UIWidget>();
 		// Stored values start at 0, so this first pass makes widgets black and clear until Update
 		// finds the differences.
-		UpdateAlpha();
+		UpdateColor();
 	}
 
-	void UpdateAlpha()
+	void UpdateColor()
 	{
 		for (int i = 0; i < widgets.Length; i++)
 		{
@@ -34,25 +34,25 @@ public class UIControlColor : MonoBehaviour {
 		if (alpha != currentValue_alpha)
 		{
 			currentValue_alpha = alpha;
-			UpdateAlpha();
+			UpdateColor();
 		}
 
         if (color_r != currentValue_r)
         {
             currentValue_r = color_r;
-            UpdateAlpha();
+            UpdateColor();
         }
 
         if (color_g != currentValue_g)
         {
             currentValue_g = color_g;
-            UpdateAlpha();
+            UpdateColor();
         }
 
         if (color_b != currentValue_b)
         {
             currentValue_b = color_b;
-            UpdateAlpha();
+            UpdateColor();
         }
 	}
 }
