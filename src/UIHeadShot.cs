@@ -81,10 +81,9 @@ public class UIHeadShot : MonoBehaviour {
 	{
 		if (scoreTobeAdded > 0)
 		{
-			int _score = scoreTobeAdded;
 			if (onUpdateScore != null)
 			{
-				onUpdateScore(_score);
+				onUpdateScore(scoreTobeAdded);
 			}
 			
 			scoreTobeAdded = 0;
