@@ -17,14 +17,14 @@ public class UIMissionCount : MonoBehaviour {
 	{
 		PlayerController.onItemObtained += UpdateCount;
 		MultiSpawner.onPreSpawn += Reset;
-		GameController.onResetMissionUI += Reset0;
+		GameController.onResetMissionUI += ResetProgress;
 	}
 	
 	void OnDestroy()
 	{
 		PlayerController.onItemObtained -= UpdateCount;				
 		MultiSpawner.onPreSpawn -= Reset;
-		GameController.onResetMissionUI -= Reset0;
+		GameController.onResetMissionUI -= ResetProgress;
 	}
 	
 	// Use this for initialization
@@ -85,7 +85,7 @@ public class UIMissionCount : MonoBehaviour {
 	/// <summary>
 	/// Clears progress but keeps the mission type and target.
 	/// </summary>
-	void Reset0()
+	void ResetProgress()
 	{
 		missionObtained = 0;
 		fillCount.fillAmount = 0;
