@@ -309,11 +309,11 @@ public class UIResult : MonoBehaviour {
 	
 	void OnRevive()
 	{
-		int suitLevel = SavedData.Instance.currentSuit;
+		int suit = SavedData.Instance.currentSuit;
 		int skillLevel = (int)SavedData.Instance.suits[SavedData.Instance.currentSuit];
-		Debug.Log(string.Format("suit: {0} level:{1}", suitLevel, skillLevel));
+		Debug.Log(string.Format("suit: {0} level:{1}", suit, skillLevel));
 		// Life is reset from the suit and its skill level on revival.
-		life = Constant.suitHp[suitLevel][skillLevel];
+		life = Constant.suitHp[suit][skillLevel];
 		currentLife = life;
 	}
 	
