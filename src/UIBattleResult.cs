@@ -62,7 +62,7 @@ public class UIBattleResult : GameObjectPro
     {
         // Exp before this stage is taken as current exp minus the stage's exp reward, held at 0 or
         // above so the bar never starts negative.
-        initialExp = Mathf.Max(0,(int)SavedData.Instance.currentExp - Constant.stageExp[SavedData.Instance.currentStage]);
+        initialExp = Mathf.Max(0,SavedData.Instance.currentExp - Constant.stageExp[SavedData.Instance.currentStage]);
         level[0].SetExp(initialExp, initialExp, false);
 
         // Both coin labels start at 0 without animation, so later Show calls count up from zero.
@@ -72,31 +72,31 @@ public class UIBattleResult : GameObjectPro
 
     public void ShowExp()
     {
-        initialExp = Mathf.Max(0, (int)SavedData.Instance.currentExp - Constant.stageExp[SavedData.Instance.currentStage]);
-        level[0].SetExp(initialExp, (int)SavedData.Instance.currentExp, true);
+        initialExp = Mathf.Max(0, SavedData.Instance.currentExp - Constant.stageExp[SavedData.Instance.currentStage]);
+        level[0].SetExp(initialExp, SavedData.Instance.currentExp, true);
     }
 
     public void ShowCoin()
     {
         Debug.Log("Show Coin, Coin: " + SavedData.Instance.coins);
-        coin[0].SetValue((int)SavedData.coinsObtained, "{0}", animatedTime, Animated.True);
+        coin[0].SetValue(SavedData.coinsObtained, "{0}", animatedTime, Animated.True);
     }
 
     public void ShowBonus()
     {
         for (int i = 0; i < stars.Length; i++)
         {
-            stars[i].SetActive(i < (int)SavedData.starObtainedThisGame);
+            stars[i].SetActive(i < SavedData.starObtainedThisGame);
         }
 
-        if ((int)SavedData.starObtainedThisGame > 0)
+        if (SavedData.starObtainedThisGame > 0)
         {
             // The cup bonus is added to saved coins here, so each call adds it again; call this
             // once per result.
-            SavedData.Instance.coins += Constant.stageCupCoins[SavedData.Instance.currentStage] * (int)SavedData.starObtainedThisGame;
+            SavedData.Instance.coins += Constant.stageCupCoins[SavedData.Instance.currentStage] * SavedData.starObtainedThisGame;
 
             // Bonus is the stage's coins per cup times cups won, e.g. 3 cups at 50 gives 150.
-            coin[1].SetValue(Constant.stageCupCoins[SavedData.Instance.currentStage] * (int)SavedData.starObtainedThisGame, 
+            coin[1].SetValue(Constant.stageCupCoins[SavedData.Instance.currentStage] * SavedData.starObtainedThisGame, 
                 "{0}", 
                 animatedTime, 
                 Animated.True);
@@ -114,14 +114,14 @@ public class UIBattleResult : GameObjectPro
 		Debug.Log(SavedData.Instance.currentExp);
 		
 		float animatedTime = 1.0f;
-		initialExp = Mathf.Max(0, (int)SavedData.Instance.currentExp - Constant.stageExp[SavedData.Instance.currentStage]);
+		initialExp = Mathf.Max(0, SavedData.Instance.currentExp - Constant.stageExp[SavedData.Instance.currentStage]);
 		
 		// The bar is set to the starting exp before it animates, so it fills from there instead of
 		// from its old value.
 		level[0].SetExp(initialExp, initialExp, false);	
 		
-		level[0].SetExp(initialExp, (int)SavedData.Instance.currentExp, true);
-		level[1].SetExp(initialExp, (int)SavedData.Instance.currentExp, true);
+		level[0].SetExp(initialExp, SavedData.Instance.currentExp, true);
+		level[1].SetExp(initialExp, SavedData.Instance.currentExp, true);
 		
 		yield return new WaitForSeconds(animatedTime);
 		

@@ -242,18 +242,18 @@ public class UIComboHit : MonoBehaviour
             hitAnimation.Play("hits_increase");
 
             // 콤보 퀘스트 잔행상황 업데이트
-            int index = (int)SavedData.Instance.comboQuest1;
+            int index = SavedData.Instance.comboQuest1;
             // Quest progress is counted only when the combo lands exactly on the required value,
             // so a step past it is not counted; an index past the end means the quests are done.
             if (index < Constant.comboQuest1Min.Length && count == Constant.comboQuest1Min[index])
             {
-                SavedData.Instance.comboQuest1Count[(int)Constant.comboQuest1Type[index]]++;
+                SavedData.Instance.comboQuest1Count[Constant.comboQuest1Type[index]]++;
             }
             
-            index = (int)SavedData.Instance.comboQuest2;
+            index = SavedData.Instance.comboQuest2;
             if (index < Constant.comboQuest2Min.Length && count == Constant.comboQuest2Min[index])
             {
-                SavedData.Instance.comboQuest2Count[(int)Constant.comboQuest2Type[index]]++;
+                SavedData.Instance.comboQuest2Count[Constant.comboQuest2Type[index]]++;
             }
 
             // The tier sounds play only on exact counts, so they need sfxMultplies to have at

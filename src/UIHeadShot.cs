@@ -132,13 +132,13 @@ public class UIHeadShot : MonoBehaviour {
 		
 		// Quest counters increase only when the count equals the threshold exactly, so a combo
 		// credits each quest at most once.
-		int index = (int)SavedData.Instance.headshotComboQuest1;
+		int index = SavedData.Instance.headshotComboQuest1;
 		if (index < Constant.headshotComboQuest1.Length && consecutiveCount == Constant.headshotComboQuest1Min[index])
 		{
 			SavedData.Instance.headshotComboQuest1Count[Constant.headshotComboQuest1Type[index]]++;
 		}
 		
-		index  = (int)SavedData.Instance.headshotComboQuest2;
+		index  = SavedData.Instance.headshotComboQuest2;
 		if (index < Constant.headshotComboQuest2.Length && consecutiveCount == Constant.headshotComboQuest2Min[index])
 		{
 			SavedData.Instance.headshotComboQuest2Count[Constant.headshotComboQuest2Type[index]]++;

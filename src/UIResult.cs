@@ -310,7 +310,7 @@ public class UIResult : MonoBehaviour {
 	void OnRevive()
 	{
 		int suit = SavedData.Instance.currentSuit;
-		int skillLevel = (int)SavedData.Instance.suits[SavedData.Instance.currentSuit];
+		int skillLevel = SavedData.Instance.suits[SavedData.Instance.currentSuit];
 		Debug.Log(string.Format("suit: {0} level:{1}", suit, skillLevel));
 		// Life is reset from the suit and its skill level on revival.
 		life = Constant.suitHp[suit][skillLevel];
