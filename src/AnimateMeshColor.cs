@@ -18,7 +18,7 @@ public class AnimateMeshColor : MonoBehaviour {
 	
     private float timeRemain;
     private float lastBlinkTime;
-    private bool  inRed;
+    private bool  flashShown;
     private int blinkIndex;
 	// Use this for initialization
 	void Start () {
@@ -45,7 +45,7 @@ public class AnimateMeshColor : MonoBehaviour {
                 // restore at 0.
                 if (lastBlinkTime - timeRemain >= blinkInterval)
                 {
-                    if (inRed)
+                    if (flashShown)
                     {
                         for (int i = 0; i < renderers.Length; i++)
                         {
@@ -66,8 +66,7 @@ public class AnimateMeshColor : MonoBehaviour {
                             }
                         }
                     }
-                    // inRed means the flash set is showing, whether red or blue.
-                    inRed = !inRed;
+                    flashShown = !flashShown;
                     lastBlinkTime = timeRemain;
                 }
             }
@@ -132,7 +131,7 @@ public class AnimateMeshColor : MonoBehaviour {
             }
         }
         lastBlinkTime = timeRemain;
-        inRed = true;
+        flashShown = true;
     }
 
     public void AnimateBlink(Material _materialCurrent)
@@ -157,7 +156,7 @@ public class AnimateMeshColor : MonoBehaviour {
             }
         }
         lastBlinkTime = timeRemain;
-        inRed = true;
+        flashShown = true;
     }
 
     public void ResetColor()
