@@ -1,11 +1,11 @@
 using UnityEngine;
 
+/// <summary>
+/// Scales down to 15% and flies to a point near the top of the screen over duration seconds.
+/// Pooled objects restart on OnSpawned.
+/// </summary>
 public class MoveToScreen : MonoBehaviour {
 	
-	/// <summary>
-	/// Scales down to 15% and flies to a point near the top of the screen over duration seconds.
-	/// Pooled objects restart on OnSpawned.
-	/// </summary>
 	public float duration = 0.5f;
 	public Vector2 offsetTopLeft = new Vector2(-422, -69);
 	public Vector2 offsetTopRight = new Vector2(422, -69);
