@@ -55,7 +55,7 @@ public class UIBattleResult : GameObjectPro
 	
 	public void LevelFinish()
 	{
-		StartCoroutine(LevelFinishAync());
+		StartCoroutine(LevelFinishAsync());
 	}
 
     public void Init()
@@ -109,7 +109,7 @@ public class UIBattleResult : GameObjectPro
         Debug.Log("Show Bonus, Coin: " + SavedData.Instance.coins);
     }
 	
-	private IEnumerator LevelFinishAync()
+	private IEnumerator LevelFinishAsync()
 	{	
 		Debug.Log(SavedData.Instance.currentExp);
 		

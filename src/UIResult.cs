@@ -59,7 +59,7 @@ public class UIResult : MonoBehaviour {
 	private int starObtained = 0;
 	private ArrayList missionData = new ArrayList();
 	
-	private int playerFinishedSpanwer;
+	private int playerFinishedSpawner;
 	
 	void OnEnable()
 	{
@@ -273,7 +273,7 @@ public class UIResult : MonoBehaviour {
 	{
 		// Only player 0's finishes count toward cup.
 		if (_player == 0) cup++;
-		playerFinishedSpanwer = _player;
+		playerFinishedSpawner = _player;
 		UpdateCoins();
 	}
 	

@@ -45,7 +45,7 @@ public class UISkullsIntegrated : MonoBehaviour
 	/// Matches the pre-spawn event signature; the arguments are ignored and the count and the
 	/// pickups still queued are cleared.
 	/// </summary>
-	void Reset(int _dummmy1, PlayerData _dummy2, int _dummy3) {
+	void Reset(int _dummy1, PlayerData _dummy2, int _dummy3) {
 		count = 0;
 		countToUpdate.Clear();
 		CancelInvoke("UpdateCountAsync");
