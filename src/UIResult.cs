@@ -59,7 +59,7 @@ public class UIResult : MonoBehaviour {
 	private int starObtained = 0;
 	private ArrayList missionData = new ArrayList();
 	
-	private int playerFinishedSpanwer;
+	private int playerFinishedSpawner;
 	
 	void OnEnable()
 	{
@@ -273,7 +273,7 @@ public class UIResult : MonoBehaviour {
 	{
 		// Only player 0's finishes count toward cup.
 		if (_player == 0) cup++;
-		playerFinishedSpanwer = _player;
+		playerFinishedSpawner = _player;
 		UpdateCoins();
 	}
 	
@@ -309,11 +309,11 @@ public class UIResult : MonoBehaviour {
 	
 	void OnRevive()
 	{
-		int suitLevel = SavedData.Instance.currentSuit;
-		int skillLevel = (int)SavedData.Instance.suits[SavedData.Instance.currentSuit];
-		Debug.Log(string.Format("suit: {0} level:{1}", suitLevel, skillLevel));
+		int suit = SavedData.Instance.currentSuit;
+		int skillLevel = SavedData.Instance.suits[SavedData.Instance.currentSuit];
+		Debug.Log(string.Format("suit: {0} level:{1}", suit, skillLevel));
 		// Life is reset from the suit and its skill level on revival.
-		life = Constant.suitHp[suitLevel][skillLevel];
+		life = Constant.suitHp[suit][skillLevel];
 		currentLife = life;
 	}
 	
