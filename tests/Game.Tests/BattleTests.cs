@@ -4,7 +4,7 @@ using CorruptedSmileStudio.Spawner;
 using UnityEngine;
 using Xunit;
 
-// J20-J25 on a small stage: the human (x 20) and the AI (x 22) run toward -x past a trap (x 15)
+// The battle on a small stage: the human (x 20) and the AI (x 22) run toward -x past a trap (x 15)
 // and a coin (x 12) to a spawner's trigger (x 8), stop at its attack position (x 5) and fight its
 // two enemies, a pirate and an axe man (paths at x 0 and -2, z 10), with a cover behind them.
 public class BattleTests : EngineTest {
@@ -178,7 +178,7 @@ public class BattleTests : EngineTest {
 	}
 
 	[Fact]
-	public void J20_ThePlayerRunsShootsWhatItTapsReloadsAndIsHitKilledAndRevived() {
+	public void ThePlayerRunsShootsWhatItTapsReloadsAndIsHitKilledAndRevived() {
 		Stage();
 		Frames(1.5f);
 		Assert.InRange(human.transform.position.x, 15f, 17f);
@@ -220,7 +220,7 @@ public class BattleTests : EngineTest {
 	}
 
 	[Fact]
-	public void J21_ASpawnerSpawnsItsSequenceCountsKillsAndFinishes() {
+	public void ASpawnerSpawnsItsSequenceCountsKillsAndFinishes() {
 		Stage();
 		int finished = -1;
 		PlayerController.onSpawnerFinish += p => finished = p;
@@ -238,7 +238,7 @@ public class BattleTests : EngineTest {
 	}
 
 	[Fact]
-	public void J22_AnEnemyAimsWithACircleShootsThePlayerAndDiesForScoreAndTheMission() {
+	public void AnEnemyAimsWithACircleShootsThePlayerAndDiesForScoreAndTheMission() {
 		Stage();
 		spawner.missionCount = 1;
 		// no runner shoots, and both are there before the enemies: they fire once they are out
@@ -268,7 +268,7 @@ public class BattleTests : EngineTest {
 	}
 
 	[Fact]
-	public void J23_BulletsCreditABreakableHitAShootableBulletAndBurstAtTheEnd() {
+	public void BulletsCreditABreakableHitAShootableBulletAndBurstAtTheEnd() {
 		Stage();
 		spawner.missionCount = 1;
 		GameObject barrel = Go("Barrel", null, new Vector3(2, 0.5f, 4), "Breakable");
@@ -298,7 +298,7 @@ public class BattleTests : EngineTest {
 	}
 
 	[Fact]
-	public void J24_TheAIPartnerDodgesTheTrapAndWhenActiveShootsTheEnemiesForItsAssistTime() {
+	public void TheAIPartnerDodgesTheTrapAndWhenActiveShootsTheEnemiesForItsAssistTime() {
 		Stage();
 		SavedData.Instance.assistType = 2;
 		Animator animator = ai.GetComponentInChildren<Animator>();
@@ -319,7 +319,7 @@ public class BattleTests : EngineTest {
 	}
 
 	[Fact]
-	public void J25_ACoinIsPickedUpTheTrapHurtsTheSwitchLetsCagedEnemiesFireAndASpearHits() {
+	public void ACoinIsPickedUpTheTrapHurtsTheSwitchLetsCagedEnemiesFireAndASpearHits() {
 		Stage();
 		Switch sw = spawner.trapSwitch = Add<Switch>(Go("Switch", null, Vector3.zero), w => { w.trapId = 2; w.buttons = new[] { Go("Off", null, Vector3.zero), Go("On", null, Vector3.zero) }; w.traps = new Animation[0]; });
 		spawner.turnOnSwitchafterTime = 1;

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J12: the costume screen in the title scene. The GameController object holds TitleSceneManager,
+// The costume screen in the title scene. The GameController object holds TitleSceneManager,
 // TitleSceneBG the model roots, and the costume menu its buttons, panels and dialogs; every suit
 // and gun is a prefab.
 public class CostumeTests : EngineTest, IDisposable {

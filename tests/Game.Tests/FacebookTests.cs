@@ -7,7 +7,7 @@ using Prime31;
 using UnityEngine;
 using Xunit;
 
-// J16: FacebookController on the GameController object, driven through the Prime31 stand-in.
+// FacebookController on the GameController object, driven through the Prime31 stand-in.
 // The Facebook state is static: each test starts signed out and leaves it so for other tests.
 public class FacebookTests : EngineTest, IDisposable {
 	const string silhouette = "https://fbcdn-profile-a.akamaihd.net/static-ak/rsrc.php/v2/y9/r/IB7NOFmPw2a.gif";

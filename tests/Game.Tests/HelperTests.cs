@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J7, J31, J32, J33: display and culling, the visual helpers, audio, and the editor tools.
+// Display and culling, the visual helpers, audio, and the editor tools.
 public class HelperTests : EngineTest {
 	static GameObject Go(string _name, GameObject _parent = null, float _x = 0, float _y = 0, float _z = 0, string _tag = "Untagged") {
 		GameObject go = new GameObject(_name);

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// J26-J30 and GameController's flow: the battle scene's HUD, result window and costume menu,
+// GameController's flow and the battle scene's HUD, result window and costume menu,
 // shown once built (as a scene loads), driven by the battle's events. Stage 0: stars at 1000,
 // 2000 and 3000.
 public class HudTests : EngineTest {

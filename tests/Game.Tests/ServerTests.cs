@@ -3,7 +3,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// J17 (PlayerConnection over SDNet) and the Connector requests, against the server stand-in on a free port.
+// PlayerConnection over SDNet and the Connector requests, against the server stand-in on a free port.
 public class ServerTests : EngineTest, IDisposable {
 	readonly GameServer server = new GameServer(0);
 	readonly string device = SystemInfo.deviceUniqueIdentifier;

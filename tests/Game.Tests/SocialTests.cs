@@ -6,7 +6,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// J13-J15, J18: friends, inbox, leaderboard and ad reward of the title scene, logged in to the server stand-in
+// Friends, inbox, leaderboard and ad reward of the title scene, logged in to the server stand-in
 // (free port) as "me". Menus, panels and rows are built as the scene and its prefabs hold them.
 public class SocialTests : EngineTest, IDisposable {
 	const string cam = "UI Root (2D)/Camera/", list = cam + "Panel Friend List(Clone)/Anchor_Center/", requests = cam + "Panel Friend Request(Clone)/Anchor_Center/";

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J19: the battle scene builds the stage of SavedData's current stage from its scene sheet, then
+// The battle scene builds the stage of SavedData's current stage from its scene sheet, then
 // wires it on GameController's load events.
 public class StageTests : EngineTest {
 	GameObject stage, player, start0, start1, trap;

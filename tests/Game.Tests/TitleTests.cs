@@ -4,7 +4,7 @@ using ChartboostSDK;
 using UnityEngine;
 using Xunit;
 
-// J10, J11: the title scene (the GameController object with TitleSceneManager, UISelectStage,
+// The title scene (the GameController object with TitleSceneManager, UISelectStage,
 // FacebookController and Connector; the store; the loading overlay) against a game server stand-in.
 // The player logs in at start.
 public class TitleTests : EngineTest, IDisposable {
