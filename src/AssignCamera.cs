@@ -70,7 +70,7 @@ public class AssignCamera : MonoBehaviour {
 
 			if(_go != null) {
 				_go.transform.position = players[startAt].position + startOffset;
-				_go.GetComponent<PlayerController>().RecordPoistionOri();
+				_go.GetComponent<PlayerController>().RecordPositionOri();
 				playerPos[0] = _go.transform.position;
 			}
 
@@ -82,7 +82,7 @@ public class AssignCamera : MonoBehaviour {
 
 			if(_aiObj != null) {
 				_aiObj.transform.position = players[startAt].position + startOffset + _posOffset;
-				_aiObj.GetComponent<PlayerController>().RecordPoistionOri();
+				_aiObj.GetComponent<PlayerController>().RecordPositionOri();
 				playerPos[1] = _aiObj.transform.position;
 			}
 

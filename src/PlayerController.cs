@@ -93,7 +93,7 @@ public class PlayerController : MonoBehaviour {
 		if (avatar == null) avatar = avatarAnimation.gameObject;
 		if (animator == null) animator = avatar.GetComponent<Animator>();
 		if (blinkObject == null) blinkObject = GetComponent<BlinkObject>();
-		RecordPoistionOri();
+		RecordPositionOri();
 	}
 
 	// The human shoots what a tap hits.
@@ -110,7 +110,7 @@ public class PlayerController : MonoBehaviour {
 		pressed = down;
 	}
 
-	public void RecordPoistionOri() {
+	public void RecordPositionOri() {
 		positionOri = transform.position;
 	}
 
